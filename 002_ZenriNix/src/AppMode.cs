@@ -1,0 +1,12 @@
+namespace ZenriNix
+{
+    /// <summary>
+    /// Top-level mode the application is in.
+    /// </summary>
+    public enum AppMode
+    {
+        None,
+        Config,
+        FirwareUpdate
+    }
+}

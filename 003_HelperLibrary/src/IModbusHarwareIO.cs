@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace HelperLibrary
+{
+    /// <summary>
+    /// Transport used by ModbusApi; a null response from GetResponseAsync means a timeout.
+    /// </summary>
+    public interface IModbusHarwareIO
+    {
+        Task<bool> SendMessageAsync(List<byte> message);
+        Task<List<byte>> GetResponseAsync(int length, int timeout_ms);
+    }
+}
