@@ -7,6 +7,6 @@ namespace ZenriNix
     {
         None,
         Config,
-        FirwareUpdate
+        FirmwareUpdate
     }
 }

@@ -9,6 +9,7 @@ namespace ZenriNix
         EMTx20,
         EMTx30,
         EMTx40,
-        EMTx50
+        EMTx50,
+        EMTx51
     }
 }

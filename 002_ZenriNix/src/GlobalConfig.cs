@@ -120,7 +120,7 @@ namespace ZenriNix
                 }
             }
         }
-        public static EMTxType NewBleTxType { get; set; } = EMTxType.EMTx10;
+        public static EMTxType NewBleTxType { get; set; } = EMTxType.None;
 
         #endregion
         #region Events

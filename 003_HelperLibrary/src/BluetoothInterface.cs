@@ -1,6 +1,5 @@
 using BgApiDriver;
 using HelperLibrary.EventArg;
-using LanvovoEquipmentApi.Models;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -4,7 +4,7 @@ namespace HelperLibrary
 {
     public static class ThreadSafeHelper
     {
-        public static void EnableThreadSafe(this Control control, Control context, bool enable)
+        public static void EnableThreadSafe(this Control control, Control context, bool enable = true)
         {
             // Marshals through context with a non-blocking BeginInvoke, so the change is applied
             // later.

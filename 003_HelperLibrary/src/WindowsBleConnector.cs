@@ -276,6 +276,19 @@ namespace HelperLibrary
             ConnectedDevice = null;
         }
 
+        /// <summary>
+        /// A link that drops is torn down as DisposeBleDevice does, then ConnectonLost is raised.
+        /// </summary>
+        private void OnConnectionStatusChanged(BluetoothLEDevice sender, object args)
+        {
+            if (sender.ConnectionStatus != BluetoothConnectionStatus.Disconnected)
+                return;
+
+            Log("Connection lost");
+            DisposeBleDevice();
+            OnConnectonLost(new EventArgs());
+        }
+
         private void OnPairingRequested(DeviceInformationCustomPairing sender, DevicePairingRequestedEventArgs args)
         {
             args.Accept();
