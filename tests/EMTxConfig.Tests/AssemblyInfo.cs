@@ -1,0 +1,4 @@
+using Xunit;
+
+// The libraries keep their state in statics (GlobalConfig, ModbusApi), so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
