@@ -52,6 +52,12 @@ namespace EMTxConfig.Tests
             Setting.OnCycles1.SetCurrentValue(11);
             LifetimeRangeHelper.CalculateBatteryLife(100);
             Assert.Equal(9.3, LifetimeRangeHelper.BatteryLife[0]);
+
+            // The 3-cell lithium EMTx30 pack has a formula of its own.
+            ConnectModbus(new MB_EMTx30(), 0x1121, 0x0FFF);
+            Setting.Frequency.SetCurrentValue(70);
+            LifetimeRangeHelper.CalculateBatteryLife(10);
+            Assert.Equal(50.0, LifetimeRangeHelper.BatteryLife[0]);
         }
 
         [Fact]

@@ -134,7 +134,7 @@ namespace ZenriNix.Helpers.LifetimeRangeHelp
                         pulseMultiplier = (pulseRate == 0) ? 1.0 : pulseMultiplier * dutyCycle;
                         BatteryLife[i] = 14567 * Math.Pow(pulsingPower_mW, -1.2413) * pulseMultiplier / 24;
                         break;
-                    case 0x102100000:
+                    case 0x10210000:
                         double[] pulseMultiplierEMTx40 = new double[] { 1.0, 2.5, 5.0, 7.5 };
                         pulseMultiplier = (pulseRate < pulseMultiplierEMTx40.Length) ? pulseMultiplierEMTx40[pulseRate] :
                                                     pulseRate * pulseMultiplierEMTx40[pulseMultiplierEMTx40.Length - 1] / (pulseMultiplierEMTx40.Length - 1);
