@@ -49,103 +49,41 @@ namespace Windows.Foundation
     public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
 
     /// <summary>
-    /// The one implementation of IAsyncOperation in the stand-in. It starts in Started and moves
-    /// to Completed through Complete; FromResult gives an operation that is already done.
+    /// The one implementation of IAsyncOperation in the stand-in: every operation here is already
+    /// completed with its result when it is handed out.
     /// </summary>
     internal sealed class AsyncOperation<TResult> : IAsyncOperation<TResult>
     {
-        private readonly object mLock = new object();
+        private readonly TResult mResult;
         private AsyncOperationCompletedHandler<TResult> mCompleted;
-        private AsyncStatus mStatus = AsyncStatus.Started;
-        private TResult mResult;
-        private Exception mError;
+
+        private AsyncOperation(TResult result)
+        {
+            mResult = result;
+        }
 
         internal static AsyncOperation<TResult> FromResult(TResult result)
         {
-            var operation = new AsyncOperation<TResult>();
-            operation.Complete(result);
-            return operation;
+            return new AsyncOperation<TResult>(result);
         }
 
         public AsyncOperationCompletedHandler<TResult> Completed
         {
-            get
-            {
-                lock (mLock)
-                {
-                    return mCompleted;
-                }
-            }
+            get { return mCompleted; }
             set
             {
-                AsyncStatus status;
-                lock (mLock)
-                {
-                    if (mCompleted != null)
-                        throw new InvalidOperationException("The Completed handler can only be set once.");
-                    mCompleted = value;
-                    status = mStatus;
-                }
-
-                if (status != AsyncStatus.Started)
-                    value?.Invoke(this, status);
+                mCompleted = value;
+                value?.Invoke(this, AsyncStatus.Completed);
             }
         }
 
-        public AsyncStatus Status
-        {
-            get
-            {
-                lock (mLock)
-                {
-                    return mStatus;
-                }
-            }
-        }
+        public AsyncStatus Status => AsyncStatus.Completed;
 
-        public Exception ErrorCode
-        {
-            get
-            {
-                lock (mLock)
-                {
-                    return mError;
-                }
-            }
-        }
+        public Exception ErrorCode => null;
 
         public TResult GetResults()
         {
-            lock (mLock)
-            {
-                switch (mStatus)
-                {
-                    case AsyncStatus.Completed:
-                        return mResult;
-                    case AsyncStatus.Error:
-                        throw mError;
-                    default:
-                        throw new InvalidOperationException($"The operation has no results (status {mStatus}).");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Finishes the operation with a result and runs the Completed handler if one is set.
-        /// </summary>
-        internal void Complete(TResult result)
-        {
-            AsyncOperationCompletedHandler<TResult> handler;
-            lock (mLock)
-            {
-                if (mStatus != AsyncStatus.Started)
-                    throw new InvalidOperationException("The operation has already finished.");
-                mResult = result;
-                mStatus = AsyncStatus.Completed;
-                handler = mCompleted;
-            }
-
-            handler?.Invoke(this, AsyncStatus.Completed);
+            return mResult;
         }
     }
 }

@@ -34,9 +34,9 @@ namespace Windows.Devices.Bluetooth
         public BluetoothConnectionStatus ConnectionStatus { get; private set; } = BluetoothConnectionStatus.Connected;
 
         /// <summary>
-        /// Raised when ConnectionStatus changes; the args object carries nothing.
+        /// Never raised: with no adapter no link can drop.
         /// </summary>
-        public event TypedEventHandler<BluetoothLEDevice, object> ConnectionStatusChanged;
+        public event TypedEventHandler<BluetoothLEDevice, object> ConnectionStatusChanged { add { } remove { } }
 
         /// <summary>
         /// Completes with null: without an adapter no device can be opened.
@@ -55,22 +55,10 @@ namespace Windows.Devices.Bluetooth
         }
 
         /// <summary>
-        /// Sets the connection status and raises ConnectionStatusChanged when it changed.
-        /// </summary>
-        internal void SetConnectionStatus(BluetoothConnectionStatus status)
-        {
-            if (ConnectionStatus == status)
-                return;
-            ConnectionStatus = status;
-            ConnectionStatusChanged?.Invoke(this, null);
-        }
-
-        /// <summary>
         /// Drops the connection without raising ConnectionStatusChanged.
         /// </summary>
         public void Dispose()
         {
-            ConnectionStatusChanged = null;
             ConnectionStatus = BluetoothConnectionStatus.Disconnected;
         }
     }

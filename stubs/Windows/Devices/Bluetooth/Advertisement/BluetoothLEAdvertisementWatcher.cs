@@ -27,7 +27,7 @@ namespace Windows.Devices.Bluetooth.Advertisement
             }
         }
 
-        public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs> Received;
+        public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs> Received { add { } remove { } }
 
         /// <summary>
         /// Raised on a thread-pool thread after the watcher has stopped.
@@ -56,16 +56,6 @@ namespace Windows.Devices.Bluetooth.Advertisement
             }
 
             Task.Run(() => Stopped?.Invoke(this, new BluetoothLEAdvertisementWatcherStoppedEventArgs()));
-        }
-
-        /// <summary>
-        /// Delivers a received advertisement: raises Received while the watcher is started.
-        /// </summary>
-        internal void OnAdvertisementReceived(BluetoothLEAdvertisementReceivedEventArgs args)
-        {
-            if (Status != BluetoothLEAdvertisementWatcherStatus.Started)
-                return;
-            Received?.Invoke(this, args);
         }
     }
 

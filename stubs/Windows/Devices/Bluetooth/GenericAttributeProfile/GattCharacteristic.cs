@@ -1,6 +1,5 @@
 // Stand-in for the WinRT GATT characteristic types that HelperLibrary calls; a characteristic
-// raises ValueChanged for values it is given once notifications are switched on, and hands
-// written values to the writer it was created with.
+// hands written values to the writer it was created with. With no adapter no device notifies.
 using System;
 using Windows.Foundation;
 using Windows.Storage.Streams;
@@ -13,7 +12,6 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
     public sealed class GattCharacteristic
     {
         private readonly Func<byte[], GattWriteOption, GattCommunicationStatus> mWriter;
-        private GattClientCharacteristicConfigurationDescriptorValue mConfiguration = GattClientCharacteristicConfigurationDescriptorValue.None;
 
         /// <summary>
         /// The writer receives each written value; without one, writes report Unreachable.
@@ -30,16 +28,12 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
         public GattCharacteristicProperties CharacteristicProperties { get; }
 
         /// <summary>
-        /// Raised for each value the device notifies or indicates.
+        /// Never raised: with no adapter no device notifies.
         /// </summary>
-        public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged;
+        public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged { add { } remove { } }
 
-        /// <summary>
-        /// Switches notifications or indications on or off.
-        /// </summary>
         public IAsyncOperation<GattCommunicationStatus> WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue clientCharacteristicConfigurationDescriptorValue)
         {
-            mConfiguration = clientCharacteristicConfigurationDescriptorValue;
             return AsyncOperation<GattCommunicationStatus>.FromResult(GattCommunicationStatus.Success);
         }
 
@@ -49,17 +43,6 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
                 ? GattCommunicationStatus.Unreachable
                 : mWriter(ByteBuffer.ToArray(value), writeOption);
             return AsyncOperation<GattCommunicationStatus>.FromResult(status);
-        }
-
-        /// <summary>
-        /// Delivers a value from the device: raises ValueChanged if notifications or indications
-        /// are switched on, and drops the value otherwise.
-        /// </summary>
-        internal void OnValueFromDevice(byte[] value)
-        {
-            if (mConfiguration == GattClientCharacteristicConfigurationDescriptorValue.None)
-                return;
-            ValueChanged?.Invoke(this, new GattValueChangedEventArgs(new ByteBuffer(value)));
         }
     }
 
