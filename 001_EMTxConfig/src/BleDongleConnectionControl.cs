@@ -391,7 +391,7 @@ namespace EMTxConfig
             // "Connecting to" text in place.
             switch (ZenriNix.GlobalConfig.AppMode)
             {
-                case AppMode.Configuration:
+                case AppMode.Config:
                     label_Information.Text = $"Connected to {device}\n\nWaiting for EMTx to send configuration...";
                     break;
                 case AppMode.FirmwareUpdate:

@@ -190,10 +190,10 @@ namespace EMTxConfig
 
                 switch (GlobalConfig.AppMode)
                 {
-                    case AppMode.EMTx:
+                    case AppMode.Config:
                         label_Information.Text = $"Connected to {device}\n\nWaiting for EMTx to send configuration...";
                         break;
-                    case AppMode.EMTxBoot:
+                    case AppMode.FirmwareUpdate:
                         label_Information.Text = $"Connected to {device}\n\nWaiting for EMTx bootloader entry...";
                         break;
                 }

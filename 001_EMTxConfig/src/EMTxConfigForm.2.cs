@@ -48,7 +48,7 @@ namespace EMTxConfig
                 // The config value pair is shown only while connected and at Installer level or
                 // above. Nothing in this branch hides it again, so it stays as a previous call
                 // left it.
-                if(GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Installer)
+                if(GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture)
                 {
                     label_ConfigValue.Visible = true;
                     label_ConfigValueLabel.Visible = true;
@@ -183,13 +183,13 @@ namespace EMTxConfig
             }
 
             // Output power can be adjusted only while the operation mode setting is 0.
-            trackBar_OutputPowerSetting.Enabled = TxSettingHelper.GetIntValue(Setting.OperationMode) == 0;
+            trackBar_OutputPowerSetting.Enabled = TxSettingHelper.GetIntValue(Setting.PowerMode) == 0;
             UpdateDpsActivationLevelAccess();
 
 
             // GetSetting is called without an Exists check, so the VBat setting has to be present
             // on every device that reaches this point.
-            if (mCurrentAccessLevel >= TxSettingHelper.GetSetting(Setting.VBat).AccessLevel)
+            if (mCurrentAccessLevel >= TxSettingHelper.GetSetting(Setting.ReadVBat).AccessLevel)
             {
                 button_ReadBatteryVoltage.Visible = true;
                 textBox_VBatResult.Visible = true;
@@ -219,14 +219,14 @@ namespace EMTxConfig
         private void UpdateDpsActivationLevelAccess()
         {
             // Make sure the correct Activation pressure unit and limits are set.
-            if ((TxSettingHelper.Exists(Setting.DpsActivationPressureUnits) == false) ||
-                (TxSettingHelper.Exists(Setting.DpsActivationLevel) == false))
+            if ((TxSettingHelper.Exists(Setting.DPTAmbient) == false) ||
+                (TxSettingHelper.Exists(Setting.DPTPressure) == false))
             {
                 textBox_DpsActivationLevel.Enabled = false;
                 return;
             }
 
-            if (TxSettingHelper.GetIntValue(Setting.DpsActivationPressureUnits) == 0)
+            if (TxSettingHelper.GetIntValue(Setting.DPTAmbient) == 0)
             {
                 textBox_DpsActivationLevel.Enabled = false;
                 return;
@@ -237,7 +237,7 @@ namespace EMTxConfig
             int deviceEnabled = TxSettingHelper.GetIntValue(Setting.DeviceEnabled);
             bool dpsFitted = ((deviceFitted & (int)DeviceStatus.DigitalPs) > 0);
             bool dpsEnabled = ((deviceEnabled & (int)DeviceStatus.DigitalPs) > 0);
-            textBox_DpsActivationLevel.Enabled = dpsFitted && dpsEnabled && (mCurrentAccessLevel >= TxSettingHelper.GetSetting(Setting.DpsActivationLevel).AccessLevel);
+            textBox_DpsActivationLevel.Enabled = dpsFitted && dpsEnabled && (mCurrentAccessLevel >= TxSettingHelper.GetSetting(Setting.DPTPressure).AccessLevel);
         }
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace EMTxConfig
             _ = SendMessage(Handle, WM_SETREDRAW, false, 0);
 
             // The output power slider and its limit labels are hidden for both BLE protocols.
-            label_Min.Visible = label_Max.Visible = trackBar_OutputPowerSetting.Visible = (GlobalConfig.ConnectedTxProtocol != ProtocolType.BleBrain) && (GlobalConfig.ConnectedTxProtocol != ProtocolType.BleWindows);
+            label_Min.Visible = label_Max.Visible = trackBar_OutputPowerSetting.Visible = (GlobalConfig.ConnectedTxProtocol != ProtocolType.Legacy) && (GlobalConfig.ConnectedTxProtocol != ProtocolType.Legaycy2);
 
             foreach (Label label in mLabelList)
             {
@@ -273,7 +273,7 @@ namespace EMTxConfig
             HandlePulseLengthVisibility(1, false);
             HandlePulseLengthVisibility(2, false);
 
-            if (TxSettingHelper.Exists(Setting.PressureHysteresisUpper))
+            if (TxSettingHelper.Exists(Setting.PHystUpper0))
             {
                 // Reads Items[0] to Items[2] of the power mode box, so that box must hold at least
                 // three entries. When PowerMode is missing it holds only "N/A" and this indexing
@@ -302,10 +302,10 @@ namespace EMTxConfig
                 PopulateCheckBox(checkBox);
             }
 
-            checkBox_EnableDualRate.Visible = TxSettingHelper.Exists(Setting.EnableDualRate);
+            checkBox_EnableDualRate.Visible = TxSettingHelper.Exists(Setting.PulseRate2);
             // The dual rate checkbox restores the user's saved preference only when the device
             // supports dual rate. Otherwise it is forced off.
-            checkBox_EnableDualRate.Checked = TxSettingHelper.Exists(Setting.EnableDualRate) ? Settings.Default.ShowDualRate : false;
+            checkBox_EnableDualRate.Checked = TxSettingHelper.Exists(Setting.PulseRate2) ? Settings.Default.ShowDualRate : false;
 
             PulseChartHelper.CalculateChartValues(100);
             // The slider value is scaled by 10 before the battery life calculation, so a slider at
@@ -324,26 +324,26 @@ namespace EMTxConfig
 
             // The 32-bit config value is built from two 16-bit settings: upper 0x1234 and lower
             // 0xABCD give "1234ABCD". A value of 0 shows as blank.
-            if (settingName == "ConfigValue" && TxSettingHelper.Exists(Setting.ConfigurationValueLower))
+            if (settingName == "ConfigValue" && TxSettingHelper.Exists(Setting.ConfigValue_L))
             {
-                int value = TxSettingHelper.GetIntValue(Setting.ConfigurationValueLower);
-                value |= TxSettingHelper.GetIntValue(Setting.ConfigurationValueUpper) << 16;
+                int value = TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
+                value |= TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16;
                 label.Text = value == 0 ? "" : value.ToString("X8");
             }
             else if (settingName == "ModelNo")
             {
                 // A text model number from the device takes priority over one derived from the
                 // configuration value.
-                label.Text = TxSettingHelper.Exists(Setting.ModelNoText) ? TxSettingHelper.GetSetting(Setting.ModelNoText).StringValue : TxConfigValueHelper.GetModelNo();
+                label.Text = TxSettingHelper.Exists(Setting.ModelNo) ? TxSettingHelper.GetSetting(Setting.ModelNo).StringValue : TxConfigValueHelper.GetModelNo();
             }
-            else if (settingName == "SerialNo" && TxSettingHelper.Exists(Setting.SerialNumber))
+            else if (settingName == "SerialNo" && TxSettingHelper.Exists(Setting.SerialNo))
             {
-                label.Text = TxSettingHelper.GetSetting(Setting.SerialNumber).StringValue;
+                label.Text = TxSettingHelper.GetSetting(Setting.SerialNo).StringValue;
             }
             else if (settingName == "FirmwareVersion")
             {
                 // AppVersion is read without an Exists check.
-                label.Text = TxSettingHelper.GetSetting(Setting.AppVersion).StringValue;
+                label.Text = TxSettingHelper.GetSetting(Setting.FirmwareVersion).StringValue;
             }
             else if (settingName == "BootloaderVersion")
             {
@@ -395,14 +395,14 @@ namespace EMTxConfig
         private void PopulateDpsActivationLevelTextBox()
         {
             // Make sure the correct Activation pressure unit and limits are set.
-            if ((TxSettingHelper.Exists(Setting.DpsActivationPressureUnits) == false) ||
-                (TxSettingHelper.Exists(Setting.DpsActivationLevel) == false))
+            if ((TxSettingHelper.Exists(Setting.DPTAmbient) == false) ||
+                (TxSettingHelper.Exists(Setting.DPTPressure) == false))
             {
                 textBox_DpsActivationLevel.Text = "N/A";
                 textBox_DpsActivationLevel.Enabled = false;
                 // When the sensor settings are absent the stored level is reset to 0, which also
                 // changes the in-memory setting value.
-                TxSettingHelper.SetIntValue(Setting.DpsActivationLevel, 0);
+                TxSettingHelper.SetIntValue(Setting.DPTPressure, 0);
                 return;
             }
 
@@ -411,12 +411,12 @@ namespace EMTxConfig
             {
                 textBox_DpsActivationLevel.Text = "N/A";
                 textBox_DpsActivationLevel.Enabled = false;
-                TxSettingHelper.SetIntValue(Setting.DpsActivationLevel, 0);
+                TxSettingHelper.SetIntValue(Setting.DPTPressure, 0);
                 return;
             }
 
 
-            textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DpsActivationLevel).ToString();
+            textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DPTPressure).ToString();
         }
 
         private void PopulateCheckBox(CheckBox checkBox)
@@ -427,20 +427,20 @@ namespace EMTxConfig
             CheckType checkType = default(CheckType);
             if (checkBox.Name.Contains("Fitted"))
             {
-                checkType = CheckType.CheckDeviceFitted;
+                checkType = CheckType.Fitted;
             }
             else if (checkBox.Name.Contains("Enabled"))
             {
-                checkType = CheckType.CheckDeviceEnabled;
+                checkType = CheckType.Enabled;
             }
             else if (checkBox.Name.Contains("Latching"))
             {
-                checkType = CheckType.CheckDeviceLatching;
+                checkType = CheckType.Latching;
             }
 
             switch (checkType)
             {
-                case CheckType.CheckDeviceFitted:
+                case CheckType.Fitted:
                     string deviceFitted = Setting.DeviceFitted.ToString();
                     if (TxSettingHelper.Exists(deviceFitted) == false)
                     {
@@ -464,7 +464,7 @@ namespace EMTxConfig
                     checkBox.Checked = (deviceFittedValue & checkValue) > 0;
 
                     return;
-                case CheckType.CheckDeviceEnabled:
+                case CheckType.Enabled:
                     string deviceEnabled = Setting.DeviceEnabled.ToString();
                     if (TxSettingHelper.Exists(deviceEnabled) == false)
                     {
@@ -481,7 +481,7 @@ namespace EMTxConfig
 
                     checkBox.Checked = (deviceEnabledValue & checkValue) > 0;
                     return;
-                case CheckType.CheckDeviceLatching:
+                case CheckType.Latching:
                     string deviceLatching = Setting.DeviceLatching.ToString();
                     if (TxSettingHelper.Exists(deviceLatching) == false)
                     {
@@ -509,11 +509,11 @@ namespace EMTxConfig
         private bool UpdateDpsPressureIntMaxValue()
         {
             // Make sure the correct DPS Activation pressure unit and limits are set.
-            int dpsActivationPressureUnit = TxSettingHelper.GetIntValue(Setting.DpsActivationPressureUnits);
+            int dpsActivationPressureUnit = TxSettingHelper.GetIntValue(Setting.DPTAmbient);
             bool dpsIsPresentOnHardware = dpsActivationPressureUnit != 0;
             // Maps the unit code to the largest allowed activation level: 1 to 100, 2 to 200, 6 to
             // 600. Any other non-zero code allows up to 65535, and 0 allows nothing.
-            TxSettingHelper.GetSetting(Setting.DpsActivationLevel).IntMaxValue = dpsActivationPressureUnit switch
+            TxSettingHelper.GetSetting(Setting.DPTPressure).IntMaxValue = dpsActivationPressureUnit switch
             {
                 0 => 0,
                 1 => 100,
@@ -528,7 +528,7 @@ namespace EMTxConfig
 
         private int GetDpsActivationUpperLimit()
         {
-            if (TxSettingHelper.Exists(Setting.DpsActivationLevel) == false)
+            if (TxSettingHelper.Exists(Setting.DPTPressure) == false)
             {
                 return 0;
             }
@@ -536,7 +536,7 @@ namespace EMTxConfig
             // The max is refreshed first so the limit follows the current unit code, not a stale
             // one.
             _ = UpdateDpsPressureIntMaxValue();
-            return TxSettingHelper.GetSetting(Setting.DpsActivationLevel).IntMaxValue;
+            return TxSettingHelper.GetSetting(Setting.DPTPressure).IntMaxValue;
         }
 
 
@@ -548,8 +548,8 @@ namespace EMTxConfig
         private void UpdateDpsActivationLevelForDeviceType()
         {
             // Make sure the correct DPS Activation pressure unit and limits are set.
-            if ((TxSettingHelper.Exists(Setting.DpsActivationLevel) == false) ||
-                (TxSettingHelper.Exists(Setting.DpsActivationPressureUnits) == false))
+            if ((TxSettingHelper.Exists(Setting.DPTPressure) == false) ||
+                (TxSettingHelper.Exists(Setting.DPTAmbient) == false))
             {
                 textBox_DpsActivationLevel.Text = "N/A";
                 textBox_DpsActivationLevel.Enabled = false;
@@ -559,23 +559,23 @@ namespace EMTxConfig
             {
                 textBox_DpsActivationLevel.Text = "N/A";
                 textBox_DpsActivationLevel.Enabled = false;
-                TxSettingHelper.SetIntValue(Setting.DpsActivationLevel, 0);
+                TxSettingHelper.SetIntValue(Setting.DPTPressure, 0);
                 return;
             }
             else if (textBox_DpsActivationLevel.Text == "N/A")
             {
                 textBox_DpsActivationLevel.Text = "0";
-                TxSettingHelper.SetIntValue(Setting.DpsActivationLevel, 0);
+                TxSettingHelper.SetIntValue(Setting.DPTPressure, 0);
             }
 
-            int dpsActivationLevelMax = TxSettingHelper.GetSetting(Setting.DpsActivationLevel).IntMaxValue;
+            int dpsActivationLevelMax = TxSettingHelper.GetSetting(Setting.DPTPressure).IntMaxValue;
             // Text that does not parse is left as it is here.
             if (int.TryParse(textBox_DpsActivationLevel.Text, out int dpsActivationLevelCurrent))
             {
                 if (dpsActivationLevelCurrent > dpsActivationLevelMax)
                 {
                     textBox_DpsActivationLevel.Text = dpsActivationLevelMax.ToString();
-                    TxSettingHelper.SetIntValue(Setting.DpsActivationLevel, dpsActivationLevelMax);
+                    TxSettingHelper.SetIntValue(Setting.DPTPressure, dpsActivationLevelMax);
                 }
             }
         }
@@ -693,12 +693,12 @@ namespace EMTxConfig
             // Both are checked, in this order.
             if (bleDongleConnectionControl.ConnectedToBleDevice)
             {
-                _ = await bleDongleConnectionControl.DisconnectFromTxAsync();
+                await bleDongleConnectionControl.DisconnectFromTxAsync();
             }
 
             if (bleWindowsConnectionControl.ConnectedToBleDevice)
             {
-                _ = await bleWindowsConnectionControl.DisconnectFromTxAsync();
+                await bleWindowsConnectionControl.DisconnectFromTxAsync();
             }
 
             await ShowTxDisconnectedFormAsync();
@@ -712,11 +712,11 @@ namespace EMTxConfig
             label_ConnectionBanner.ForeColor = PositiveColor;
             // The raw data and custom value groups open only for PlatformEngineering, a strict
             // equality test, so higher levels do not get them.
-            groupBox_LegacyTxData.Enabled = groupBox_ModbusTxData.Enabled = groupBox_AssignCustomValue.Enabled = mCurrentAccessLevel == AccessLevel.PlatformEngineering;
+            groupBox_LegacyTxData.Enabled = groupBox_ModbusTxData.Enabled = groupBox_AssignCustomValue.Enabled = mCurrentAccessLevel == AccessLevel.Debug;
             comboBox_CustomNewValueProperty.Items.Clear();
             foreach (KeyValuePair<string, ZenriNix.DataModels.TxSettingModel> item in GlobalConfig.ConnectedTx.TxSettings)
             {
-                if (item.Value.SettingType == SettingType.ReadWrite)
+                if (item.Value.SettingType == SettingType.Int)
                 {
                     // Only writable settings are offered for a custom value. Over Modbus they are
                     // further limited to holding registers.

@@ -145,7 +145,7 @@ namespace EMTxConfig
         {
             // The heartbeat reads the battery voltage only on MODBUS transmitters. Other protocols
             // read it on demand from the diagnostic button.
-            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.MODBUS)
+            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
                 await GetVBatAsync();
         }
 
@@ -186,7 +186,7 @@ namespace EMTxConfig
             InitialiseAppColours();
             InitialiseToolTips();
 
-            GlobalConfig.AppMode = AppMode.CONFIG; // Must initialise app mode to kick start sequence. don't do this in the designer
+            GlobalConfig.AppMode = AppMode.Config; // Must initialise app mode to kick start sequence. don't do this in the designer
 
             // Note: This line of code must be after the appmode has been initialised.
             //       the right panel is only visible in Legacy apps. so this is another
@@ -381,14 +381,14 @@ namespace EMTxConfig
             // The app mode can change only while nothing is connecting or connected, in either
             // config or firmware mode.
             if (!GlobalConfig.Connecting && !GlobalConfig.TxIsConnected && !firmwareUploadControl.TxIsConnected)
-                GlobalConfig.AppMode = AppMode.CONFIG;
+                GlobalConfig.AppMode = AppMode.Config;
         }
 
         private void FirmwareModeButton_Click(object sender, EventArgs e)
         {
             // This uses the same idle check as the config mode button.
             if (!GlobalConfig.Connecting && !GlobalConfig.TxIsConnected && !firmwareUploadControl.TxIsConnected)
-                GlobalConfig.AppMode = AppMode.FIRMWARE;
+                GlobalConfig.AppMode = AppMode.FirmwareUpdate;
         }
 
         //###########################################################################
@@ -441,7 +441,7 @@ namespace EMTxConfig
 
         private void Button_LegacyTxSend_Click(object sender, EventArgs e)
         {
-            if (GlobalConfig.ConnectedTxProtocol != ProtocolType.MODBUS)
+            if (GlobalConfig.ConnectedTxProtocol != ProtocolType.Modbus)
             {
                 GlobalConfig.SerialProtocol.SendLegacySerialData(textBox_LegacyTxData.Text, 0);
                 textBox_LegacyTxData.Text = "";
@@ -557,7 +557,7 @@ namespace EMTxConfig
         {
             // The on-demand read is for non-MODBUS transmitters only. MODBUS transmitters get
             // their voltage through the heartbeat.
-            if (GlobalConfig.ConnectedTxProtocol != ProtocolType.MODBUS)
+            if (GlobalConfig.ConnectedTxProtocol != ProtocolType.Modbus)
             {
                 textBox_VBatResult.Text = "";
                 ShowBusyProcessingForm();
@@ -573,7 +573,7 @@ namespace EMTxConfig
 
         private async void Button_ModbusTxSend_Click(object sender, EventArgs e)
         {
-            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.MODBUS)
+            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
             {
                 // Waiting for the heartbeat keeps a manual request from interleaving with a
                 // heartbeat read on the same link.
@@ -627,11 +627,11 @@ namespace EMTxConfig
                     return;
 
                 // Get Max value for this setting type
-                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.MODBUS)
+                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
                 {
-                    if (TxSettingHelper.GetSetting(property).RegisterType == RegisterType.COIL)
+                    if (TxSettingHelper.GetSetting(property).RegisterType == RegisterType.Coil)
                         max = 1;
-                    else if (TxSettingHelper.GetSetting(property).RegisterByte == RegisterByte.COMBINED)
+                    else if (TxSettingHelper.GetSetting(property).RegisterByte == RegisterByte.Word)
                         max = 0xFFFF;
                     else
                         max = 0xFF;
@@ -779,7 +779,7 @@ namespace EMTxConfig
                     BleDongleHelper.NameFilter = null;
                     Width = _DebugModeFormWidth;
 
-                    mCurrentAccessLevel = AccessLevel.DEBUG;
+                    mCurrentAccessLevel = AccessLevel.Debug;
 
                     // Raw send and custom value groups are enabled only while a transmitter is
                     // connected.
@@ -802,7 +802,7 @@ namespace EMTxConfig
                     BleDongleHelper.NameFilter = _BleDeviceFilter;
                     Width = _AdvancedSettingFormWidth;
 
-                    mCurrentAccessLevel = AccessLevel.MANUFACTURER;
+                    mCurrentAccessLevel = AccessLevel.Manufacture;
 
                     groupBox_LegacyTxData.Enabled = false;
                     groupBox_ModbusTxData.Enabled = false;
@@ -814,7 +814,7 @@ namespace EMTxConfig
                     BleDongleHelper.NameFilter = _BleDeviceFilter;
                     Width = _AdvancedSettingFormWidth;
 
-                    mCurrentAccessLevel = AccessLevel.ADVANCED;
+                    mCurrentAccessLevel = AccessLevel.Advanced;
 
                     groupBox_LegacyTxData.Enabled = false;
                     groupBox_ModbusTxData.Enabled = false;
@@ -826,7 +826,7 @@ namespace EMTxConfig
                     BleDongleHelper.NameFilter = _BleDeviceFilter;
                     Width = _StandardFormWidth;
 
-                    mCurrentAccessLevel = AccessLevel.STANDARD;
+                    mCurrentAccessLevel = AccessLevel.Customer;
 
                     groupBox_LegacyTxData.Enabled = false;
                     groupBox_ModbusTxData.Enabled = false;
@@ -835,7 +835,7 @@ namespace EMTxConfig
 
                 // This relies on the AccessLevel ordering, so MANUFACTURER and above also covers
                 // DEBUG.
-                if (mCurrentAccessLevel >= AccessLevel.MANUFACTURER)
+                if (mCurrentAccessLevel >= AccessLevel.Manufacture)
                 {
                     button_ReadBatteryVoltage.Visible = true;
                     textBox_VBatResult.Visible = true;
@@ -848,12 +848,12 @@ namespace EMTxConfig
 
                 // The serial number is shown only for MODBUS. The config value needs manufacturer
                 // level as well.
-                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.MODBUS)
+                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
                 {
                     label_SerialNo.Visible = true;
                     label_SerialNoLabel.Visible = true;
 
-                    if (mCurrentAccessLevel >= AccessLevel.MANUFACTURER)
+                    if (mCurrentAccessLevel >= AccessLevel.Manufacture)
                     {
                         label_ConfigValue.Visible = true;
                         label_ConfigValueLabel.Visible = true;

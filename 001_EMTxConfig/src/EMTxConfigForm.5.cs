@@ -14,6 +14,9 @@ using ZenriNix.Helpers.TxConfigHelp;
 using ZenriNix.Helpers.PowerTrackbarHelp;
 using ZenriNix.Helpers.PulseChartHelp;
 using ZenriNix.Helpers.LifetimeRangeHelp;
+using ZenriNix.Helpers.HelpForms;
+
+using EMTxConfig.Popups;
 
 namespace EMTxConfig
 {
@@ -96,7 +99,7 @@ namespace EMTxConfig
         private void ValidateDpsActivationLevel()
         {
             if (!textBox_DpsActivationLevel.Enabled) return;
-            if (!TxSettingHelper.Exists(Setting.DeviceActivationLevelRnDpsFw) || !TxSettingHelper.Exists(Setting.DeviceTypes))
+            if (!TxSettingHelper.Exists(Setting.DPTPressure) || !TxSettingHelper.Exists(Setting.DeviceTypes))
             {
                 textBox_DpsActivationLevel.Text = "N/A";
                 return;
@@ -113,7 +116,7 @@ namespace EMTxConfig
             // cleared while typing.
             if (string.IsNullOrWhiteSpace(textBox_DpsActivationLevel.Text))
             {
-                TxSettingHelper.SetIntValue(Setting.DeviceActivationLevelRnDpsFw, 0);
+                TxSettingHelper.SetIntValue(Setting.DPTPressure, 0);
                 ShowSyncStatus();
                 return;
             }
@@ -123,7 +126,7 @@ namespace EMTxConfig
                 MessageBoxHelper.ShowError("Enter a numeric DPS activation level.");
                 // On a rejected entry the box is restored from the stored setting, which is left
                 // unchanged.
-                textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DeviceActivationLevelRnDpsFw).ToString();
+                textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DPTPressure).ToString();
                 ReturnFocusToDpsActivationLevel();
                 return;
             }
@@ -134,12 +137,12 @@ namespace EMTxConfig
             if (newValue > upperLimit)
             {
                 MessageBoxHelper.ShowError(string.Format("DPS activation level must be between 0 and {0}.", upperLimit));
-                textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DeviceActivationLevelRnDpsFw).ToString();
+                textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DPTPressure).ToString();
                 ReturnFocusToDpsActivationLevel();
                 return;
             }
 
-            TxSettingHelper.SetIntValue(Setting.DeviceActivationLevelRnDpsFw, newValue);
+            TxSettingHelper.SetIntValue(Setting.DPTPressure, newValue);
             ShowSyncStatus();
         }
 
@@ -177,7 +180,7 @@ namespace EMTxConfig
             if (name == "PHystUpper2" || name == "PHystLower2")
             {
                 TxSettingHelper.SetIntValue(name, TxSettingHelper.GetSetting(name).RangeDictionary[cBox.Text]);
-                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Ultrashock)
+                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
                 {
                     // Toggling the trackbar to a different value and back forces ValueChanged to
                     // fire even when the value ends up unchanged, so the power-derived PHyst
@@ -197,11 +200,11 @@ namespace EMTxConfig
             {
                 // The PowerMode combobox edits the DeviceType setting, not a setting called
                 // PowerMode, so it cannot use the generic name-based path.
-                TxSettingHelper.SetIntValue(Setting.DeviceType, TxSettingHelper.GetSetting(Setting.DeviceType).RangeDictionary[cBox.Text]);
-                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Ultrashock)
+                TxSettingHelper.SetIntValue(Setting.PowerMode, TxSettingHelper.GetSetting(Setting.PowerMode).RangeDictionary[cBox.Text]);
+                if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
                 {
                     // Manual output power is only editable when DeviceType is 0.
-                    trackBar_OutputPowerSetting.Enabled = (TxSettingHelper.GetIntValue(Setting.DeviceType) != 0) ? false : true;
+                    trackBar_OutputPowerSetting.Enabled = (TxSettingHelper.GetIntValue(Setting.PowerMode) != 0) ? false : true;
                     trackBar_OutputPowerSetting.Value = PowerTrackBarHelper.GetTrackBarValue(trackBar_OutputPowerSetting.Maximum, trackBar_OutputPowerSetting.Minimum);
                     PulseChartHelper.CalculateChartValues(100);
                     LifetimeRangeHelper.CalculateBatteryLife(trackBar_OutputPowerSetting.Value * 10);
@@ -209,7 +212,7 @@ namespace EMTxConfig
             }
             else if (name == "Frequency")
             {
-                if (TxSettingHelper.UpdateFrequency(Setting.Frequency1, cBox.Text))
+                if (TxSettingHelper.UpdateFrequency(Setting.Frequency, cBox.Text))
                 {
                     PulseChartHelper.CalculateChartValues(100);
                     LifetimeRangeHelper.CalculateBatteryLife(trackBar_OutputPowerSetting.Value * 10);
@@ -222,18 +225,18 @@ namespace EMTxConfig
                 // The update may have adjusted the on-cycle and off-time values, or rejected the
                 // change. The comboboxes are re-selected from the stored settings so the display
                 // matches what was actually kept.
-                comboBox_OnCycles1.SelectedIndex = TxSettingHelper.GetSetting(Setting.NumberOfOnCycles1).SelectedIndexOfValue;
+                comboBox_OnCycles1.SelectedIndex = TxSettingHelper.GetSetting(Setting.OnCycles1).SelectedIndexOfValue;
                 comboBox_OffTime1.SelectedIndex = TxSettingHelper.GetSetting(Setting.OffTime1).SelectedIndexOfValue;
 
                 if (TxSettingHelper.Exists(Setting.PulseRate2))
                 {
-                    comboBox_OnCycles2.SelectedIndex = TxSettingHelper.GetSetting(Setting.NumberOfOnCycles2).SelectedIndexOfValue;
+                    comboBox_OnCycles2.SelectedIndex = TxSettingHelper.GetSetting(Setting.OnCycles2).SelectedIndexOfValue;
                     comboBox_OffTime2.SelectedIndex = TxSettingHelper.GetSetting(Setting.OffTime2).SelectedIndexOfValue;
                 }
 
                 // Re-selecting the frequency reverts the displayed value when UpdateFrequency
                 // refused it.
-                comboBox_Frequency.SelectedIndex = TxSettingHelper.GetSetting(Setting.Frequency1).SelectedIndexOfValue;
+                comboBox_Frequency.SelectedIndex = TxSettingHelper.GetSetting(Setting.Frequency).SelectedIndexOfValue;
             }
             else if (name == "PulseRate1")
             {
@@ -242,7 +245,7 @@ namespace EMTxConfig
                     PulseChartHelper.CalculateChartValues(100);
                     LifetimeRangeHelper.CalculateBatteryLife(trackBar_OutputPowerSetting.Value * 10);
                 }
-                comboBox_OnCycles1.SelectedIndex = TxSettingHelper.GetSetting(Setting.NumberOfOnCycles1).SelectedIndexOfValue;
+                comboBox_OnCycles1.SelectedIndex = TxSettingHelper.GetSetting(Setting.OnCycles1).SelectedIndexOfValue;
                 comboBox_OffTime1.SelectedIndex = TxSettingHelper.GetSetting(Setting.OffTime1).SelectedIndexOfValue;
                 comboBox_PulseRate1.SelectedIndex = TxSettingHelper.GetSetting(Setting.PulseRate1).SelectedIndexOfValue;
             }
@@ -253,7 +256,7 @@ namespace EMTxConfig
                     PulseChartHelper.CalculateChartValues(100);
                     LifetimeRangeHelper.CalculateBatteryLife(trackBar_OutputPowerSetting.Value * 10);
                 }
-                comboBox_OnCycles2.SelectedIndex = TxSettingHelper.GetSetting(Setting.NumberOfOnCycles2).SelectedIndexOfValue;
+                comboBox_OnCycles2.SelectedIndex = TxSettingHelper.GetSetting(Setting.OnCycles2).SelectedIndexOfValue;
                 comboBox_OffTime2.SelectedIndex = TxSettingHelper.GetSetting(Setting.OffTime2).SelectedIndexOfValue;
                 comboBox_PulseRate2.SelectedIndex = TxSettingHelper.GetSetting(Setting.PulseRate2).SelectedIndexOfValue;
             }
@@ -269,7 +272,7 @@ namespace EMTxConfig
                     MessageBoxHelper.ShowError("The number of on cycles cannot be less than 4.\n\nThe pulse length you have selected would violate this rule.\n\nPlease choose a longer pulse length.");
                 }
 
-                comboBox_OnCycles1.SelectedIndex = TxSettingHelper.GetSetting(Setting.NumberOfOnCycles1).SelectedIndexOfValue;
+                comboBox_OnCycles1.SelectedIndex = TxSettingHelper.GetSetting(Setting.OnCycles1).SelectedIndexOfValue;
                 comboBox_OffTime1.SelectedIndex = TxSettingHelper.GetSetting(Setting.OffTime1).SelectedIndexOfValue;
                 comboBox_PulseLength1.SelectedIndex = TxSettingHelper.GetSetting(Setting.PulseLength1).SelectedIndexOfValue;
             }
@@ -285,7 +288,7 @@ namespace EMTxConfig
                     MessageBoxHelper.ShowError("The number of on cycles cannot be less than 4.\n\nThe pulse length you have selected would violate this rule.\n\nPlease choose a longer pulse length.");
                 }
 
-                comboBox_OnCycles2.SelectedIndex = TxSettingHelper.GetSetting(Setting.NumberOfOnCycles2).SelectedIndexOfValue;
+                comboBox_OnCycles2.SelectedIndex = TxSettingHelper.GetSetting(Setting.OnCycles2).SelectedIndexOfValue;
                 comboBox_OffTime2.SelectedIndex = TxSettingHelper.GetSetting(Setting.OffTime2).SelectedIndexOfValue;
                 comboBox_PulseLength2.SelectedIndex = TxSettingHelper.GetSetting(Setting.PulseLength2).SelectedIndexOfValue;
             }
@@ -319,7 +322,7 @@ namespace EMTxConfig
         {
             // The percentage label is only shown for Ultrashock units with DeviceType 0; otherwise
             // it is blanked.
-            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Ultrashock && TxSettingHelper.GetIntValue(Setting.DeviceType) == 0)
+            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus && TxSettingHelper.GetIntValue(Setting.PowerMode) == 0)
             {
                 label_PowerPercentage.Text = string.Format("{0}%", trackBar_OutputPowerSetting.Value * 10);
             }
@@ -335,12 +338,12 @@ namespace EMTxConfig
 
             // For lifetime calcluations - power percentage multiplied by 10 
             // ..as main power tBar maximum range is 10.
-            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Ultrashock)
+            if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
             {
                 if (TxSettingHelper.Exists(Setting.PHystUpper0))
                 {
                     // Example: StaticMaxPhyst 200 and StaticPhystOffset 50 give a ceiling of 150.
-                    int maxPowerSetting = TxSettingHelper.GetIntValue(Setting.StaticMaxPhyst) - TxSettingHelper.GetIntValue(Setting.StaticPhystOffset);
+                    int maxPowerSetting = TxSettingHelper.GetIntValue(Setting.PHystUpper2) - TxSettingHelper.GetIntValue(Setting.PHystLower2);
 
                     int phystLowerCalculated = PowerTrackBarHelper.GetPhystValue(trackBar_OutputPowerSetting.Value * 10);
                     TxSettingHelper.SetIntValue(Setting.PHystUpper0, phystLowerCalculated);
@@ -404,13 +407,13 @@ namespace EMTxConfig
             CheckType type = CheckType.None; // Default. Not used.
             // The mask is chosen by substring of the checkbox name, so every checkbox name must
             // contain exactly one of Fitted, Enabled or Latching.
-            if (cBox.Name.Contains("Fitted")) type = CheckType.FittedOutput;
-            else if (cBox.Name.Contains("Enabled")) type = CheckType.EnabledOutput;
-            else if (cBox.Name.Contains("Latching")) type = CheckType.LatchType;
+            if (cBox.Name.Contains("Fitted")) type = CheckType.Fitted;
+            else if (cBox.Name.Contains("Enabled")) type = CheckType.Enabled;
+            else if (cBox.Name.Contains("Latching")) type = CheckType.Latching;
 
             switch (type)
             {
-                case CheckType.FittedOutput:
+                case CheckType.Fitted:
                     // Bit flags, with one bit per output in a fixed order: mechanical PS = 1,
                     // digital PS = 2, magnetic = 4, salt water = 8, BWGP = 16, dual rate = 32,
                     // ARGF = 64. The Enabled and Latching masks below use the same layout.
@@ -425,7 +428,7 @@ namespace EMTxConfig
                     TxSettingHelper.SetIntValue("DeviceFitted", fittedResult);
                     ApplyAccessLevel(true);
                     break;
-                case CheckType.EnabledOutput:
+                case CheckType.Enabled:
                     int enabledResult = 0;
                     if (checkBox_MechanicalPsEnabled.Checked) enabledResult += 1;
                     if (checkBox_DigitalPsEnabled.Checked) enabledResult += 2;
@@ -437,7 +440,7 @@ namespace EMTxConfig
                     TxSettingHelper.SetIntValue("DeviceEnabled", enabledResult);
                     ApplyAccessLevel(true);
                     break;
-                case CheckType.LatchType:
+                case CheckType.Latching:
                     int latchingResult = 0;
                     if (checkBox_MechanicalPsLatching.Checked) latchingResult += 1;
                     if (checkBox_DigitalPsLatching.Checked) latchingResult += 2;
@@ -463,7 +466,7 @@ namespace EMTxConfig
         private void Label_SerialNo_TextChanged(object sender, EventArgs e)
         {
             if (!label_SerialNo.Enabled) return;
-            TxSettingHelper.SetStringValue(Setting.SerialNoStore, label_SerialNo.Text);
+            TxSettingHelper.SetStringValue(Setting.SerialNo, label_SerialNo.Text);
             ShowSyncStatus();
         }
 
@@ -473,16 +476,16 @@ namespace EMTxConfig
             // The text is 8 hex digits. Characters 4 to 7, the low 16 bits, go to Fast1ConfMarker
             // and characters 0 to 3, the high 16 bits, go to Fast2ConfMarker. For example,
             // "0001ABCD" gives Fast1 = 0xABCD and Fast2 = 0x0001. Shorter text throws.
-            TxSettingHelper.SetIntValue(Setting.Fast1ConfMarker, int.Parse(label_ConfigValue.Text.Remove(0, 4), NumberStyles.HexNumber));
-            TxSettingHelper.SetIntValue(Setting.Fast2ConfMarker, int.Parse(label_ConfigValue.Text.Remove(4), NumberStyles.HexNumber));
+            TxSettingHelper.SetIntValue(Setting.ConfigValue_L, int.Parse(label_ConfigValue.Text.Remove(0, 4), NumberStyles.HexNumber));
+            TxSettingHelper.SetIntValue(Setting.ConfigValue_H, int.Parse(label_ConfigValue.Text.Remove(4), NumberStyles.HexNumber));
             label_ModelNo.Text = TxConfigValueHelper.GetModelNo();
             ShowSyncStatus();
         }
 
         private void Label_SerialNo_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            if (!TxSettingHelper.Exists(Setting.SerialNoStore)) return;
-            if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.ActivationLevel && TxSettingHelper.GetSetting(Setting.SerialNoStore).AccessLevel != AccessLevel.ReadOnly)
+            if (!TxSettingHelper.Exists(Setting.SerialNo)) return;
+            if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture && TxSettingHelper.GetSetting(Setting.SerialNo).AccessLevel != AccessLevel.ReadOnly)
             {
                 using (InputForm inputForm= new InputForm("Enter Serial No", 8, false))
                 {
@@ -496,13 +499,13 @@ namespace EMTxConfig
 
         private void Label_ConfigValue_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            if (!TxSettingHelper.Exists(Setting.Fast1ConfMarker)) return;
-            if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.ActivationLevel && TxSettingHelper.GetSetting(Setting.Fast1ConfMarker).AccessLevel != AccessLevel.ReadOnly)
+            if (!TxSettingHelper.Exists(Setting.ConfigValue_L)) return;
+            if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture && TxSettingHelper.GetSetting(Setting.ConfigValue_L).AccessLevel != AccessLevel.ReadOnly)
             {
-                int temp = TxSettingHelper.GetIntValue(Setting.Fast1ConfMarker);
+                int temp = TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
                 // Rebuild the 32-bit value with Fast2 in the high half. This is the inverse of the
                 // split in Label_ConfigValue_TextChanged.
-                temp |= (TxSettingHelper.GetIntValue(Setting.Fast2ConfMarker) << 16);
+                temp |= (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16);
                 using (ConfigValueGeneratorForm cForm = new ConfigValueGeneratorForm(temp))
                 {
                     if (cForm.ShowDialog() == DialogResult.OK)
@@ -636,7 +639,7 @@ namespace EMTxConfig
                     // heartbeat is not restarted.
                     if (receiveString != null)
                     {
-                        if (GlobalConfig.ConnectedTxProtocol != ProtocolType.Ultrashock)
+                        if (GlobalConfig.ConnectedTxProtocol != ProtocolType.Modbus)
                         {
                             ApplyAccessLevel(true);
                             ShowTxConnectedForm();
@@ -657,7 +660,7 @@ namespace EMTxConfig
             {
                 if (receiveString != null)
                 {
-                    if (GlobalConfig.ConnectedTxProtocol != ProtocolType.Ultrashock)
+                    if (GlobalConfig.ConnectedTxProtocol != ProtocolType.Modbus)
                     {
                         ApplyAccessLevel(true);
                         ShowTxConnectedForm();

@@ -80,7 +80,7 @@ namespace EMTxConfig
         /// <summary>
         /// Every session starts at the basic access level.
         /// </summary>
-        private static AccessLevel mCurrentAccessLevel = AccessLevel.Basic;
+        private static AccessLevel mCurrentAccessLevel = AccessLevel.Customer;
 
         // Timer for the heartbeat function
         private static readonly System.Timers.Timer mHeartbeatTimer = new System.Timers.Timer(_HeartbeatTimerInterval);

@@ -73,7 +73,7 @@ namespace EMTxConfig
             else
             {
                 mHeartbeatTimer.Stop();
-                if (GlobalConfig.ConnectionInterface == ConnectionType.Serial)
+                if (GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap)
                     SubscribeToDataEvent();
             }
         }
@@ -195,16 +195,16 @@ namespace EMTxConfig
             switch (transmitterType)
             {
                 case "emtx20":
-                    GlobalConfig.NewBleTxType = EMTxType.Evo20;
+                    GlobalConfig.NewBleTxType = EMTxType.EMTx20;
                     break;
                 case "emtx30":
-                    GlobalConfig.NewBleTxType = EMTxType.Evo30;
+                    GlobalConfig.NewBleTxType = EMTxType.EMTx30;
                     break;
                 case "emtx40":
-                    GlobalConfig.NewBleTxType = EMTxType.Evo40;
+                    GlobalConfig.NewBleTxType = EMTxType.EMTx40;
                     break;
                 case "emtx50":
-                    GlobalConfig.NewBleTxType = EMTxType.Evo50;
+                    GlobalConfig.NewBleTxType = EMTxType.EMTx50;
                     break;
                 default:
                     GlobalConfig.NewBleTxType = EMTxType.None;
@@ -228,7 +228,7 @@ namespace EMTxConfig
 
             switch (GlobalConfig.ConnectionInterface)
             {
-                case ConnectionType.BleDongle:
+                case ConnectionType.DongleBle:
                     Debug.Print("*** BLE Dongle Transmitter Connected ***");
 
                     // set app default to BLE dongle
@@ -244,7 +244,7 @@ namespace EMTxConfig
                     textBox_DebugRxData.AppendText("?");
                     break;
 
-                case ConnectionType.BleWindows:
+                case ConnectionType.WindowsBle:
                     Debug.Print("*** Windows BLE Transmitter Connected ***");
 
                     // set app default to BLE Windows
@@ -266,7 +266,7 @@ namespace EMTxConfig
         {
             string serialDataRcvd;
 
-            if (GlobalConfig.ConnectionInterface == ConnectionType.BleDongle)
+            if (GlobalConfig.ConnectionInterface == ConnectionType.DongleBle)
             {
                 serialDataRcvd = await BleDongleHelper.GetBleDongleReceivedDataAsync(0,200);
             }
@@ -311,7 +311,7 @@ namespace EMTxConfig
                 // leaves ConnectedTx null, which is reported below as unsupported.
                 switch (GlobalConfig.NewBleTxType)
                 {
-                    case EMTxType.Evo50:
+                    case EMTxType.EMTx50:
                         // ConnectedTx and SerialProtocol are chosen from the same Id, so they are
                         // either both set or both null.
                         GlobalConfig.ConnectedTx = txId.Id switch
@@ -330,7 +330,7 @@ namespace EMTxConfig
                         break;
                     
                     // The 40 model has only the MB2 form; a plain "MB_EMTx" reply gives null here.
-                    case EMTxType.Evo40:
+                    case EMTxType.EMTx40:
                         Debug.Print("*** Inside EMTx40 case, about to evaluate switch ***");
                         Debug.Print("*** txId.Id for matching = '" + txId.Id + "' ***");
                         Debug.Print("*** txId.Id Type = '" + txId.Id?.GetType().FullName + "' ***");
@@ -357,7 +357,7 @@ namespace EMTxConfig
                                   (GlobalConfig.SerialProtocol == null ? "NULL" : GlobalConfig.SerialProtocol.GetType().Name) + " ***");
                         break;
 
-                    case EMTxType.Evo30:
+                    case EMTxType.EMTx30:
                         GlobalConfig.ConnectedTx = txId.Id switch
                                     {
                                         "MB_EMTx" => new MB_EMTx30(),
@@ -373,7 +373,7 @@ namespace EMTxConfig
                                     };
                         break;
                     
-                    case EMTxType.Evo20:
+                    case EMTxType.EMTx20:
                         GlobalConfig.ConnectedTx = txId.Id switch
                                     {
                                         "MB_EMTx" => new MB_EMTx20(),

@@ -325,9 +325,9 @@ namespace EMTxConfig
             Height = _FormHeight;
             Width = _StandardFormWidth;
             Text = AppTitle + @" | transmitter-config.example";
-            Icon = Resources.IK_Trax_Logo;
+            Icon = Resources.IK_Rallato_Logo;
 
-            mNotification.Icon = Resources.IK_Trax_Logo;
+            mNotification.Icon = Resources.IK_Rallato_Logo;
             mNotification.Text = AppName;
             mNotification.Visible = true;
 
@@ -432,7 +432,7 @@ namespace EMTxConfig
                     SubscribedToWindowsBleAsyncDataReceived = true;
                     break;
 
-                case ConnectionType.BleDongle:
+                case ConnectionType.DongleBle:
                     SubscribedToBleDongleAsyncDataReceived = true;
                     break;
 
@@ -457,7 +457,7 @@ namespace EMTxConfig
         {
             switch (GlobalConfig.AppMode)
             {
-                case AppMode.Configuration:
+                case AppMode.Config:
                     SwitchConnectionInterface();
                     pictureBox_ConfigModeButton.BackColor = label_ConfigModeButton.BackColor = BrandSecondary;
                     pictureBox_FirmwareModeButton.BackColor = label_FirmwareModeButton.BackColor = BrandDarkBackground;
@@ -478,7 +478,7 @@ namespace EMTxConfig
             UnsubscribeFromDataEvent();
             // Only the USB endcap is subscribed straight away when switching. The BLE interfaces
             // get no handler here, so attaching theirs is left to other code.
-            if (GlobalConfig.AppMode == AppMode.Configuration && GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap)
+            if (GlobalConfig.AppMode == AppMode.Config && GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap)
             {
                 SubscribeToDataEvent();
             }
@@ -505,9 +505,9 @@ namespace EMTxConfig
                     break;
 
                 case 1:
-                    if (GlobalConfig.ConnectionInterface != ConnectionType.BleDongle)
+                    if (GlobalConfig.ConnectionInterface != ConnectionType.DongleBle)
                     {
-                        GlobalConfig.ConnectionInterface = ConnectionType.BleDongle;
+                        GlobalConfig.ConnectionInterface = ConnectionType.DongleBle;
                         bleWindowsConnectionControl.TerminateInterfaceAsync();
                         usbConnectionControl.TerminateInterface();
                     }

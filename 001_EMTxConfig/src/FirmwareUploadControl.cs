@@ -365,7 +365,7 @@ namespace EMTxConfig
 
             if (GlobalConfig.AppMode == AppMode.FirmwareUpdate)
             {
-                if (GlobalConfig.ConnectionInterface == ConnectionType.UsbWiredEndcap)
+                if (GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap)
                 {
                     SubscribeToDataEvent();
                 }
@@ -376,14 +376,14 @@ namespace EMTxConfig
         {
             switch (GlobalConfig.AppMode)
             {
-                case AppMode.MainApp:
+                case AppMode.Config:
                     {
                         UnsubscribeFromDataEvent();
                         break;
                     }
                 case AppMode.FirmwareUpdate:
                     {
-                        if (GlobalConfig.ConnectionInterface == ConnectionType.UsbWiredEndcap)
+                        if (GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap)
                         {
                             SubscribeToDataEvent();
                         }
@@ -402,7 +402,7 @@ namespace EMTxConfig
         {
             string data;
 
-            if (GlobalConfig.ConnectionInterface == ConnectionType.BluetoothDongle)
+            if (GlobalConfig.ConnectionInterface == ConnectionType.DongleBle)
             {
                 data = await BleDongleHelper.GetBleDongleReceivedDataAsync();
             }
@@ -667,7 +667,7 @@ namespace EMTxConfig
 
             // Over USB, input left from the reboot is discarded before listening again for the '@'
             // prompt.
-            if (GlobalConfig.ConnectionInterface == ConnectionType.UsbWiredEndcap)
+            if (GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap)
             {
                 _serialPort.DiscardInBuffer();
                 SubscribeToDataEvent();
@@ -771,17 +771,17 @@ namespace EMTxConfig
         {
             switch (GlobalConfig.ConnectionInterface)
             {
-                case ConnectionType.Bluetooth:
+                case ConnectionType.WindowsBle:
                     {
                         SubscribedToWindowsBleAsyncDataReceived = true;
                         break;
                     }
-                case ConnectionType.BluetoothDongle:
+                case ConnectionType.DongleBle:
                     {
                         SubscribedToBleDongleAsyncDataReceived = true;
                         break;
                     }
-                case ConnectionType.UsbWiredEndcap:
+                case ConnectionType.UsbEndcap:
                     {
                         SubscribedToUsbEndcapAsyncDataReceived = true;
                         break;
@@ -1096,7 +1096,7 @@ namespace EMTxConfig
 
             // The USB link carries 16 data bytes per frame and both Bluetooth links carry 8. 100
             // bytes over Bluetooth therefore take 13 frames, the last one holding 4 bytes.
-            int maxDataLength = GlobalConfig.ConnectionInterface == ConnectionType.UsbWiredEndcap ? 16 : 8;
+            int maxDataLength = GlobalConfig.ConnectionInterface == ConnectionType.UsbEndcap ? 16 : 8;
 
             // Convert data list to queue
             Queue<string> dataQueue = new Queue<string>();
@@ -1176,17 +1176,17 @@ namespace EMTxConfig
             // Send/Receive Async
             switch (GlobalConfig.ConnectionInterface)
             {
-                case ConnectionType.Bluetooth:
+                case ConnectionType.WindowsBle:
                     {
                         response = await SendFrameViaWindowsBleAsync(frame, responseLength, timeoutMs, expectedResponse);
                         break;
                     }
-                case ConnectionType.BluetoothDongle:
+                case ConnectionType.DongleBle:
                     {
                         response = await SendFrameViaBleDongleAsync(frame, responseLength, timeoutMs, expectedResponse);
                         break;
                     }
-                case ConnectionType.UsbWiredEndcap:
+                case ConnectionType.UsbEndcap:
                     {
                         response = SendFrameViaUsb(frame, responseLength, timeoutMs, expectedResponse);
                         break;
