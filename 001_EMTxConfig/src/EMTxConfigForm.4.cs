@@ -296,6 +296,8 @@ namespace EMTxConfig
                 mHeartbeatTimer.Elapsed -= HeartbeatTimer_Elapsed;
                 Protocol.SerialError -= DisplayErrorMessageBox;
                 Protocol.NewSerialDataReceived -= UpdateDebugTextBox;
+                ModbusMessageProvider.NewTxRxData -= UpdateDebugTextBox;
+                SerialPortHelperMessageProvider.NewTxRxData -= UpdateDebugTextBox;
                 NewTransmitterConnected -= NewTxConnected;
                 PulseChartHelper.ChartDataReady -= ChartUpdated;
                 LifetimeRangeHelper.BatteryLifeUpdated -= BatteryLifeUpdated;
@@ -534,7 +536,7 @@ namespace EMTxConfig
                 gfx.CopyFromScreen(this.Location.X + 10, this.Location.Y + 1, 0, 0, new Size(Width - 10, Height - 11), CopyPixelOperation.SourceCopy);
 
                 // The filename starts with a timestamp, so repeated captures get separate files.
-                String save = path + "\\" + DateTimeHelper.GetFormattedDateTime1() + " EMTx Config Screenshot" + ".png";
+                String save = Path.Combine(path, DateTimeHelper.GetFormattedDateTime1() + " EMTx Config Screenshot" + ".png");
                 bmp.Save(save);
 
                 DisplayNotification("Screenshot saved to:\n" + path);
