@@ -1,0 +1,249 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using HelperLibrary;
+using Xunit;
+using ZenriNix;
+
+namespace EMTxConfig.Tests
+{
+    /// <summary>
+    /// Runs the program's main form on its own UI thread, as Program.Main does, for the tests of
+    /// one class. Needs a display (Xvfb on a machine without one).
+    /// </summary>
+    public sealed class MainFormFixture : IDisposable
+    {
+        private const BindingFlags _Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        private readonly Thread mThread;
+
+        public EMTxConfigForm Form { get; private set; }
+
+        public MainFormFixture()
+        {
+            var shown = new ManualResetEventSlim();
+            Exception failure = null;
+            mThread = new Thread(() =>
+            {
+                try
+                {
+                    Form = new EMTxConfigForm();
+                    Form.Shown += (s, e) => shown.Set();
+                    Application.Run(Form);
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    shown.Set();
+                }
+            });
+            mThread.SetApartmentState(ApartmentState.STA);
+            mThread.IsBackground = true;
+            mThread.Start();
+            Assert.True(shown.Wait(30000), "The main form did not open.");
+            Assert.Null(failure);
+            // Let EMTxConfigForm_Load finish its awaits.
+            Ui(() => Application.DoEvents());
+        }
+
+        public T Ui<T>(Func<T> func)
+        {
+            return (T)Form.Invoke(func);
+        }
+
+        public void Ui(Action action)
+        {
+            Form.Invoke(action);
+        }
+
+        public T Field<T>(string name)
+        {
+            return (T)typeof(EMTxConfigForm).GetField(name, _Any).GetValue(Form);
+        }
+
+        /// <summary>
+        /// Clicks a control on the UI thread without waiting, since the click may open a modal box.
+        /// </summary>
+        public void Click(string controlName)
+        {
+            Control control = Field<Control>(controlName);
+            Form.BeginInvoke(new Action(() => typeof(Control).GetMethod("OnClick", _Any).Invoke(control, new object[] { EventArgs.Empty })));
+        }
+
+        /// <summary>
+        /// Waits for a message box of the program (MessageBoxHelper's caption) and closes it;
+        /// false when none opens within the timeout.
+        /// </summary>
+        public bool CloseMessageBox(int timeoutMs = 5000)
+        {
+            for (int waited = 0; waited < timeoutMs; waited += 100)
+            {
+                bool closed = Ui(() =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && f.Text == MessageBoxHelper.ApplicationTitle);
+                    box?.Close();
+                    return box != null;
+                });
+                if (closed) return true;
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Lets queued UI work (BeginInvoke, async continuations) run.
+        /// </summary>
+        public void Settle()
+        {
+            Ui(() => { });
+            Ui(() => Application.DoEvents());
+        }
+
+        public static object Setting(string name)
+        {
+            return SettingsDefault.GetType().GetProperty(name).GetValue(SettingsDefault);
+        }
+
+        public static void Setting(string name, object value)
+        {
+            SettingsDefault.GetType().GetProperty(name).SetValue(SettingsDefault, value);
+        }
+
+        private static object SettingsDefault =>
+            typeof(EMTxConfigForm).Assembly.GetType("EMTxConfig.Properties.Settings").GetProperty("Default", _Any).GetValue(null);
+
+        /// <summary>
+        /// Closes the form as a user would, so its FormClosing clean-up detaches the static events.
+        /// </summary>
+        public void Dispose()
+        {
+            var closed = new ManualResetEventSlim();
+            Ui(() => Form.FormClosed += (s, e) => closed.Set());
+            Form.BeginInvoke(new Action(() => Form.Close()));
+            Assert.True(closed.Wait(30000), "The main form did not close.");
+            Assert.True(mThread.Join(30000), "The UI thread did not end.");
+        }
+    }
+
+    public class MainFormTests : IClassFixture<MainFormFixture>
+    {
+        private readonly MainFormFixture mApp;
+
+        public MainFormTests(MainFormFixture app)
+        {
+            mApp = app;
+            GlobalConfig.Connecting = false;
+            GlobalConfig.TxIsConnected = false;
+        }
+
+        [Theory]
+        [InlineData("ADV", 790, AccessLevel.Advanced)]
+        [InlineData("MNF", 790, AccessLevel.Manufacture)]
+        [InlineData("DBG", 1157, AccessLevel.Debug)]
+        [InlineData("XYZ", 545, AccessLevel.Customer)]
+        public void Password_SetsWidthAndAccessLevel(string password, int width, AccessLevel level)
+        {
+            mApp.Ui(() => mApp.Field<TextBox>("textBox_Password").Text = password);
+
+            Assert.Equal(width, mApp.Ui(() => mApp.Form.Width));
+            Assert.Equal(level, mApp.Field<AccessLevel>("mCurrentAccessLevel"));
+        }
+
+        [Fact]
+        public void ModeButtons_SwitchTheModeOnlyWhileIdle()
+        {
+            mApp.Click("label_FirmwareModeButton");
+            mApp.Settle();
+            Assert.Equal(AppMode.FirmwareUpdate, GlobalConfig.AppMode);
+            Color active = mApp.Ui(() => mApp.Field<PictureBox>("pictureBox_FirmwareModeButton").BackColor);
+            Assert.NotEqual(active, mApp.Ui(() => mApp.Field<PictureBox>("pictureBox_ConfigModeButton").BackColor));
+
+            GlobalConfig.Connecting = true;
+            mApp.Click("pictureBox_ConfigModeButton");
+            mApp.Settle();
+            Assert.Equal(AppMode.FirmwareUpdate, GlobalConfig.AppMode);
+
+            GlobalConfig.Connecting = false;
+            mApp.Click("pictureBox_ConfigModeButton");
+            mApp.Settle();
+            Assert.Equal(AppMode.Config, GlobalConfig.AppMode);
+            Assert.Equal(active, mApp.Ui(() => mApp.Field<PictureBox>("pictureBox_ConfigModeButton").BackColor));
+        }
+
+        [Fact]
+        public void Tabs_SwitchTheInterfaceUnlessConnecting()
+        {
+            TabControl tabs = mApp.Field<TabControl>("tabControl_CommsInterface");
+
+            mApp.Form.BeginInvoke(new Action(() => tabs.SelectedIndex = 0));
+            // With no Bluetooth adapter the Windows BLE tab says so.
+            Assert.True(mApp.CloseMessageBox());
+            mApp.Settle();
+            Assert.Equal(ConnectionType.WindowsBle, GlobalConfig.ConnectionInterface);
+
+            GlobalConfig.Connecting = true;
+            mApp.Ui(() => tabs.SelectedIndex = 2);
+            Assert.Equal(0, mApp.Ui(() => tabs.SelectedIndex));
+
+            GlobalConfig.Connecting = false;
+            mApp.Ui(() => tabs.SelectedIndex = 2);
+            mApp.Settle();
+            Assert.Equal(ConnectionType.UsbEndcap, GlobalConfig.ConnectionInterface);
+        }
+
+        [Fact]
+        public void ScreenCapture_WritesAPngIntoTheChosenFolderOrSaysTheFolderIsBad()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "emtx-shots-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            object saved = MainFormFixture.Setting("ScreenCaptureFolder");
+            try
+            {
+                string title = mApp.Ui(() => mApp.Form.Text);
+                MainFormFixture.Setting("ScreenCaptureFolder", folder);
+                mApp.Click("pictureBox_ScreenCaptureButton");
+                mApp.Settle();
+                string shot = Assert.Single(Directory.GetFiles(folder, "* EMTx Config Screenshot.png"));
+                using (var image = Image.FromFile(shot))
+                {
+                    Assert.Equal(mApp.Ui(() => mApp.Form.Width) - 20, image.Width);
+                }
+                Assert.Equal(title, mApp.Ui(() => mApp.Form.Text));
+
+                MainFormFixture.Setting("ScreenCaptureFolder", Path.Combine(folder, "missing"));
+                mApp.Click("pictureBox_ScreenCaptureButton");
+                Assert.True(mApp.CloseMessageBox());
+                Assert.Single(Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
+            }
+            finally
+            {
+                MainFormFixture.Setting("ScreenCaptureFolder", saved);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void HeartbeatCheckBox_IsRestoredAndSavedAndClearKeepsIt()
+        {
+            CheckBox heartbeat = mApp.Field<CheckBox>("checkBox_EnableHeartbeatData");
+            TextBox output = mApp.Field<TextBox>("textBox_DebugRxData");
+            bool start = mApp.Ui(() => heartbeat.Checked);
+            Assert.Equal(MainFormFixture.Setting("ShowHeartbeat"), start);
+
+            mApp.Ui(() => heartbeat.Checked = !start);
+            Assert.Equal(!start, MainFormFixture.Setting("ShowHeartbeat"));
+
+            mApp.Ui(() => output.Text = "rx 01 03");
+            mApp.Click("button_ClearRxData");
+            mApp.Settle();
+            Assert.Equal("", mApp.Ui(() => output.Text));
+            Assert.Equal(!start, mApp.Ui(() => heartbeat.Checked));
+
+            mApp.Ui(() => heartbeat.Checked = start);
+        }
+    }
+}
