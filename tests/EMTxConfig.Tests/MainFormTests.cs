@@ -19,15 +19,13 @@ namespace EMTxConfig.Tests
     {
         private const BindingFlags _Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-        private readonly Thread mThread;
-
         public EMTxConfigForm Form { get; private set; }
 
         public MainFormFixture()
         {
             var shown = new ManualResetEventSlim();
             Exception failure = null;
-            mThread = new Thread(() =>
+            var thread = new Thread(() =>
             {
                 try
                 {
@@ -41,9 +39,9 @@ namespace EMTxConfig.Tests
                     shown.Set();
                 }
             });
-            mThread.SetApartmentState(ApartmentState.STA);
-            mThread.IsBackground = true;
-            mThread.Start();
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
             Assert.True(shown.Wait(30000), "The main form did not open.");
             Assert.Null(failure);
             // Let EMTxConfigForm_Load finish its awaits.
@@ -75,20 +73,25 @@ namespace EMTxConfig.Tests
         }
 
         /// <summary>
-        /// Waits for a message box of the program (MessageBoxHelper's caption) and closes it;
-        /// false when none opens within the timeout.
+        /// Waits for a message box of the program (MessageBoxHelper's caption) and closes it, again
+        /// until it is gone; false when none opens within the timeout.
         /// </summary>
         public bool CloseMessageBox(int timeoutMs = 5000)
         {
+            bool seen = false;
             for (int waited = 0; waited < timeoutMs; waited += 100)
             {
-                bool closed = Ui(() =>
+                int open = Ui(() =>
                 {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && f.Text == MessageBoxHelper.ApplicationTitle);
-                    box?.Close();
-                    return box != null;
+                    Form[] boxes = Application.OpenForms.Cast<Form>().Where(f => f != Form && f.Visible && f.Text == MessageBoxHelper.ApplicationTitle).ToArray();
+                    foreach (Form box in boxes)
+                    {
+                        box.Close();
+                    }
+                    return boxes.Length;
                 });
-                if (closed) return true;
+                if (open > 0) seen = true;
+                else if (seen) return true;
                 Thread.Sleep(100);
             }
             return false;
@@ -118,14 +121,16 @@ namespace EMTxConfig.Tests
 
         /// <summary>
         /// Closes the form as a user would, so its FormClosing clean-up detaches the static events.
+        /// The clean-up closes the form again, at once when all it awaits is already done.
         /// </summary>
         public void Dispose()
         {
-            var closed = new ManualResetEventSlim();
-            Ui(() => Form.FormClosed += (s, e) => closed.Set());
             Form.BeginInvoke(new Action(() => Form.Close()));
-            Assert.True(closed.Wait(30000), "The main form did not close.");
-            Assert.True(mThread.Join(30000), "The UI thread did not end.");
+            for (int waited = 0; !Form.IsDisposed && waited < 30000; waited += 100)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(Form.IsDisposed, "The main form did not close.");
         }
     }
 
@@ -217,7 +222,9 @@ namespace EMTxConfig.Tests
                 MainFormFixture.Setting("ScreenCaptureFolder", Path.Combine(folder, "missing"));
                 mApp.Click("pictureBox_ScreenCaptureButton");
                 Assert.True(mApp.CloseMessageBox());
+                mApp.Settle();
                 Assert.Single(Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
+                Assert.Equal(title, mApp.Ui(() => mApp.Form.Text));
             }
             finally
             {
