@@ -45,7 +45,7 @@ namespace EMTxConfig.Tests
             Assert.True(shown.Wait(30000), "The main form did not open.");
             Assert.Null(failure);
             // Let EMTxConfigForm_Load finish its awaits.
-            Ui(() => Application.DoEvents());
+            Settle();
         }
 
         public T Ui<T>(Func<T> func)
