@@ -597,6 +597,7 @@ namespace EMTxConfig
             this.tableLayoutPanel_ConfigPanel.Controls.Add(this.groupBox_ActivationMethods, 0, 3);
             this.tableLayoutPanel_ConfigPanel.Controls.Add(this.tableLayoutPanel_ConfigButtons, 0, 4);
             this.tableLayoutPanel_ConfigPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanel_ConfigPanel.Size = new System.Drawing.Size(529, 661);
             this.tableLayoutPanel_ConfigPanel.Name = "tableLayoutPanel_ConfigPanel";
             this.tableLayoutPanel_ConfigPanel.Margin = new System.Windows.Forms.Padding(0);
             this.tableLayoutPanel_ConfigPanel.Visible = false;
@@ -821,6 +822,7 @@ namespace EMTxConfig
             // 
             this.label_BatteryLifeRate2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label_BatteryLifeRate2.Name = "label_BatteryLifeRate2";
+            this.label_BatteryLifeRate2.Visible = false;
             this.label_BatteryLifeRate2.Text = "";
             this.label_BatteryLifeRate2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
@@ -910,6 +912,7 @@ namespace EMTxConfig
             // 
             this.label_Rate1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label_Rate1.Name = "label_Rate1";
+            this.label_Rate1.Visible = false;
             this.label_Rate1.Text = "Rate 1";
             this.label_Rate1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
@@ -917,6 +920,7 @@ namespace EMTxConfig
             // 
             this.label_Rate2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label_Rate2.Name = "label_Rate2";
+            this.label_Rate2.Visible = false;
             this.label_Rate2.Text = "Rate 2";
             this.label_Rate2.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
@@ -938,6 +942,7 @@ namespace EMTxConfig
             // 
             this.comboBox_PulseRate2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.comboBox_PulseRate2.Name = "comboBox_PulseRate2";
+            this.comboBox_PulseRate2.Visible = false;
             this.comboBox_PulseRate2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBox_PulseRate2.SelectedIndexChanged += new System.EventHandler(this.ComboBox_SelectedIndexChanged);
             // 
@@ -945,6 +950,7 @@ namespace EMTxConfig
             // 
             this.label_RateUnits.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label_RateUnits.Name = "label_RateUnits";
+            this.label_RateUnits.Visible = false;
             this.label_RateUnits.Text = "s";
             this.label_RateUnits.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
@@ -966,6 +972,7 @@ namespace EMTxConfig
             // 
             this.comboBox_PulseLength2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.comboBox_PulseLength2.Name = "comboBox_PulseLength2";
+            this.comboBox_PulseLength2.Visible = false;
             this.comboBox_PulseLength2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBox_PulseLength2.SelectedIndexChanged += new System.EventHandler(this.ComboBox_SelectedIndexChanged);
             // 
@@ -973,6 +980,7 @@ namespace EMTxConfig
             // 
             this.label_LengthUnits.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label_LengthUnits.Name = "label_LengthUnits";
+            this.label_LengthUnits.Visible = false;
             this.label_LengthUnits.Text = "ms";
             this.label_LengthUnits.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
