@@ -35,25 +35,43 @@ namespace EMTxLauncher
         /// </remarks>
         public static void RaiseDataReceived()
         {
-            Form form;
-            while ((form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated)) == null)
-                Thread.Sleep(_Poll_ms);
-            SynchronizationContext.SetSynchronizationContext(
-                (SynchronizationContext)form.Invoke(new Func<SynchronizationContext>(() => new WindowsFormsSynchronizationContext())));
-
             MethodInfo onDataReceived = typeof(SerialPort).GetMethod("OnDataReceived", BindingFlags.Instance | BindingFlags.NonPublic,
                                                                   null, new[] { typeof(SerialDataReceivedEventArgs) }, null);
             object args = Activator.CreateInstance(typeof(SerialDataReceivedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic,
                                                    null, new object[] { SerialData.Chars }, null);
             SerialPort port = SerialPortHelper.SerialPort;
+            Form form = null;
             int seen = 0;
             while (true)
             {
                 Thread.Sleep(_Poll_ms);
+                // The form's context is taken again when another form replaces it.
+                if (form == null || form.IsDisposed)
+                {
+                    form = TakeFormContext();
+                    continue;
+                }
                 // A handler's exception ends the program, as it does on Windows.
                 if (Waiting(port) > seen)
                     onDataReceived.Invoke(port, new[] { args });
                 seen = Waiting(port);
+            }
+        }
+
+        private static Form TakeFormContext()
+        {
+            try
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated);
+                if (form != null)
+                    SynchronizationContext.SetSynchronizationContext(
+                        (SynchronizationContext)form.Invoke(new Func<SynchronizationContext>(() => new WindowsFormsSynchronizationContext())));
+                return form;
+            }
+            catch (Exception)
+            {
+                // The form closed while it was asked.
+                return null;
             }
         }
 
