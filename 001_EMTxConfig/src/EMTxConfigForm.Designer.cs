@@ -1601,6 +1601,7 @@ namespace EMTxConfig
             // button_ReadBatteryVoltage
             // 
             this.button_ReadBatteryVoltage.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.button_ReadBatteryVoltage.Margin = new System.Windows.Forms.Padding(3, 1, 3, 1);
             this.button_ReadBatteryVoltage.Name = "button_ReadBatteryVoltage";
             this.button_ReadBatteryVoltage.Text = "Read VBat";
             this.button_ReadBatteryVoltage.UseVisualStyleBackColor = true;
