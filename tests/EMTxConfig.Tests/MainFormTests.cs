@@ -134,7 +134,18 @@ namespace EMTxConfig.Tests
         }
     }
 
-    public class MainFormTests : IClassFixture<MainFormFixture>
+    /// <summary>
+    /// The form keeps its event subscriptions and closing flags in statics, so a second form in
+    /// the same process would skip its clean-up: one form serves every class that needs it.
+    /// </summary>
+    [CollectionDefinition(Name)]
+    public class MainFormCollection : ICollectionFixture<MainFormFixture>
+    {
+        public const string Name = "Main form";
+    }
+
+    [Collection(MainFormCollection.Name)]
+    public class MainFormTests
     {
         private readonly MainFormFixture mApp;
 
