@@ -52,6 +52,12 @@ namespace EMTxTransmitter
         };
 
         private readonly Transmitter mMap;
+        /// <summary>
+        /// The settings page items and the control bits by number, from the map's "1", n, "value"
+        /// and "5", "1", b, "value", "4" commands.
+        /// </summary>
+        private readonly SortedDictionary<string, Setting> mMenuItems;
+        private readonly SortedDictionary<string, Setting> mControlBits;
         private readonly Dictionary<Setting, string> mValues = new Dictionary<Setting, string>();
         private readonly string mIdentify;
         private readonly object mWriteLock = new object();
@@ -79,6 +85,8 @@ namespace EMTxTransmitter
             if (type == null || !typeof(Transmitter).IsAssignableFrom(type) || type.IsAbstract)
                 throw new ArgumentException("Unknown transmitter kind: " + kind);
             mMap = (Transmitter)Activator.CreateInstance(type);
+            mMenuItems = Commands(commands => commands.Length == 3 && commands[0] == "1", 1);
+            mControlBits = Commands(commands => commands.Length == 5 && commands[0] == "5", 2);
 
             string[] log = new string[0];
             foreach (string rawLine in File.ReadAllLines(dataFile))
@@ -214,10 +222,10 @@ namespace EMTxTransmitter
                         reply = mControlPage ? "Enter control bit" : "Enter item number";
                         break;
                     case "2":
-                        reply = string.Join("\r\n", MenuItems().Select(pair => mMenuLabels[pair.Value] + ": " + mValues[pair.Value]));
+                        reply = Page(mMenuItems);
                         break;
                     case "3":
-                        reply = mControlPage ? string.Join("\r\n", ControlBits().Select(pair => mMenuLabels[pair.Value] + ": " + mValues[pair.Value])) : "?";
+                        reply = mControlPage ? Page(mControlBits) : "?";
                         break;
                     case "5":
                         mControlPage = true;
@@ -244,7 +252,7 @@ namespace EMTxTransmitter
 
         private string SetMenuItem(string item, string value)
         {
-            var items = mControlPage ? ControlBits() : MenuItems();
+            var items = mControlPage ? mControlBits : mMenuItems;
             if (!items.TryGetValue(item, out Setting setting))
                 return "No item " + item;
 
@@ -256,19 +264,11 @@ namespace EMTxTransmitter
         }
 
         /// <summary>
-        /// The settings page items by number, from the "1", n, "value" commands of the map.
+        /// Each item as "label: value", in number order.
         /// </summary>
-        private SortedDictionary<string, Setting> MenuItems()
+        private string Page(SortedDictionary<string, Setting> items)
         {
-            return Commands(commands => commands.Length == 3 && commands[0] == "1", 1);
-        }
-
-        /// <summary>
-        /// The control bits by number, from the "5", "1", b, "value", "4" commands of the map.
-        /// </summary>
-        private SortedDictionary<string, Setting> ControlBits()
-        {
-            return Commands(commands => commands.Length == 5 && commands[0] == "5", 2);
+            return string.Join("\r\n", items.Values.Select(setting => mMenuLabels[setting] + ": " + mValues[setting]));
         }
 
         private SortedDictionary<string, Setting> Commands(Func<string[], bool> match, int numberIndex)
