@@ -33,6 +33,14 @@ namespace BgApiDriver
         private int mExpectedId = -1;
         private byte[] mResponsePayload;
 
+        /// <summary>
+        /// Mono runs a Control.Invoke callback under the calling thread's SynchronizationContext,
+        /// where Windows keeps the UI thread's; so the reader thread raises events under the
+        /// context of the last thread that opened a port with one (the program's UI thread), and
+        /// the awaits in the handlers the program invokes onto its form resume there.
+        /// </summary>
+        private static SynchronizationContext sEventContext;
+
         public BgApi(string comPort)
         {
             mComPort = comPort;
@@ -82,6 +90,7 @@ namespace BgApiDriver
             port.ReadTimeout = ReadPollTimeoutMs;
             port.WriteTimeout = ResponseTimeoutMs;
             port.Open();
+            sEventContext = SynchronizationContext.Current ?? sEventContext;
             mPort = port;
             mRunning = true;
             mReaderThread = new Thread(ReaderLoop) { IsBackground = true, Name = "BgApi reader" };
@@ -370,6 +379,7 @@ namespace BgApiDriver
                 return;
             }
 
+            SynchronizationContext.SetSynchronizationContext(sEventContext);
             BgApiEvent evt = (6 == classId && 0 == id)
                 ? new ble_msg_gap_scan_response_evt_t(packet)
                 : new BgApiEvent(packet);

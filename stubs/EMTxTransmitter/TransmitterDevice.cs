@@ -1,7 +1,8 @@
 // Stand-in for one EMTx transmitter behind its USB endcap: its settings in memory, loaded from
 // the kind's data file, answered over a serial port as the legacy text menu or as a Modbus RTU
-// slave, and the identify text it sends on each reset. The menu numbers and register addresses
-// are those of the kind's ZenriNix transmitter class.
+// slave, and the identify text it sends on each reset; over its radio (DongleRadio) a Modbus kind
+// answers the same frames and a "?" with its identify text. The menu numbers and register
+// addresses are those of the kind's ZenriNix transmitter class.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -140,7 +141,7 @@ namespace EMTxTransmitter
                 }
                 catch (TimeoutException)
                 {
-                    AnswerFrame(received);
+                    AnswerFrame(received, Write);
                     received.Clear();
                     continue;
                 }
@@ -177,6 +178,27 @@ namespace EMTxTransmitter
             }
             Log("reset, identify " + mIdentify);
             Write("\r\n" + mIdentify);
+        }
+
+        /// <summary>
+        /// Bytes written to the radio link. A Modbus kind answers a "?" with its identify text and
+        /// takes every other write as one frame; a legacy kind has no Modbus on its radio and stays
+        /// silent.
+        /// </summary>
+        public void Receive(byte[] data, Action<byte[]> send)
+        {
+            if (mSlave == null)
+            {
+                Log("radio " + BitConverter.ToString(data) + " -> no reply");
+                return;
+            }
+            if (data.Length == 1 && data[0] == '?')
+            {
+                Log("radio ?, identify " + mIdentify);
+                send(Encoding.ASCII.GetBytes("\r\n" + mIdentify));
+                return;
+            }
+            AnswerFrame(new List<byte>(data), send);
         }
 
         private void Write(string text)
@@ -284,7 +306,7 @@ namespace EMTxTransmitter
         #endregion
 
         #region Modbus
-        private void AnswerFrame(List<byte> frame)
+        private void AnswerFrame(List<byte> frame, Action<byte[]> send)
         {
             List<byte> reply;
             lock (mWriteLock)
@@ -296,7 +318,7 @@ namespace EMTxTransmitter
             }
             Log($"modbus {BitConverter.ToString(frame.ToArray())} -> {(reply == null ? "no reply" : BitConverter.ToString(reply.ToArray()))}");
             if (reply != null)
-                Write(reply.ToArray());
+                send(reply.ToArray());
         }
 
         /// <summary>

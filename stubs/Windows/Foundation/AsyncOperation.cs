@@ -1,6 +1,8 @@
-// Stand-in for the WinRT Windows.Foundation async types that HelperLibrary calls; operations
-// here complete at once, and a handler set on a completed operation runs immediately.
+// Stand-in for the WinRT Windows.Foundation async types that HelperLibrary calls; an operation
+// completes at once or on a thread-pool thread, and a handler set on a finished operation runs
+// immediately.
 using System;
+using System.Threading.Tasks;
 
 namespace Windows.Foundation
 {
@@ -49,41 +51,112 @@ namespace Windows.Foundation
     public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
 
     /// <summary>
-    /// The one implementation of IAsyncOperation in the stand-in: every operation here is already
-    /// completed with its result when it is handed out.
+    /// The one implementation of IAsyncOperation in the stand-in: either completed with its result
+    /// when it is handed out, or run on a thread-pool thread and completed (or in error) later.
     /// </summary>
     internal sealed class AsyncOperation<TResult> : IAsyncOperation<TResult>
     {
-        private readonly TResult mResult;
+        private readonly object mLock = new object();
+        private AsyncStatus mStatus = AsyncStatus.Started;
+        private TResult mResult;
+        private Exception mError;
         private AsyncOperationCompletedHandler<TResult> mCompleted;
-
-        private AsyncOperation(TResult result)
-        {
-            mResult = result;
-        }
 
         internal static AsyncOperation<TResult> FromResult(TResult result)
         {
-            return new AsyncOperation<TResult>(result);
+            var operation = new AsyncOperation<TResult>();
+            operation.Finish(AsyncStatus.Completed, result, null);
+            return operation;
+        }
+
+        /// <summary>
+        /// Completes with what work returns, or ends in error with what it throws.
+        /// </summary>
+        internal static AsyncOperation<TResult> Run(Func<TResult> work)
+        {
+            var operation = new AsyncOperation<TResult>();
+            Task.Run(() =>
+            {
+                TResult result;
+                try
+                {
+                    result = work();
+                }
+                catch (Exception ex)
+                {
+                    operation.Finish(AsyncStatus.Error, default(TResult), ex);
+                    return;
+                }
+                operation.Finish(AsyncStatus.Completed, result, null);
+            });
+            return operation;
+        }
+
+        private void Finish(AsyncStatus status, TResult result, Exception error)
+        {
+            AsyncOperationCompletedHandler<TResult> handler;
+            lock (mLock)
+            {
+                mStatus = status;
+                mResult = result;
+                mError = error;
+                handler = mCompleted;
+            }
+            handler?.Invoke(this, status);
         }
 
         public AsyncOperationCompletedHandler<TResult> Completed
         {
-            get { return mCompleted; }
+            get
+            {
+                lock (mLock)
+                {
+                    return mCompleted;
+                }
+            }
             set
             {
-                mCompleted = value;
-                value?.Invoke(this, AsyncStatus.Completed);
+                AsyncStatus status;
+                lock (mLock)
+                {
+                    mCompleted = value;
+                    status = mStatus;
+                }
+                if (status != AsyncStatus.Started)
+                    value?.Invoke(this, status);
             }
         }
 
-        public AsyncStatus Status => AsyncStatus.Completed;
+        public AsyncStatus Status
+        {
+            get
+            {
+                lock (mLock)
+                {
+                    return mStatus;
+                }
+            }
+        }
 
-        public Exception ErrorCode => null;
+        public Exception ErrorCode
+        {
+            get
+            {
+                lock (mLock)
+                {
+                    return mError;
+                }
+            }
+        }
 
         public TResult GetResults()
         {
-            return mResult;
+            lock (mLock)
+            {
+                if (mStatus == AsyncStatus.Error)
+                    throw mError;
+                return mResult;
+            }
         }
     }
 }

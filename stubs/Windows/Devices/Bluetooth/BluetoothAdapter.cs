@@ -1,5 +1,5 @@
-// Stand-in for the WinRT Windows.Devices.Bluetooth.BluetoothAdapter that HelperLibrary calls;
-// this PC has no Bluetooth adapter, so the default adapter is null.
+// Stand-in for the WinRT Windows.Devices.Bluetooth.BluetoothAdapter that HelperLibrary calls; the
+// default adapter exists when EMTX_BLE_ADAPTER names its port (see AdapterLink), else it is null.
 using Windows.Devices.Radios;
 using Windows.Foundation;
 
@@ -21,11 +21,11 @@ namespace Windows.Devices.Bluetooth
         public bool IsCentralRoleSupported { get; }
 
         /// <summary>
-        /// Completes with null: there is no adapter.
+        /// Completes with null when there is no adapter.
         /// </summary>
         public static IAsyncOperation<BluetoothAdapter> GetDefaultAsync()
         {
-            return AsyncOperation<BluetoothAdapter>.FromResult(null);
+            return AsyncOperation<BluetoothAdapter>.FromResult(AdapterLink.Present ? new BluetoothAdapter(true, Radio.Bluetooth) : null);
         }
 
         public IAsyncOperation<Radio> GetRadioAsync()

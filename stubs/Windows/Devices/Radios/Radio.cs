@@ -1,5 +1,8 @@
-// Stand-in for the WinRT Windows.Devices.Radios API that HelperLibrary calls; this PC has no
-// Bluetooth adapter, so access to radios is denied by the system.
+// Stand-in for the WinRT Windows.Devices.Radios API that HelperLibrary calls: the radio of the
+// Bluetooth adapter (see AdapterLink), off at start when EMTX_BLE_RADIO is "off"; without an
+// adapter access to radios is denied by the system.
+using System;
+using Windows.Devices.Bluetooth;
 using Windows.Foundation;
 
 namespace Windows.Devices.Radios
@@ -14,14 +17,16 @@ namespace Windows.Devices.Radios
             State = state;
         }
 
+        internal static Radio Bluetooth { get; } = new Radio(Environment.GetEnvironmentVariable("EMTX_BLE_RADIO") == "off" ? RadioState.Off : RadioState.On);
+
         public RadioState State { get; private set; }
 
         /// <summary>
-        /// Completes with DeniedBySystem: there is no radio to control.
+        /// Allowed when there is an adapter, else DeniedBySystem.
         /// </summary>
         public static IAsyncOperation<RadioAccessStatus> RequestAccessAsync()
         {
-            return AsyncOperation<RadioAccessStatus>.FromResult(RadioAccessStatus.DeniedBySystem);
+            return AsyncOperation<RadioAccessStatus>.FromResult(AdapterLink.Present ? RadioAccessStatus.Allowed : RadioAccessStatus.DeniedBySystem);
         }
 
         /// <summary>

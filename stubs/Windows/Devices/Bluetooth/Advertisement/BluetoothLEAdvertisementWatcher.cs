@@ -1,5 +1,6 @@
 // Stand-in for the WinRT Windows.Devices.Bluetooth.Advertisement API that HelperLibrary and
-// EMTxConfig call; with no adapter the watcher starts and stops but never receives anything.
+// EMTxConfig call: while started the watcher has the adapter (see AdapterLink) scan and passes on
+// each named advertisement; with no adapter it starts and stops but never receives anything.
 using System;
 using System.Threading.Tasks;
 using Windows.Foundation;
@@ -13,6 +14,7 @@ namespace Windows.Devices.Bluetooth.Advertisement
     {
         private readonly object mLock = new object();
         private BluetoothLEAdvertisementWatcherStatus mStatus = BluetoothLEAdvertisementWatcherStatus.Created;
+        private AdapterLink mLink;
 
         public BluetoothLEScanningMode ScanningMode { get; set; }
 
@@ -27,19 +29,53 @@ namespace Windows.Devices.Bluetooth.Advertisement
             }
         }
 
-        public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs> Received { add { } remove { } }
+        /// <summary>
+        /// Raised on the adapter's reader thread.
+        /// </summary>
+        public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs> Received;
 
         /// <summary>
         /// Raised on a thread-pool thread after the watcher has stopped.
         /// </summary>
         public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementWatcherStoppedEventArgs> Stopped;
 
+        /// <summary>
+        /// Opens the adapter on the calling thread and starts its scan on another, so a caller
+        /// that holds a lock is not kept waiting; a scan the adapter refuses aborts the watcher.
+        /// </summary>
         public void Start()
         {
             lock (mLock)
             {
                 mStatus = BluetoothLEAdvertisementWatcherStatus.Started;
             }
+            if (!AdapterLink.Present)
+                return;
+
+            AdapterLink link = mLink = AdapterLink.Default;
+            link.AdvertisementReceived += OnAdvertisementReceived;
+            Task.Run(() =>
+            {
+                try
+                {
+                    link.StartScan();
+                }
+                catch (Exception)
+                {
+                    link.AdvertisementReceived -= OnAdvertisementReceived;
+                    lock (mLock)
+                    {
+                        mStatus = BluetoothLEAdvertisementWatcherStatus.Aborted;
+                    }
+                    Stopped?.Invoke(this, new BluetoothLEAdvertisementWatcherStoppedEventArgs());
+                }
+            });
+        }
+
+        private void OnAdvertisementReceived(ulong address, string name, short rssi)
+        {
+            if (Status == BluetoothLEAdvertisementWatcherStatus.Started)
+                Received?.Invoke(this, new BluetoothLEAdvertisementReceivedEventArgs(new BluetoothLEAdvertisement(name), address, DateTimeOffset.Now, rssi));
         }
 
         /// <summary>
@@ -55,7 +91,23 @@ namespace Windows.Devices.Bluetooth.Advertisement
                 mStatus = BluetoothLEAdvertisementWatcherStatus.Stopped;
             }
 
-            Task.Run(() => Stopped?.Invoke(this, new BluetoothLEAdvertisementWatcherStoppedEventArgs()));
+            AdapterLink link = mLink;
+            Task.Run(() =>
+            {
+                if (link != null)
+                {
+                    link.AdvertisementReceived -= OnAdvertisementReceived;
+                    try
+                    {
+                        link.StopScan();
+                    }
+                    catch (Exception)
+                    {
+                        // The adapter stopped answering; there is no scan left to end.
+                    }
+                }
+                Stopped?.Invoke(this, new BluetoothLEAdvertisementWatcherStoppedEventArgs());
+            });
         }
     }
 
@@ -63,7 +115,8 @@ namespace Windows.Devices.Bluetooth.Advertisement
     {
         Created,
         Started,
-        Stopped
+        Stopped,
+        Aborted
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the WinRT GATT characteristic types that HelperLibrary calls; a characteristic
-// hands written values to the writer it was created with. With no adapter no device notifies.
+// hands written values and its CCCD to the writer it was created with, and its device passes on
+// the notifications.
 using System;
 using Windows.Foundation;
 using Windows.Storage.Streams;
@@ -11,12 +12,13 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
     /// </summary>
     public sealed class GattCharacteristic
     {
-        private readonly Func<byte[], GattWriteOption, GattCommunicationStatus> mWriter;
+        private readonly Func<bool, byte[], bool> mWriter;
 
         /// <summary>
-        /// The writer receives each written value; without one, writes report Unreachable.
+        /// The writer takes (true, CCCD bytes) or (false, value) and says whether the device got
+        /// them; a write it refuses reports Unreachable.
         /// </summary>
-        internal GattCharacteristic(Guid uuid, GattCharacteristicProperties properties, Func<byte[], GattWriteOption, GattCommunicationStatus> writer)
+        internal GattCharacteristic(Guid uuid, GattCharacteristicProperties properties, Func<bool, byte[], bool> writer)
         {
             Uuid = uuid;
             CharacteristicProperties = properties;
@@ -28,21 +30,32 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
         public GattCharacteristicProperties CharacteristicProperties { get; }
 
         /// <summary>
-        /// Never raised: with no adapter no device notifies.
+        /// Raised on the adapter's reader thread for each notification.
         /// </summary>
-        public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged { add { } remove { } }
+        public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged;
 
+        internal void Notify(byte[] value)
+        {
+            ValueChanged?.Invoke(this, new GattValueChangedEventArgs(new ByteBuffer(value)));
+        }
+
+        /// <summary>
+        /// The descriptor is written as its two little-endian bytes.
+        /// </summary>
         public IAsyncOperation<GattCommunicationStatus> WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue clientCharacteristicConfigurationDescriptorValue)
         {
-            return AsyncOperation<GattCommunicationStatus>.FromResult(GattCommunicationStatus.Success);
+            return Write(true, new[] { (byte)clientCharacteristicConfigurationDescriptorValue, (byte)0 });
         }
 
         public IAsyncOperation<GattCommunicationStatus> WriteValueAsync(IBuffer value, GattWriteOption writeOption)
         {
-            var status = mWriter == null
-                ? GattCommunicationStatus.Unreachable
-                : mWriter(ByteBuffer.ToArray(value), writeOption);
-            return AsyncOperation<GattCommunicationStatus>.FromResult(status);
+            return Write(false, ByteBuffer.ToArray(value));
+        }
+
+        private IAsyncOperation<GattCommunicationStatus> Write(bool cccd, byte[] bytes)
+        {
+            return AsyncOperation<GattCommunicationStatus>.Run(() =>
+                mWriter(cccd, bytes) ? GattCommunicationStatus.Success : GattCommunicationStatus.Unreachable);
         }
     }
 

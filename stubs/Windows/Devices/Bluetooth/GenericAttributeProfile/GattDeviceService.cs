@@ -1,5 +1,5 @@
-// Stand-in for the WinRT GATT service types that HelperLibrary calls; services only exist on a
-// BluetoothLEDevice, which this PC (no adapter) never produces.
+// Stand-in for the WinRT GATT service types that HelperLibrary calls; a BluetoothLEDevice holds
+// its services.
 using System;
 using System.Collections.Generic;
 using Windows.Foundation;
