@@ -19,6 +19,13 @@ namespace EMTxConfig.Tests
     {
         private const BindingFlags _Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
+        /// <summary>
+        /// A context of the form's thread. Mono runs an invoked delegate under the calling
+        /// thread's context, so Ui and Click run theirs under this one, as a user's input runs,
+        /// and the program's awaits resume on the form's thread.
+        /// </summary>
+        private SynchronizationContext mFormContext;
+
         public EMTxConfigForm Form { get; private set; }
 
         public MainFormFixture()
@@ -30,7 +37,11 @@ namespace EMTxConfig.Tests
                 try
                 {
                     Form = new EMTxConfigForm();
-                    Form.Shown += (s, e) => shown.Set();
+                    Form.Shown += (s, e) =>
+                    {
+                        mFormContext = new WindowsFormsSynchronizationContext();
+                        shown.Set();
+                    };
                     Application.Run(Form);
                 }
                 catch (Exception ex)
@@ -50,17 +61,41 @@ namespace EMTxConfig.Tests
 
         public T Ui<T>(Func<T> func)
         {
-            return (T)Form.Invoke(func);
+            T result = default(T);
+            Ui(() => { result = func(); });
+            return result;
         }
 
         public void Ui(Action action)
         {
-            Form.Invoke(action);
+            Form.Invoke(InFormContext(action));
+        }
+
+        private Action InFormContext(Action action)
+        {
+            return () =>
+            {
+                SynchronizationContext caller = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(mFormContext);
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(caller);
+                }
+            };
         }
 
         public T Field<T>(string name)
         {
-            return (T)typeof(EMTxConfigForm).GetField(name, _Any).GetValue(Form);
+            return Field<T>(Form, name);
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, _Any).GetValue(owner);
         }
 
         /// <summary>
@@ -68,8 +103,12 @@ namespace EMTxConfig.Tests
         /// </summary>
         public void Click(string controlName)
         {
-            Control control = Field<Control>(controlName);
-            Form.BeginInvoke(new Action(() => typeof(Control).GetMethod("OnClick", _Any).Invoke(control, new object[] { EventArgs.Empty })));
+            Click(Field<Control>(controlName));
+        }
+
+        public void Click(Control control)
+        {
+            Form.BeginInvoke(InFormContext(() => typeof(Control).GetMethod("OnClick", _Any).Invoke(control, new object[] { EventArgs.Empty })));
         }
 
         /// <summary>
@@ -98,6 +137,20 @@ namespace EMTxConfig.Tests
         }
 
         /// <summary>
+        /// The text of the message box that opens (Mono keeps it in msgbox_text), once closed.
+        /// </summary>
+        public string MessageBoxText()
+        {
+            string text = null;
+            UsbEndcap.WaitFor(() => (text = Ui(() => Application.OpenForms.Cast<Form>()
+                .Where(f => f != Form && f.Visible && f.Text == MessageBoxHelper.ApplicationTitle)
+                .Select(f => Field<string>(f, "msgbox_text"))
+                .FirstOrDefault())) != null, 5000);
+            CloseMessageBox();
+            return text;
+        }
+
+        /// <summary>
         /// Lets queued UI work (BeginInvoke, async continuations) run.
         /// </summary>
         public void Settle()
@@ -114,6 +167,11 @@ namespace EMTxConfig.Tests
         public static void Setting(string name, object value)
         {
             SettingsDefault.GetType().GetProperty(name).SetValue(SettingsDefault, value);
+        }
+
+        public static void SaveSettings()
+        {
+            SettingsDefault.GetType().GetMethod("Save").Invoke(SettingsDefault, null);
         }
 
         private static object SettingsDefault =>
@@ -139,7 +197,7 @@ namespace EMTxConfig.Tests
     /// the same process would skip its clean-up: one form serves every class that needs it.
     /// </summary>
     [CollectionDefinition(Name)]
-    public class MainFormCollection : ICollectionFixture<MainFormFixture>
+    public class MainFormCollection : ICollectionFixture<MainFormFixture>, ICollectionFixture<BleAdapterFixture>
     {
         public const string Name = "Main form";
     }

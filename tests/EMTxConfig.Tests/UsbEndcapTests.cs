@@ -21,16 +21,48 @@ using ZenriNix.Transmitters;
 namespace EMTxConfig.Tests
 {
     /// <summary>
-    /// A USB endcap for one test: a socat pty pair in a temp folder, COM97 opened by SerialPortHelper
-    /// and a stand-in transmitter of the kind given on SIM97 (none: a silent port). Dispose closes
-    /// both ends, stops socat and deletes the folder.
+    /// A socat pty pair in a temp folder: the program's end and the device's end, by name. Dispose
+    /// stops socat and deletes the folder.
+    /// </summary>
+    public sealed class PtyPair : IDisposable
+    {
+        private readonly Process mSocat;
+
+        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "emtx-pty-" + Guid.NewGuid().ToString("N"));
+        public string ProgramEnd { get; }
+        public string DeviceEnd { get; }
+
+        public PtyPair(string programName, string deviceName)
+        {
+            Directory.CreateDirectory(Folder);
+            ProgramEnd = Path.Combine(Folder, programName);
+            DeviceEnd = Path.Combine(Folder, deviceName);
+            mSocat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={ProgramEnd} pty,raw,echo=0,link={DeviceEnd}") { UseShellExecute = false });
+            if (!UsbEndcap.WaitFor(() => File.Exists(ProgramEnd) && File.Exists(DeviceEnd)))
+            {
+                Dispose();
+                throw new InvalidOperationException("socat made no pty pair.");
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!mSocat.HasExited)
+                mSocat.Kill();
+            mSocat.WaitForExit();
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    /// <summary>
+    /// A USB endcap for one test: a pty pair, COM97 opened by SerialPortHelper and a stand-in
+    /// transmitter of the kind given on SIM97 (none: a silent port). Dispose closes both ends.
     /// </summary>
     public sealed class UsbEndcap : IDisposable
     {
         private const string _Devices = "EMTX_SERIAL_DEVICES";
-        private readonly string mFolder = Path.Combine(Path.GetTempPath(), "emtx-endcap-" + Guid.NewGuid().ToString("N"));
+        private readonly PtyPair mPair = new PtyPair("COM97", "SIM97");
         private readonly string mSavedDevices = Environment.GetEnvironmentVariable(_Devices);
-        private readonly Process mSocat;
         private readonly SerialPort mSimPort;
         private readonly Thread mDeviceThread;
 
@@ -39,15 +71,12 @@ namespace EMTxConfig.Tests
 
         public UsbEndcap(string kind, string identify = null)
         {
-            Directory.CreateDirectory(mFolder);
-            mSocat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={mFolder}/COM97 pty,raw,echo=0,link={mFolder}/SIM97") { UseShellExecute = false });
+            string folder = mPair.Folder;
             try
             {
-                string sim = Path.Combine(mFolder, "SIM97");
-                Assert.True(WaitFor(() => File.Exists(Path.Combine(mFolder, "COM97")) && File.Exists(sim)), "socat made no pty pair.");
                 if (kind != null)
                 {
-                    mSimPort = new SerialPort(sim, 9600, Parity.None, 8, StopBits.One);
+                    mSimPort = new SerialPort(mPair.DeviceEnd, 9600, Parity.None, 8, StopBits.One);
                     mSimPort.Open();
                     string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", kind + ".txt");
                     Device = new TransmitterDevice(kind, data, identify) { Log = line => { lock (Log) Log.Add(line); } };
@@ -55,12 +84,12 @@ namespace EMTxConfig.Tests
                     mDeviceThread.Start();
                 }
 
-                File.WriteAllText(Path.Combine(mFolder, "devices"), "COM97 USB Serial Port (COM97)\n");
-                Environment.SetEnvironmentVariable(_Devices, Path.Combine(mFolder, "devices"));
+                File.WriteAllText(Path.Combine(folder, "devices"), "COM97 USB Serial Port (COM97)\n");
+                Environment.SetEnvironmentVariable(_Devices, Path.Combine(folder, "devices"));
                 DropHandlersOfClosedControls();
                 // Mono opens COM97 in the current directory.
                 string directory = Environment.CurrentDirectory;
-                Environment.CurrentDirectory = mFolder;
+                Environment.CurrentDirectory = folder;
                 bool opened = SerialPortHelper.OpenPort("COM97");
                 Environment.CurrentDirectory = directory;
                 Assert.True(opened, "COM97 did not open.");
@@ -99,13 +128,10 @@ namespace EMTxConfig.Tests
         public void Dispose()
         {
             SerialPortHelper.ClosePort();
-            if (!mSocat.HasExited)
-                mSocat.Kill();
-            mSocat.WaitForExit();
+            mPair.Dispose();
             mSimPort?.Close();
             mDeviceThread?.Join(5000);
             Environment.SetEnvironmentVariable(_Devices, mSavedDevices);
-            Directory.Delete(mFolder, true);
         }
     }
 
@@ -294,23 +320,9 @@ namespace EMTxConfig.Tests
             using (var endcap = new UsbEndcap("MB2_EMTx20", identify))
             {
                 endcap.Device.Reset();
-                Assert.Contains(message, CloseMessageBox());
+                Assert.Contains(message, mApp.MessageBoxText());
                 Assert.False(GlobalConfig.TxIsConnected);
             }
-        }
-
-        /// <summary>
-        /// The text of the message box that opens (Mono keeps it in msgbox_text), once closed.
-        /// </summary>
-        private string CloseMessageBox()
-        {
-            string text = null;
-            UsbEndcap.WaitFor(() => (text = mApp.Ui(() => Application.OpenForms.Cast<Form>()
-                .Where(f => f != mApp.Form && f.Visible && f.Text == MessageBoxHelper.ApplicationTitle)
-                .Select(f => (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f))
-                .FirstOrDefault())) != null, 5000);
-            mApp.CloseMessageBox();
-            return text;
         }
     }
 }

@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using EMTxTransmitter;
+using HelperLibrary;
+using HelperLibrary.EventArg;
+using Windows.Devices.Bluetooth.Advertisement;
+using Xunit;
+using ZenriNix;
+using ZenriNix.Helpers.TxSettingHelp;
+using ZenriNix.Protocols;
+using ZenriNix.Transmitters;
+
+namespace EMTxConfig.Tests
+{
+    /// <summary>
+    /// A stand-in transmitter of the kind given whose radio plays a BLED112 dongle on the device end
+    /// of a pty pair; the program's end is Port. Its address is 00:07:80:5A:gg:ss, gg the Modbus
+    /// generation and ss the series.
+    /// </summary>
+    public sealed class BleRadio : IDisposable
+    {
+        private readonly PtyPair mPair;
+        private readonly SerialPort mSimPort;
+        private readonly Thread mThread;
+
+        public TransmitterDevice Device { get; }
+        public string Port => mPair.ProgramEnd;
+
+        public BleRadio(string kind, string name, byte generation, byte series, string programName = "COM96")
+        {
+            mPair = new PtyPair(programName, "SIM96");
+            mSimPort = new SerialPort(mPair.DeviceEnd, 115200, Parity.None, 8, StopBits.One);
+            mSimPort.Open();
+            Device = new TransmitterDevice(kind, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", kind + ".txt"));
+            var radio = new DongleRadio(Device, name, new byte[] { series, generation, 0x5A, 0x80, 0x07, 0x00 });
+            mThread = new Thread(() => radio.Run(mSimPort)) { IsBackground = true };
+            mThread.Start();
+        }
+
+        public void Dispose()
+        {
+            mPair.Dispose();
+            mSimPort.Close();
+            mThread.Join(5000);
+        }
+    }
+
+    /// <summary>
+    /// The Bluetooth adapter of this test run: one for the process, as the WinRT stand-in opens it
+    /// once. Tests that want it set EMTX_BLE_ADAPTER to Port while they run.
+    /// </summary>
+    public sealed class BleAdapterFixture : IDisposable
+    {
+        public const string Variable = "EMTX_BLE_ADAPTER";
+        public const ulong Address = 0x0007805A0240;
+        private readonly BleRadio mRadio = new BleRadio("MB2_EMTx40", "EMTx40-0240", 2, 0x40, "BLE");
+
+        public string Port => mRadio.Port;
+
+        public void Dispose()
+        {
+            mRadio.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// BleDongleHelper and BluetoothInterface over the pty to a stand-in dongle radio.
+    /// </summary>
+    public class BleDongleTests : IDisposable
+    {
+        private readonly BleDongleHelper mHelper = new BleDongleHelper();
+
+        public void Dispose()
+        {
+            mHelper.TerminateDongleConnectionAsync().Wait();
+            BleDongleHelper.NameFilter = null;
+            BleDongleHelper.Timeout = 10;
+        }
+
+        [Fact]
+        public async Task Scan_ListsNamesThatPassTheFilterAndDropsDevicesGoneQuiet()
+        {
+            using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-Scan", 2, 0x30))
+            {
+                var timedOut = new List<string>();
+                EventHandler<DongleBleDeviceEventArgs> onTimeout = (s, e) => timedOut.Add(e.Value.Name);
+                BleDongleHelper.DeviceTimeout += onTimeout;
+                try
+                {
+                    BleDongleHelper.Timeout = 1;
+                    BleDongleHelper.NameFilter = new List<string> { "emtx" };
+                    mHelper.InitialiseDongleConnection(radio.Port);
+                    await mHelper.StartScanningAsync();
+                    DongleBleDevice device = null;
+                    Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.FirstOrDefault(x => x.Name == "EMTx30-Scan")) != null));
+                    Assert.Equal("00:07:80:5A:02:30", device.MacAddress);
+                    Assert.InRange(device.RSSI, -100, -1);
+
+                    // A filter the name does not pass: the device is no longer heard and times out.
+                    BleDongleHelper.NameFilter = new List<string> { "rn4871" };
+                    Assert.True(UsbEndcap.WaitFor(() => timedOut.Contains("EMTx30-Scan")));
+                    Thread.Sleep(1500);
+                    Assert.DoesNotContain(BleDongleHelper.FoundDeviceList, x => x.Name == "EMTx30-Scan");
+                    await mHelper.StopScanningAsync();
+                }
+                finally
+                {
+                    BleDongleHelper.DeviceTimeout -= onTimeout;
+                }
+            }
+        }
+
+        [Fact]
+        public async Task Connect_IdentifiesAndCarriesModbusSplitIntoAttributeValues()
+        {
+            using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-Link", 2, 0x30))
+            {
+                mHelper.InitialiseDongleConnection(radio.Port);
+                await mHelper.StartScanningAsync();
+                DongleBleDevice device = null;
+                Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.FirstOrDefault(x => x.Name == "EMTx30-Link")) != null));
+                await mHelper.StopScanningAsync();
+                await mHelper.ConnectAsync(device);
+                await mHelper.StartReadStreamAsync();
+
+                await BleDongleHelper.WriteDataAsync(new byte[] { 0x3F });
+                Assert.Equal("\r\n@MB2_EMTx30_1", await BleDongleHelper.GetBleDongleReceivedDataAsync(15, 2000));
+
+                // 31 holding registers come back as 67 bytes in four attribute values; a read past
+                // the table as a 5-byte exception frame; a reply of another length is dropped.
+                byte[] readVBat = { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD };
+                Assert.True(await mHelper.SendMessageAsync(readVBat.ToList()));
+                Assert.Null(await mHelper.GetResponseAsync(8, 500));
+                Assert.True(await mHelper.SendMessageAsync(readVBat.ToList()));
+                Assert.Equal(new byte[] { 0x01, 0x04, 0x02, 0x0E, 0x38 }, (await mHelper.GetResponseAsync(7, 500)).Take(5));
+                ModbusApi.HardwareIO = mHelper;
+                Assert.Null(await ModbusApi.ReadMultipleHoldingRegistersAsync(1, 0, 32));
+                Assert.Equal(ModbusApi.ErrorNums.ILLEGAL_DATA_ADDRESS, ModbusApi.ModbusStatus);
+
+                GlobalConfig.ConnectedTx = new MB2_EMTx30();
+                GlobalConfig.SerialProtocol = new ModbusProtocol(1, 16, 26, 31);
+                Assert.True(await GlobalConfig.SerialProtocol.GetTxSettingsAsync());
+                Assert.Equal("EX300388", Setting.SerialNo.GetSetting().StringValue);
+                Setting.PowerMode.SetIntValue(2);
+                Assert.True(await GlobalConfig.SerialProtocol.SaveTxSettingsAsync());
+                Setting.PowerMode.SetIntValue(1);
+                Assert.True(await GlobalConfig.SerialProtocol.GetTxSettingsAsync());
+                Assert.Equal(2, Setting.PowerMode.GetIntValue());
+                await mHelper.DisconnectAsync();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The program's own BLE connect on its main form: the BLE Dongle tab with a dongle declared,
+    /// the Windows BLE tab with the adapter; each finds the transmitter, connects, and reads it
+    /// once its identify answer is accepted.
+    /// </summary>
+    [Collection(MainFormCollection.Name)]
+    public class BleConnectTests
+    {
+        private const string _Devices = "EMTX_SERIAL_DEVICES";
+        private readonly MainFormFixture mApp;
+        private readonly BleAdapterFixture mAdapter;
+        private readonly TabControl mTabs;
+
+        public BleConnectTests(MainFormFixture app, BleAdapterFixture adapter)
+        {
+            mApp = app;
+            mAdapter = adapter;
+            mTabs = mApp.Field<TabControl>("tabControl_CommsInterface");
+            GlobalConfig.Connecting = false;
+            GlobalConfig.TxIsConnected = false;
+            GlobalConfig.AppMode = AppMode.Config;
+        }
+
+        [Theory]
+        [InlineData("MB2_EMTx30", "EMTx30-0230", null)]
+        [InlineData("MB2_EMTx30", "EMTx60-0230", "1. Transmitter not supported")]
+        [InlineData("MB_EMTx30", "EMTx40-0130", "2. Transmitter not supported")]
+        public void DongleTab_ConnectsATransmitterItAccepts(string kind, string name, string refusal)
+        {
+            string savedDevices = Environment.GetEnvironmentVariable(_Devices);
+            string directory = Environment.CurrentDirectory;
+            using (var radio = new BleRadio(kind, name, 2, 0x30))
+            {
+                var control = mApp.Field<BleDongleConnectionControl>("bleDongleConnectionControl");
+                try
+                {
+                    string folder = Path.GetDirectoryName(radio.Port);
+                    File.WriteAllText(Path.Combine(folder, "devices"), "COM96 Bluegiga Bluetooth Low Energy (COM96)\n");
+                    Environment.SetEnvironmentVariable(_Devices, Path.Combine(folder, "devices"));
+                    // The dongle opens COM96 in the current directory, again when it scans anew.
+                    Environment.CurrentDirectory = folder;
+                    Connect(control, 1, refusal, "EX300388");
+                }
+                finally
+                {
+                    Leave(control);
+                    Environment.CurrentDirectory = directory;
+                    Environment.SetEnvironmentVariable(_Devices, savedDevices);
+                }
+            }
+        }
+
+        [Fact]
+        public void WindowsBleTab_ConnectsThroughTheAdapter()
+        {
+            var control = mApp.Field<BleWindowsConnectionControl>("bleWindowsConnectionControl");
+            Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, mAdapter.Port);
+            try
+            {
+                Connect(control, 0, null, "EX400054");
+            }
+            finally
+            {
+                Leave(control);
+                Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
+            }
+        }
+
+        [Fact]
+        public async Task WindowsBleConnector_KeepsOnlyExceptionFramesOrExactLengths()
+        {
+            var watcher = new WindowsBleWatcher(BluetoothLEScanningMode.Active);
+            var connector = new WindowsBleConnector();
+            Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, mAdapter.Port);
+            try
+            {
+                var heard = new List<WindowsBleDevice>();
+                watcher.DeviceDiscovered += (s, e) => heard.Add(e.Value);
+                Assert.True(await watcher.StartListeningAsync());
+                Assert.True(UsbEndcap.WaitFor(() => heard.Any(x => x.Address == BleAdapterFixture.Address)));
+                watcher.StopListening();
+                Assert.Equal("00:07:80:5A:02:40", heard.First().MacAddress);
+
+                Assert.True(await connector.ConnectToDeviceAsync(BleAdapterFixture.Address));
+                byte[] readVBat = { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD };
+                Assert.True(await connector.SendMessageAsync(readVBat.ToList()));
+                Assert.Null(await connector.GetResponseAsync(8, 500));
+                Assert.True(await connector.SendMessageAsync(readVBat.ToList()));
+                Assert.Equal(7, (await connector.GetResponseAsync(7, 500)).Count);
+                ModbusApi.HardwareIO = connector;
+                Assert.Null(await ModbusApi.ReadMultipleHoldingRegistersAsync(1, 0, 32));
+                Assert.Equal(ModbusApi.ErrorNums.ILLEGAL_DATA_ADDRESS, ModbusApi.ModbusStatus);
+            }
+            finally
+            {
+                await connector.DisconnectFromDeviceAsync();
+                Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
+            }
+        }
+
+        /// <summary>
+        /// Selects the tab and connects to the one transmitter it lists. Either its serial number
+        /// shows, and Disconnect has the tab scan again, or the refusal's message box opens.
+        /// </summary>
+        private void Connect(UserControl control, int tab, string refusal, string serialNo)
+        {
+            mApp.Ui(() => mTabs.SelectedIndex = tab);
+            Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => MainFormFixture.Field<ListBox>(control, "listBox_Devices").Items.Count) == 1));
+            mApp.Click(MainFormFixture.Field<Button>(control, "button_Connect"));
+            if (refusal == null)
+            {
+                Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => mApp.Field<Label>("label_SerialNo").Text) == serialNo));
+                Assert.True(GlobalConfig.TxIsConnected);
+                mApp.Click("button_Disconnect");
+                PropertyInfo scanning = control.GetType().GetProperty("ScanningForBleDevices");
+                Assert.True(UsbEndcap.WaitFor(() => !GlobalConfig.TxIsConnected && (bool)scanning.GetValue(control)));
+            }
+            else
+            {
+                Assert.Contains(refusal, mApp.MessageBoxText());
+                Assert.False(GlobalConfig.TxIsConnected);
+            }
+        }
+
+        /// <summary>
+        /// Back to the USB Endcap tab, which closes the BLE link; the connect's 15 s watchdog is
+        /// stopped, and the program's next start opens the USB tab again.
+        /// </summary>
+        private void Leave(UserControl control)
+        {
+            mApp.Settle();
+            MainFormFixture.Field<System.Timers.Timer>(control, "mTimer").Stop();
+            GlobalConfig.Connecting = false;
+            mApp.Ui(() => mTabs.SelectedIndex = 2);
+            Assert.True(UsbEndcap.WaitFor(() => BleDongleHelper.BLED112Dongle == null));
+            mApp.Settle();
+            MainFormFixture.Setting("PreviousConnectionInterface", "USB Endcap");
+            MainFormFixture.SaveSettings();
+        }
+    }
+}
