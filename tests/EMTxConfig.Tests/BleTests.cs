@@ -84,6 +84,31 @@ namespace EMTxConfig.Tests
             BleDongleHelper.Timeout = 10;
         }
 
+        /// <summary>
+        /// A BLE link's GetResponseAsync: a reply of another length than asked is dropped, one of
+        /// that length kept, and a read past the table comes back as the 5-byte exception frame.
+        /// </summary>
+        public static async Task AssertResponseRules(IModbusHarwareIO link)
+        {
+            byte[] readVBat = { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD };
+            Assert.True(await link.SendMessageAsync(readVBat.ToList()));
+            Assert.Null(await link.GetResponseAsync(8, 500));
+            Assert.True(await link.SendMessageAsync(readVBat.ToList()));
+            Assert.Equal(new byte[] { 0x01, 0x04, 0x02, 0x0E, 0x38, 0xBC, 0x82 }, await link.GetResponseAsync(7, 500));
+            ModbusApi.HardwareIO = link;
+            Assert.Null(await ModbusApi.ReadMultipleHoldingRegistersAsync(1, 0, 32));
+            Assert.Equal(ModbusApi.ErrorNums.ILLEGAL_DATA_ADDRESS, ModbusApi.ModbusStatus);
+        }
+
+        private async Task<DongleBleDevice> ScanForAsync(BleRadio radio, string name)
+        {
+            mHelper.InitialiseDongleConnection(radio.Port);
+            await mHelper.StartScanningAsync();
+            DongleBleDevice device = null;
+            Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.FirstOrDefault(x => x.Name == name)) != null));
+            return device;
+        }
+
         [Fact]
         public async Task Scan_ListsNamesThatPassTheFilterAndDropsDevicesGoneQuiet()
         {
@@ -96,10 +121,7 @@ namespace EMTxConfig.Tests
                 {
                     BleDongleHelper.Timeout = 1;
                     BleDongleHelper.NameFilter = new List<string> { "emtx" };
-                    mHelper.InitialiseDongleConnection(radio.Port);
-                    await mHelper.StartScanningAsync();
-                    DongleBleDevice device = null;
-                    Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.FirstOrDefault(x => x.Name == "EMTx30-Scan")) != null));
+                    DongleBleDevice device = await ScanForAsync(radio, "EMTx30-Scan");
                     Assert.Equal("00:07:80:5A:02:30", device.MacAddress);
                     Assert.InRange(device.RSSI, -100, -1);
 
@@ -122,10 +144,7 @@ namespace EMTxConfig.Tests
         {
             using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-Link", 2, 0x30))
             {
-                mHelper.InitialiseDongleConnection(radio.Port);
-                await mHelper.StartScanningAsync();
-                DongleBleDevice device = null;
-                Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.FirstOrDefault(x => x.Name == "EMTx30-Link")) != null));
+                DongleBleDevice device = await ScanForAsync(radio, "EMTx30-Link");
                 await mHelper.StopScanningAsync();
                 await mHelper.ConnectAsync(device);
                 await mHelper.StartReadStreamAsync();
@@ -133,17 +152,9 @@ namespace EMTxConfig.Tests
                 await BleDongleHelper.WriteDataAsync(new byte[] { 0x3F });
                 Assert.Equal("\r\n@MB2_EMTx30_1", await BleDongleHelper.GetBleDongleReceivedDataAsync(15, 2000));
 
-                // 31 holding registers come back as 67 bytes in four attribute values; a read past
-                // the table as a 5-byte exception frame; a reply of another length is dropped.
-                byte[] readVBat = { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD };
-                Assert.True(await mHelper.SendMessageAsync(readVBat.ToList()));
-                Assert.Null(await mHelper.GetResponseAsync(8, 500));
-                Assert.True(await mHelper.SendMessageAsync(readVBat.ToList()));
-                Assert.Equal(new byte[] { 0x01, 0x04, 0x02, 0x0E, 0x38 }, (await mHelper.GetResponseAsync(7, 500)).Take(5));
-                ModbusApi.HardwareIO = mHelper;
-                Assert.Null(await ModbusApi.ReadMultipleHoldingRegistersAsync(1, 0, 32));
-                Assert.Equal(ModbusApi.ErrorNums.ILLEGAL_DATA_ADDRESS, ModbusApi.ModbusStatus);
+                await AssertResponseRules(mHelper);
 
+                // 31 holding registers come back as 67 bytes in four attribute values.
                 GlobalConfig.ConnectedTx = new MB2_EMTx30();
                 GlobalConfig.SerialProtocol = new ModbusProtocol(1, 16, 26, 31);
                 Assert.True(await GlobalConfig.SerialProtocol.GetTxSettingsAsync());
@@ -242,14 +253,7 @@ namespace EMTxConfig.Tests
                 Assert.Equal("00:07:80:5A:02:40", heard.First().MacAddress);
 
                 Assert.True(await connector.ConnectToDeviceAsync(BleAdapterFixture.Address));
-                byte[] readVBat = { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD };
-                Assert.True(await connector.SendMessageAsync(readVBat.ToList()));
-                Assert.Null(await connector.GetResponseAsync(8, 500));
-                Assert.True(await connector.SendMessageAsync(readVBat.ToList()));
-                Assert.Equal(7, (await connector.GetResponseAsync(7, 500)).Count);
-                ModbusApi.HardwareIO = connector;
-                Assert.Null(await ModbusApi.ReadMultipleHoldingRegistersAsync(1, 0, 32));
-                Assert.Equal(ModbusApi.ErrorNums.ILLEGAL_DATA_ADDRESS, ModbusApi.ModbusStatus);
+                await BleDongleTests.AssertResponseRules(connector);
             }
             finally
             {
