@@ -52,6 +52,7 @@ namespace EMTxTransmitter
             mDevice = device;
             mName = name;
             mAddress = address;
+            device.AddRadio(Notify);
         }
 
         /// <summary>

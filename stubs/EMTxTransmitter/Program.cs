@@ -1,6 +1,8 @@
 // Stand-in transmitter console: plays one EMTx transmitter of the kind given on the command line
 // behind a serial port (one end of a pty pair), and its BLE radio behind each BLED112 dongle port
-// given. Enter in its console, or SIGUSR1, presses the endcap's RESET button; q quits.
+// given. Enter in its console, or SIGUSR1, presses the endcap's RESET button; b starts its
+// bootloader, s [file] prints the image the bootloader received and saves it (received-image.txt
+// by default); q quits.
 //
 //   mono EMTxTransmitter.exe <kind> <port> [--identify <text>] [--name <text>] [--radio <port>]...
 //
@@ -61,10 +63,28 @@ namespace EMTxTransmitter
                     device.Reset();
             }) { IsBackground = true }.Start();
 
-            Console.WriteLine($"{args[0]} on {args[1]}, radio {name}: Enter = RESET, q = quit");
+            Console.WriteLine($"{args[0]} on {args[1]}, radio {name}: Enter = RESET, b = bootloader, s [file] = save image, q = quit");
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "q")
-                device.Reset();
+            {
+                string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length > 0 && words[0] == "b")
+                {
+                    device.EnterBootloader();
+                }
+                else if (words.Length > 0 && words[0] == "s")
+                {
+                    string image = device.Bootloader.ToText();
+                    string file = Path.GetFullPath(words.Length > 1 ? words[1] : "received-image.txt");
+                    File.WriteAllText(file, image);
+                    Console.Write(image);
+                    Console.WriteLine("saved to " + file);
+                }
+                else
+                {
+                    device.Reset();
+                }
+            }
 
             // Without a console (input at its end) the transmitter runs until it is killed.
             if (line == null)

@@ -2,7 +2,8 @@
 // the kind's data file, answered over a serial port as the legacy text menu or as a Modbus RTU
 // slave, and the identify text it sends on each reset; over its radio (DongleRadio) a Modbus kind
 // answers the same frames and a "?" with its identify text. The menu numbers and register
-// addresses are those of the kind's ZenriNix transmitter class.
+// addresses are those of the kind's ZenriNix transmitter class. On request it enters its
+// bootloader, which then answers both links until it runs the application again.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,6 +30,10 @@ namespace EMTxTransmitter
         /// </summary>
         private const int _FrameGap_ms = 20;
         private const string _Prompt = "\r\n\r\n>";
+        /// <summary>
+        /// The version text of a bootloader whose data file gives none.
+        /// </summary>
+        private const string _BootloaderVersion = "EMTxBoot";
         #endregion
 
         /// <summary>
@@ -63,6 +68,8 @@ namespace EMTxTransmitter
         private readonly string mIdentify;
         private readonly object mWriteLock = new object();
         private SerialPort mPort;
+        private readonly List<Action<byte[]>> mRadios = new List<Action<byte[]>>();
+        private volatile bool mInBootloader;
 
         // Legacy menu state: the "1" command being entered, the control-bit page, the session.
         private List<string> mEntry;
@@ -74,7 +81,14 @@ namespace EMTxTransmitter
         private bool[] mFlashCoils;
         private ushort[] mFlashHolding;
 
-        public Action<string> Log { get; set; } = message => { };
+        public Action<string> Log
+        {
+            get => mLog;
+            set => mLog = Bootloader.Log = value;
+        }
+        private Action<string> mLog = message => { };
+
+        public Bootloader Bootloader { get; }
 
         /// <summary>
         /// kind is a class name of ZenriNix.Transmitters; identify, when given, replaces the text
@@ -103,6 +117,8 @@ namespace EMTxTransmitter
                 else
                     mValues[(Setting)Enum.Parse(typeof(Setting), name)] = value;
             }
+            Bootloader = new Bootloader(mValues.TryGetValue(Setting.BootloaderVersion, out string version) ? version : _BootloaderVersion);
+            Bootloader.RunApplication += Reset;
 
             if (mMap.SerialProtocolType == ProtocolType.Modbus)
             {
@@ -126,7 +142,8 @@ namespace EMTxTransmitter
         #region Serial
         /// <summary>
         /// Answers the port until it closes or fails: text lines for the legacy kinds, frames ended
-        /// by a silence for the Modbus kinds.
+        /// by a silence for the Modbus kinds, bootloader frames by their length (a silence drops a
+        /// frame cut short).
         /// </summary>
         public void Run(SerialPort port)
         {
@@ -134,14 +151,17 @@ namespace EMTxTransmitter
             var received = new List<byte>();
             while (port.IsOpen)
             {
-                port.ReadTimeout = mSlave == null || received.Count == 0 ? SerialPort.InfiniteTimeout : _FrameGap_ms;
+                port.ReadTimeout = (mSlave == null && !mInBootloader) || received.Count == 0 ? SerialPort.InfiniteTimeout : _FrameGap_ms;
                 try
                 {
                     received.Add((byte)port.ReadByte());
                 }
                 catch (TimeoutException)
                 {
-                    AnswerFrame(received, Write);
+                    if (mInBootloader)
+                        Log("bootloader dropped " + BitConverter.ToString(received.ToArray()));
+                    else
+                        AnswerFrame(received, Write);
                     received.Clear();
                     continue;
                 }
@@ -150,7 +170,15 @@ namespace EMTxTransmitter
                     return;
                 }
 
-                if (mSlave == null && received[received.Count - 1] == '\n')
+                if (mInBootloader)
+                {
+                    lock (mWriteLock)
+                    {
+                        if (Bootloader.Answer(received, Write))
+                            received.Clear();
+                    }
+                }
+                else if (mSlave == null && received[received.Count - 1] == '\n')
                 {
                     AnswerLine(Encoding.ASCII.GetString(received.ToArray()).Trim());
                     received.Clear();
@@ -159,13 +187,14 @@ namespace EMTxTransmitter
         }
 
         /// <summary>
-        /// A reset: the legacy menu starts a new session, a Modbus kind reloads what was last
-        /// written to flash; then the identify text is sent.
+        /// A reset: the application starts again, the legacy menu with a new session, a Modbus kind
+        /// with what was last written to flash; then the identify text is sent.
         /// </summary>
         public void Reset()
         {
             lock (mWriteLock)
             {
+                mInBootloader = false;
                 mEntry = null;
                 mControlPage = false;
                 mSessionOpen = true;
@@ -181,12 +210,46 @@ namespace EMTxTransmitter
         }
 
         /// <summary>
-        /// Bytes written to the radio link. A Modbus kind answers a "?" with its identify text and
-        /// takes every other write as one frame; a legacy kind has no Modbus on its radio and stays
-        /// silent.
+        /// Starts the bootloader, which sends "@" on the endcap and the radio links and then
+        /// answers the upload's frames on both.
+        /// </summary>
+        public void EnterBootloader()
+        {
+            lock (mWriteLock)
+            {
+                mInBootloader = true;
+                Log("bootloader entered, @");
+                Write("@");
+                foreach (Action<byte[]> notify in mRadios)
+                    notify(new[] { (byte)'@' });
+            }
+        }
+
+        /// <summary>
+        /// A radio link's way to send what the transmitter says unasked.
+        /// </summary>
+        public void AddRadio(Action<byte[]> notify)
+        {
+            lock (mWriteLock)
+                mRadios.Add(notify);
+        }
+
+        /// <summary>
+        /// Bytes written to the radio link, each write one frame. The bootloader answers its
+        /// frames; a Modbus kind answers a "?" with its identify text and every other write as
+        /// Modbus; a legacy kind has no Modbus on its radio and stays silent.
         /// </summary>
         public void Receive(byte[] data, Action<byte[]> send)
         {
+            if (mInBootloader)
+            {
+                lock (mWriteLock)
+                {
+                    if (!Bootloader.Answer(data, send))
+                        Log("bootloader dropped " + BitConverter.ToString(data));
+                }
+                return;
+            }
             if (mSlave == null)
             {
                 Log("radio " + BitConverter.ToString(data) + " -> no reply");
