@@ -63,6 +63,7 @@ namespace EMTxConfig.Tests
         private readonly BleRadio mRadio = new BleRadio("MB2_EMTx40", "EMTx40-0240", 2, 0x40, "BLE");
 
         public string Port => mRadio.Port;
+        public TransmitterDevice Device => mRadio.Device;
 
         public void Dispose()
         {
@@ -198,43 +199,16 @@ namespace EMTxConfig.Tests
         [InlineData("MB_EMTx30", "EMTx40-0130", "2. Transmitter not supported")]
         public void DongleTab_ConnectsATransmitterItAccepts(string kind, string name, string refusal)
         {
-            string savedDevices = Environment.GetEnvironmentVariable(_Devices);
-            string directory = Environment.CurrentDirectory;
             using (var radio = new BleRadio(kind, name, 2, 0x30))
             {
-                var control = mApp.Field<BleDongleConnectionControl>("bleDongleConnectionControl");
-                try
-                {
-                    string folder = Path.GetDirectoryName(radio.Port);
-                    File.WriteAllText(Path.Combine(folder, "devices"), "COM96 Bluegiga Bluetooth Low Energy (COM96)\n");
-                    Environment.SetEnvironmentVariable(_Devices, Path.Combine(folder, "devices"));
-                    // The dongle opens COM96 in the current directory, again when it scans anew.
-                    Environment.CurrentDirectory = folder;
-                    Connect(control, 1, refusal, "EX300388");
-                }
-                finally
-                {
-                    Leave(control);
-                    Environment.CurrentDirectory = directory;
-                    Environment.SetEnvironmentVariable(_Devices, savedDevices);
-                }
+                OnDongleTab(mApp, radio, control => Connect(control, 1, refusal, "EX300388"));
             }
         }
 
         [Fact]
         public void WindowsBleTab_ConnectsThroughTheAdapter()
         {
-            var control = mApp.Field<BleWindowsConnectionControl>("bleWindowsConnectionControl");
-            Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, mAdapter.Port);
-            try
-            {
-                Connect(control, 0, null, "EX400054");
-            }
-            finally
-            {
-                Leave(control);
-                Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
-            }
+            OnWindowsBleTab(mApp, mAdapter, control => Connect(control, 0, null, "EX400054"));
         }
 
         [Fact]
@@ -287,17 +261,61 @@ namespace EMTxConfig.Tests
         }
 
         /// <summary>
+        /// Runs a test of the BLE Dongle tab with the radio's port declared as the Bluegiga dongle
+        /// COM96, then leaves the tab.
+        /// </summary>
+        internal static void OnDongleTab(MainFormFixture app, BleRadio radio, Action<BleDongleConnectionControl> test)
+        {
+            string savedDevices = Environment.GetEnvironmentVariable(_Devices);
+            string directory = Environment.CurrentDirectory;
+            var control = app.Field<BleDongleConnectionControl>("bleDongleConnectionControl");
+            try
+            {
+                string folder = Path.GetDirectoryName(radio.Port);
+                File.WriteAllText(Path.Combine(folder, "devices"), "COM96 Bluegiga Bluetooth Low Energy (COM96)\n");
+                Environment.SetEnvironmentVariable(_Devices, Path.Combine(folder, "devices"));
+                // The dongle opens COM96 in the current directory, again when it scans anew.
+                Environment.CurrentDirectory = folder;
+                test(control);
+            }
+            finally
+            {
+                Leave(app, control);
+                Environment.CurrentDirectory = directory;
+                Environment.SetEnvironmentVariable(_Devices, savedDevices);
+            }
+        }
+
+        /// <summary>
+        /// Runs a test of the Windows BLE tab with the adapter, then leaves the tab.
+        /// </summary>
+        internal static void OnWindowsBleTab(MainFormFixture app, BleAdapterFixture adapter, Action<BleWindowsConnectionControl> test)
+        {
+            var control = app.Field<BleWindowsConnectionControl>("bleWindowsConnectionControl");
+            Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, adapter.Port);
+            try
+            {
+                test(control);
+            }
+            finally
+            {
+                Leave(app, control);
+                Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
+            }
+        }
+
+        /// <summary>
         /// Back to the USB Endcap tab, which closes the BLE link; the connect's 15 s watchdog is
         /// stopped, and the program's next start opens the USB tab again.
         /// </summary>
-        private void Leave(UserControl control)
+        private static void Leave(MainFormFixture app, UserControl control)
         {
-            mApp.Settle();
+            app.Settle();
             MainFormFixture.Field<System.Timers.Timer>(control, "mTimer").Stop();
             GlobalConfig.Connecting = false;
-            mApp.Ui(() => mTabs.SelectedIndex = 2);
+            app.Ui(() => app.Field<TabControl>("tabControl_CommsInterface").SelectedIndex = 2);
             Assert.True(UsbEndcap.WaitFor(() => BleDongleHelper.BLED112Dongle == null));
-            mApp.Settle();
+            app.Settle();
             MainFormFixture.Setting("PreviousConnectionInterface", "USB Endcap");
             MainFormFixture.SaveSettings();
         }

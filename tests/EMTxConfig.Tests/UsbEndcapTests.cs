@@ -282,6 +282,14 @@ namespace EMTxConfig.Tests
             mApp.Ui(() => mApp.Field<TabControl>("tabControl_CommsInterface").SelectedIndex = 2);
             mApp.Settle();
             Assert.True(mApp.Form.SubscribedToUsbEndcapAsyncDataReceived);
+            StartDataReceived();
+        }
+
+        /// <summary>
+        /// The launcher's DataReceived thread, one for the test run.
+        /// </summary>
+        internal static void StartDataReceived()
+        {
             if (mDataReceived == null)
             {
                 mDataReceived = new Thread(EMTxLauncher.Program.RaiseDataReceived) { IsBackground = true };
