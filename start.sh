@@ -9,7 +9,8 @@
 # on reset and over its radio, --name the name it advertises. --no-dongle declares no Bluegiga
 # dongle, --no-adapter gives the PC no Bluetooth adapter, --radio-off starts its radio switched
 # off. Enter in this terminal (or `kill -USR1 $(cat .run/transmitter.pid)`) presses the endcap's
-# RESET button. Closing the window ends everything.
+# RESET button, b and Enter starts its bootloader, s [file] and Enter saves the image the bootloader
+# received (README, "Start"). Closing the window ends everything.
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
 kind=${1:-MB2_EMTx20}
