@@ -65,8 +65,8 @@ namespace EMTxConfig.Tests
                 // Cancel comes before the upload's first data block, once the code space is erased.
                 mApp.Ui(() =>
                 {
-                    Press("button_Program");
-                    Press("button_Cancel");
+                    MainFormFixture.Press(MainFormFixture.Field<Button>(mControl, "button_Program"));
+                    MainFormFixture.Press(MainFormFixture.Field<Button>(mControl, "button_Cancel"));
                 });
                 Assert.True(UsbEndcap.WaitFor(() => Text("label_Information") == "Firmware upload cancelled"));
                 Assert.Empty(endcap.Device.Bootloader.Memory);
@@ -143,8 +143,7 @@ namespace EMTxConfig.Tests
             Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => MainFormFixture.Field<ListBox>(control, "listBox_Devices").Items.Count) == 1));
             mApp.Click(MainFormFixture.Field<Button>(control, "button_Connect"));
             Assert.True(UsbEndcap.WaitFor(() => mControl.SubscribedToBleDongleAsyncDataReceived || mControl.SubscribedToWindowsBleAsyncDataReceived));
-            device.EnterBootloader();
-            Assert.True(UsbEndcap.WaitFor(() => mControl.TxIsConnected && Text("label_BootloaderVersion") == _Version));
+            EnterBootloader(device);
 
             Select(image);
             Program(device, control);
@@ -201,11 +200,6 @@ namespace EMTxConfig.Tests
         private bool Parse()
         {
             return (bool)typeof(FirmwareUploadControl).GetMethod("ParseTextFile", _Any).Invoke(mControl, null);
-        }
-
-        private void Press(string button)
-        {
-            typeof(Control).GetMethod("OnClick", _Any).Invoke(MainFormFixture.Field<Button>(mControl, button), new object[] { EventArgs.Empty });
         }
 
         private string Text(string label)

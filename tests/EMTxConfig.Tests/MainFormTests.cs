@@ -108,7 +108,15 @@ namespace EMTxConfig.Tests
 
         public void Click(Control control)
         {
-            Form.BeginInvoke(InFormContext(() => typeof(Control).GetMethod("OnClick", _Any).Invoke(control, new object[] { EventArgs.Empty })));
+            Form.BeginInvoke(InFormContext(() => Press(control)));
+        }
+
+        /// <summary>
+        /// Clicks a control at once; for code that already runs on the UI thread.
+        /// </summary>
+        public static void Press(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", _Any).Invoke(control, new object[] { EventArgs.Empty });
         }
 
         /// <summary>
