@@ -21,6 +21,11 @@ namespace EMTxConfig.Tests
     {
         private const BindingFlags _Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         private const string _Version = "EMTxBoot v1.2.0";
+        /// <summary>
+        /// A wait with a margin above the dongle's 5 s read (GetBleDongleReceivedDataAsync) and
+        /// the version's 500 ms on a slow machine.
+        /// </summary>
+        private const int _BleReadMargin_ms = 20000;
         private static readonly string mEMTx20Image = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Firmware", "EMTx20_EMTx30.txt");
         private static readonly string mEMTx50Image = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Firmware", "EMTx50.txt");
         private readonly MainFormFixture mApp;
@@ -73,7 +78,7 @@ namespace EMTxConfig.Tests
                 Assert.True(mControl.TxIsConnected);
 
                 mApp.Click(MainFormFixture.Field<Button>(mControl, "button_Cancel"));
-                Assert.True(UsbEndcap.WaitFor(() => endcap.Log.Any(line => line.StartsWith("reset, identify"))));
+                Assert.True(UsbEndcap.WaitFor(() => endcap.LogLines().Any(line => line.StartsWith("reset, identify"))));
                 // Once the transmitter has rebooted the control listens for "@" again.
                 Assert.True(UsbEndcap.WaitFor(() => !mControl.TxIsConnected && mControl.SubscribedToUsbEndcapAsyncDataReceived));
             }
@@ -128,21 +133,28 @@ namespace EMTxConfig.Tests
             mApp.Ui(() => GlobalConfig.AppMode = AppMode.FirmwareUpdate);
             mApp.Settle();
             device.EnterBootloader();
-            Assert.True(UsbEndcap.WaitFor(() => mControl.TxIsConnected && Text("label_BootloaderVersion") == _Version));
+            // On the dongle the "@" is read after 5 s, the version after 500 ms.
+            Assert.True(UsbEndcap.WaitFor(() => mControl.TxIsConnected && Text("label_BootloaderVersion") == _Version, _BleReadMargin_ms));
         }
 
         /// <summary>
-        /// Connects the one transmitter the tab lists; once the control listens for the bootloader,
-        /// the transmitter enters it, and the image is selected, uploaded and held as AssertHolds
-        /// says.
+        /// Connects the one transmitter the tab lists; once the control listens for the bootloader
+        /// and has taken the transmitter's answer to the program's "?", the transmitter enters it,
+        /// and the image is selected, uploaded and held as AssertHolds says.
         /// </summary>
         private void UploadOverBle(UserControl control, int tab, TransmitterDevice device, string image, int applicationSegments, int tableAddress, string resetVector)
         {
+            TextBox output = mApp.Field<TextBox>("textBox_DebugRxData");
             mApp.Ui(() => GlobalConfig.AppMode = AppMode.FirmwareUpdate);
             mApp.Ui(() => mApp.Field<TabControl>("tabControl_CommsInterface").SelectedIndex = tab);
             Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => MainFormFixture.Field<ListBox>(control, "listBox_Devices").Items.Count) == 1));
+            mApp.Ui(() => output.Clear());
             mApp.Click(MainFormFixture.Field<Button>(control, "button_Connect"));
             Assert.True(UsbEndcap.WaitFor(() => mControl.SubscribedToBleDongleAsyncDataReceived || mControl.SubscribedToWindowsBleAsyncDataReceived));
+            // On the dongle the control reads 5 s after each notification: an "@" that came while
+            // the read of the identify answer still waits would start the bootloader there, and
+            // its own read would then take the bootloader's replies.
+            Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => output.Text).Contains("@MB2_EMTx"), _BleReadMargin_ms));
             EnterBootloader(device);
 
             Select(image);

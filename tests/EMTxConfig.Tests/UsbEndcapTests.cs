@@ -65,9 +65,9 @@ namespace EMTxConfig.Tests
         private readonly string mSavedDevices = Environment.GetEnvironmentVariable(_Devices);
         private readonly SerialPort mSimPort;
         private readonly Thread mDeviceThread;
+        private readonly List<string> mLog = new List<string>();
 
         public TransmitterDevice Device { get; }
-        public List<string> Log { get; } = new List<string>();
 
         public UsbEndcap(string kind, string identify = null)
         {
@@ -79,7 +79,7 @@ namespace EMTxConfig.Tests
                     mSimPort = new SerialPort(mPair.DeviceEnd, 9600, Parity.None, 8, StopBits.One);
                     mSimPort.Open();
                     string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", kind + ".txt");
-                    Device = new TransmitterDevice(kind, data, identify) { Log = line => { lock (Log) Log.Add(line); } };
+                    Device = new TransmitterDevice(kind, data, identify) { Log = line => { lock (mLog) mLog.Add(line); } };
                     mDeviceThread = new Thread(() => Device.Run(mSimPort)) { IsBackground = true };
                     mDeviceThread.Start();
                 }
@@ -99,6 +99,15 @@ namespace EMTxConfig.Tests
                 Dispose();
                 throw;
             }
+        }
+
+        /// <summary>
+        /// What the transmitter has logged so far; its thread adds to the log under its lock.
+        /// </summary>
+        public string[] LogLines()
+        {
+            lock (mLog)
+                return mLog.ToArray();
         }
 
         public static bool WaitFor(Func<bool> condition, int timeoutMs = 10000)
@@ -175,9 +184,9 @@ namespace EMTxConfig.Tests
                 Assert.True(await GlobalConfig.SerialProtocol.GetTxSettingsAsync());
                 // 30.0 Hz keeps the 0.5 s pulse with 15 cycles: items 1 and 4 change.
                 Assert.True(Setting.Frequency.UpdateFrequency("30.0"));
-                endcap.Log.Clear();
+                int logged = endcap.LogLines().Length;
                 Assert.True(await GlobalConfig.SerialProtocol.SaveTxSettingsAsync());
-                Assert.Equal(new[] { "1", "1", "150", "1", "4", "15" }, endcap.Log.Select(line => line.Replace("menu ", "")));
+                Assert.Equal(new[] { "1", "1", "150", "1", "4", "15" }, endcap.LogLines().Skip(logged).Select(line => line.Replace("menu ", "")));
 
                 Assert.True(await GlobalConfig.SerialProtocol.GetTxSettingsAsync());
                 Assert.Equal(150, Setting.Frequency.GetIntValue());
