@@ -106,7 +106,8 @@ namespace EMTxConfig.Tests
             mHelper.InitialiseDongleConnection(radio.Port);
             await mHelper.StartScanningAsync();
             DongleBleDevice device = null;
-            Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.FirstOrDefault(x => x.Name == name)) != null));
+            // A copy, as the dongle's thread changes the list under its own lock.
+            Assert.True(UsbEndcap.WaitFor(() => (device = BleDongleHelper.FoundDeviceList.ToArray().FirstOrDefault(x => x.Name == name)) != null));
             return device;
         }
 
@@ -116,7 +117,7 @@ namespace EMTxConfig.Tests
             using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-Scan", 2, 0x30))
             {
                 var timedOut = new List<string>();
-                EventHandler<DongleBleDeviceEventArgs> onTimeout = (s, e) => timedOut.Add(e.Value.Name);
+                EventHandler<DongleBleDeviceEventArgs> onTimeout = (s, e) => { lock (timedOut) timedOut.Add(e.Value.Name); };
                 BleDongleHelper.DeviceTimeout += onTimeout;
                 try
                 {
@@ -128,9 +129,9 @@ namespace EMTxConfig.Tests
 
                     // A filter the name does not pass: the device is no longer heard and times out.
                     BleDongleHelper.NameFilter = new List<string> { "rn4871" };
-                    Assert.True(UsbEndcap.WaitFor(() => timedOut.Contains("EMTx30-Scan")));
+                    Assert.True(UsbEndcap.WaitFor(() => { lock (timedOut) return timedOut.Contains("EMTx30-Scan"); }));
                     Thread.Sleep(1500);
-                    Assert.DoesNotContain(BleDongleHelper.FoundDeviceList, x => x.Name == "EMTx30-Scan");
+                    Assert.DoesNotContain(BleDongleHelper.FoundDeviceList.ToArray(), x => x.Name == "EMTx30-Scan");
                     await mHelper.StopScanningAsync();
                 }
                 finally
@@ -214,17 +215,11 @@ namespace EMTxConfig.Tests
         [Fact]
         public async Task WindowsBleConnector_KeepsOnlyExceptionFramesOrExactLengths()
         {
-            var watcher = new WindowsBleWatcher(BluetoothLEScanningMode.Active);
             var connector = new WindowsBleConnector();
             Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, mAdapter.Port);
             try
             {
-                var heard = new List<WindowsBleDevice>();
-                watcher.DeviceDiscovered += (s, e) => heard.Add(e.Value);
-                Assert.True(await watcher.StartListeningAsync());
-                Assert.True(UsbEndcap.WaitFor(() => heard.Any(x => x.Address == BleAdapterFixture.Address)));
-                watcher.StopListening();
-                Assert.Equal("00:07:80:5A:02:40", heard.First().MacAddress);
+                Assert.Equal("00:07:80:5A:02:40", (await HearTheAdapterTransmitterAsync()).MacAddress);
 
                 Assert.True(await connector.ConnectToDeviceAsync(BleAdapterFixture.Address));
                 await BleDongleTests.AssertResponseRules(connector);
@@ -234,6 +229,40 @@ namespace EMTxConfig.Tests
                 await connector.DisconnectFromDeviceAsync();
                 Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
             }
+        }
+
+        [Fact]
+        public async Task WindowsBleConnector_PairsADeviceTheAdapterHasHeardOnly()
+        {
+            var connector = new WindowsBleConnector();
+            Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, mAdapter.Port);
+            try
+            {
+                await HearTheAdapterTransmitterAsync();
+                Assert.True(await connector.PairWithDeviceAsync(BleAdapterFixture.Address));
+
+                Exception refusal = await Assert.ThrowsAnyAsync<Exception>(() => connector.PairWithDeviceAsync(BleAdapterFixture.Address + 1));
+                Assert.StartsWith("Unable to pair with BLE device", refusal.Message);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
+            }
+        }
+
+        /// <summary>
+        /// Listens through the adapter until it has heard the fixture's transmitter.
+        /// </summary>
+        private static async Task<WindowsBleDevice> HearTheAdapterTransmitterAsync()
+        {
+            var watcher = new WindowsBleWatcher(BluetoothLEScanningMode.Active);
+            var heard = new List<WindowsBleDevice>();
+            watcher.DeviceDiscovered += (s, e) => { lock (heard) heard.Add(e.Value); };
+            Assert.True(await watcher.StartListeningAsync());
+            WindowsBleDevice device = null;
+            Assert.True(UsbEndcap.WaitFor(() => { lock (heard) return (device = heard.FirstOrDefault(x => x.Address == BleAdapterFixture.Address)) != null; }));
+            watcher.StopListening();
+            return device;
         }
 
         /// <summary>
