@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using HelperLibrary;
 using Xunit;
@@ -84,6 +85,23 @@ namespace EMTxConfig.Tests
             Assert.Null(await GlobalConfig.SerialProtocol.ReadVBatAsync());
             Assert.Single(mSlave.Requests);
             Assert.Equal(ModbusApi.Default_NbrAttempts, ModbusApi.NbrAttempts);
+        }
+
+        [Fact]
+        public async Task Log_UnloadsLogSizeRegistersALowByteALineAndEraseSetsItsCoil()
+        {
+            // LogSize is input register 25; three registers follow it, the log is two long.
+            var slave = new ModbusSlave(29, 31);
+            ModbusApi.HardwareIO = slave;
+            slave.InputRegisters[25] = 2;
+            slave.InputRegisters[26] = 12;
+            slave.InputRegisters[27] = 0x0114;
+            slave.InputRegisters[28] = 99;
+            var protocol = (ModbusProtocol)GlobalConfig.SerialProtocol;
+            Assert.Equal("12" + Environment.NewLine + "20" + Environment.NewLine, await protocol.UnloadLog());
+
+            Assert.True(await protocol.EraseLogAsync());
+            Assert.True(slave.Coils[(int)Setting.EraseLog]);
         }
 
         [Fact]
