@@ -150,10 +150,10 @@ namespace EMTxConfig.Tests
             Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => MainFormFixture.Field<ListBox>(control, "listBox_Devices").Items.Count) == 1));
             mApp.Ui(() => output.Clear());
             mApp.Click(MainFormFixture.Field<Button>(control, "button_Connect"));
-            Assert.True(UsbEndcap.WaitFor(() => mControl.SubscribedToBleDongleAsyncDataReceived || mControl.SubscribedToWindowsBleAsyncDataReceived));
-            // On the dongle the control reads 5 s after each notification: an "@" that came while
-            // the read of the identify answer still waits would start the bootloader there, and
-            // its own read would then take the bootloader's replies.
+            // Only the control's handler logs the answer in Firmware Update mode. On the dongle it
+            // reads 5 s after each notification: an "@" that came while the read of the identify
+            // answer still waits would start the bootloader there, and its own read would then
+            // take the bootloader's replies.
             Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => output.Text).Contains("@MB2_EMTx"), _BleReadMargin_ms));
             EnterBootloader(device);
 
