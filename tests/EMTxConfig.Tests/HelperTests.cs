@@ -32,9 +32,10 @@ namespace EMTxConfig.Tests
         public void GetValueLines_ReadsColonAndEqualsLines()
         {
             var lines = new LegacyProtocol().GetValueLines(
-                "menu\n\nVariant: EMTx20X\nfrequency setting = (10 x f) - 150 = 175\n>");
+                "menu\n\nVariant: EMTx20X\nfrequency setting = (10 x f) - 150 = 175\npower setting=3\n>");
 
-            Assert.Equal(2, lines.Count);
+            Assert.Equal(3, lines.Count);
+            Assert.Equal("3", lines["power setting"]);
             Assert.Equal("EMTx20X", lines["Variant"]);
             Assert.Equal("175", lines["frequency setting = (10 x f) - 150"]);
         }

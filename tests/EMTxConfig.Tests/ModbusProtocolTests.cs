@@ -109,7 +109,11 @@ namespace EMTxConfig.Tests
         {
             mSlave.RepliesToDrop = int.MaxValue;
             Assert.False(await GlobalConfig.SerialProtocol.GetTxSettingsAsync());
+            // A change whose write fails stays changed, and nothing is written to flash.
+            Setting.PowerMode.SetIntValue(1);
             Assert.False(await GlobalConfig.SerialProtocol.SaveTxSettingsAsync());
+            Assert.True(Setting.PowerMode.WasChanged());
+            Assert.DoesNotContain(mSlave.Requests, request => request[1] == 5);
 
             // A transmitter with fewer holding registers than the map refuses the read.
             ModbusApi.HardwareIO = new ModbusSlave(26, 20);

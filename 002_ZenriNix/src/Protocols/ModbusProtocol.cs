@@ -165,7 +165,12 @@ namespace  ZenriNix.Protocols
 						{
 							var length = keyValue.Value.MaxStringLength;
 							var newValue = keyValue.Value.StringValue;
-							await SendNewStringSettingValueAsync(newValue, regAdd, regType, length);
+							if (!await SendNewStringSettingValueAsync(newValue, regAdd, regType, length))
+							{
+								// A refused write leaves the setting changed and ends the save
+								// before the flash write.
+								throw new Exception("Setting write failed");
+							}
 							keyValue.Value.StringCurrentValue = keyValue.Value.StringValue;
 						}
 					}
@@ -175,7 +180,10 @@ namespace  ZenriNix.Protocols
 						{
 							var regByte = keyValue.Value.RegisterByte;
 							var newValue = keyValue.Value.IntValue;
-							await SendNewIntSettingValueAsync(newValue, regAdd, regType, regByte);
+							if (!await SendNewIntSettingValueAsync(newValue, regAdd, regType, regByte))
+							{
+								throw new Exception("Setting write failed");
+							}
 							keyValue.Value.IntCurrentValue = keyValue.Value.IntValue;
 							// The slave address is switched only after the write, so later writes
 							// in this loop and the flash write go to the new address.

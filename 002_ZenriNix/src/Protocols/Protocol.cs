@@ -25,11 +25,11 @@ namespace ZenriNix.Protocols
             if (newSerialDataReceived != null)
             {
                 //check if the event has any targets (i.e exist)
-                if (NewSerialDataReceived.Target is System.Windows.Forms.Control)
+                if (newSerialDataReceived.Target is System.Windows.Forms.Control)
                 {
-                    System.Windows.Forms.Control target = NewSerialDataReceived.Target as System.Windows.Forms.Control;
+                    System.Windows.Forms.Control target = newSerialDataReceived.Target as System.Windows.Forms.Control;
                     // Invoke blocks the serial thread until the UI thread has run the handlers.
-                    target.Invoke(NewSerialDataReceived, this, e);
+                    target.Invoke(newSerialDataReceived, this, e);
                 }
                 else
                 {
@@ -44,10 +44,10 @@ namespace ZenriNix.Protocols
             if (serialError != null)
             {
                 //check if the event has any targets (i.e exist)
-                if (SerialError.Target is System.Windows.Forms.Control)
+                if (serialError.Target is System.Windows.Forms.Control)
                 {
-                    System.Windows.Forms.Control target = SerialError.Target as System.Windows.Forms.Control;
-                    target.Invoke(SerialError, this, e);
+                    System.Windows.Forms.Control target = serialError.Target as System.Windows.Forms.Control;
+                    target.Invoke(serialError, this, e);
                 }
                 else
                 {
@@ -62,10 +62,10 @@ namespace ZenriNix.Protocols
             if (serialDataTxRx != null)
             {
                 //check if the event has any targets (i.e exist)
-                if (SerialDataTxRx.Target is System.Windows.Forms.Control)
+                if (serialDataTxRx.Target is System.Windows.Forms.Control)
                 {
-                    System.Windows.Forms.Control target = SerialDataTxRx.Target as System.Windows.Forms.Control;
-                    target.Invoke(SerialDataTxRx, this, e);
+                    System.Windows.Forms.Control target = serialDataTxRx.Target as System.Windows.Forms.Control;
+                    target.Invoke(serialDataTxRx, this, e);
                 }
                 else
                 {
@@ -98,8 +98,9 @@ namespace ZenriNix.Protocols
                 {
                     if (temp.Contains("=") && !temp.Contains(":"))
                     {
-                        // Only the last " =" becomes ':', so an '=' earlier in the key is kept.
-                        temp = temp.ReplaceLast(" =", ":");
+                        // Only the last " =" (or "=" where no space comes before it) becomes
+                        // ':', so an '=' earlier in the key is kept.
+                        temp = temp.ReplaceLast(temp.Contains(" =") ? " =" : "=", ":");
                     }
 
                     temp = temp.Replace(": ", ":");

@@ -26,10 +26,10 @@ namespace ZenriNix.Helpers.PulseChartHelp
             if (chartDataReady != null)
             {
                 //check if the event has any targets (i.e exist)
-                if (ChartDataReady.Target is System.Windows.Forms.Control)
+                if (chartDataReady.Target is System.Windows.Forms.Control)
                 {
-                    System.Windows.Forms.Control target = ChartDataReady.Target as System.Windows.Forms.Control;
-                    target.Invoke(ChartDataReady, null, e);
+                    System.Windows.Forms.Control target = chartDataReady.Target as System.Windows.Forms.Control;
+                    target.Invoke(chartDataReady, null, e);
                 }
                 else
                 {
@@ -67,7 +67,7 @@ namespace ZenriNix.Helpers.PulseChartHelp
 
                     int TempOnCycles = 2 * NumOfOnCycles;
                     int localCount;
-                    double ChartTimeStep = (double)ChartTime / (double)NbrDataPoints; //in seconds
+                    double ChartTimeStep = (double)ChartTime / (double)DataPoints.Length; //in seconds
                     double maxAmplitude = amplitude / 100.0; //in Volts
                     double amplitude_;
                     double ChartFrequency = Frequency / 10.0; //in Hertz
