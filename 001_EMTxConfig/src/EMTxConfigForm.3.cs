@@ -1,3 +1,4 @@
+using HelperLibrary;
 using HelperLibrary.EventArg;
 using System;
 using System.Windows.Forms;
@@ -18,13 +19,9 @@ namespace EMTxConfig
             // subscriber detaches in between.
             var handler = NewBleTxConnectedForFirmwareUpdate;
             if (handler == null) return;
-            // Only the first subscriber's Target is checked. When it is a Control, the whole
-            // multicast list runs on that control's UI thread through a blocking Invoke; otherwise
-            // it runs on the raising thread.
-            if (handler.Target is Control control)
-                control.Invoke(handler, this, e);
-            else
-                handler.Invoke(this, e);
+            // Each subscriber that is a Control runs on its UI thread through a blocking Invoke;
+            // the others run on the raising thread.
+            handler.InvokeThreadSafe(this, e);
         }
 
         public static event EventHandler NewTransmitterConnected;
@@ -32,10 +29,7 @@ namespace EMTxConfig
         {
             var handler = NewTransmitterConnected;
             if (handler == null) return;
-            if (handler.Target is Control control)
-                control.Invoke(handler, this, e);
-            else
-                handler.Invoke(this, e);
+            handler.InvokeThreadSafe(this, e);
         }
 
         public static event EventHandler<IntEventArgs> PulseSchemeChanged;
@@ -43,10 +37,7 @@ namespace EMTxConfig
         {
             var handler = PulseSchemeChanged;
             if (handler == null) return;
-            if (handler.Target is Control control)
-                control.Invoke(handler, this, e);
-            else
-                handler.Invoke(this, e);
+            handler.InvokeThreadSafe(this, e);
         }
     }
 }

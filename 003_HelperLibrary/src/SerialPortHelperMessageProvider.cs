@@ -4,31 +4,26 @@ using System;
 namespace HelperLibrary
 {
     /// <summary>
-    /// Static events shared by every instance; Control targets are run on their UI thread.
+    /// Static events shared by every instance; each Control target is run on its UI thread.
     /// </summary>
     public class SerialPortHelperMessageProvider
     {
         public static event EventHandler<StringEventArgs> NewTxRxData;
         protected virtual void OnNewTxRxData(StringEventArgs e)
         {
-            if (NewTxRxData != null)
+            var handler = NewTxRxData;
+            if (handler != null)
             {
-                if (NewTxRxData.Target is System.Windows.Forms.Control control)
-                    control.Invoke(NewTxRxData, new object[] { this, e });
-                else
-                    NewTxRxData(this, e);
+                handler.InvokeThreadSafe(this, e);
             }
         }
         public static event EventHandler<BoolEventArgs> PortOpened;
         protected virtual void OnPortOpened(BoolEventArgs e)
         {
-            if (PortOpened != null)
+            var handler = PortOpened;
+            if (handler != null)
             {
-                // Only the first subscriber's Target decides whether Invoke is used.
-                if (PortOpened.Target is System.Windows.Forms.Control control)
-                    control.Invoke(PortOpened, new object[] { this, e });
-                else
-                    PortOpened(this, e);
+                handler.InvokeThreadSafe(this, e);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace HelperLibrary
@@ -36,6 +37,22 @@ namespace HelperLibrary
             else
             {
                 control.Text = text;
+            }
+        }
+
+        /// <summary>
+        /// Runs each handler of an event on its own control's UI thread through a blocking Invoke
+        /// when it belongs to a control, and on the calling thread otherwise, so no subscriber
+        /// decides the thread of another.
+        /// </summary>
+        public static void InvokeThreadSafe(this Delegate handler, object sender, EventArgs e)
+        {
+            foreach (Delegate single in handler.GetInvocationList())
+            {
+                if (single.Target is Control control)
+                    control.Invoke(single, sender, e);
+                else
+                    single.DynamicInvoke(sender, e);
             }
         }
     }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using HelperLibrary;
+using HelperLibrary.EventArg;
 using Xunit;
 using ZenriNix;
 
@@ -328,6 +329,39 @@ namespace EMTxConfig.Tests
             Assert.Equal(!start, mApp.Ui(() => heartbeat.Checked));
 
             mApp.Ui(() => heartbeat.Checked = start);
+        }
+
+        /// <summary>
+        /// A control whose handler notes the thread it ran on.
+        /// </summary>
+        private class ThreadProbe : Control
+        {
+            public int ThreadId { get; private set; }
+
+            public void Note(object sender, EventArgs e)
+            {
+                ThreadId = Thread.CurrentThread.ManagedThreadId;
+            }
+        }
+
+        [Fact]
+        public void SerialData_RunsAControlsHandlerOnItsThreadBesideAnotherSubscriber()
+        {
+            ThreadProbe probe = mApp.Ui(() => { var control = new ThreadProbe(); _ = control.Handle; return control; });
+            EventHandler<StringEventArgs> other = (s, e) => { };
+            SerialPortHelperMessageProvider.NewTxRxData += probe.Note;
+            SerialPortHelperMessageProvider.NewTxRxData += other;
+            try
+            {
+                new SerialPortHelperMessageProvider().NotifyNewData("\n");
+                Assert.Equal(mApp.Ui(() => Thread.CurrentThread.ManagedThreadId), probe.ThreadId);
+            }
+            finally
+            {
+                SerialPortHelperMessageProvider.NewTxRxData -= probe.Note;
+                SerialPortHelperMessageProvider.NewTxRxData -= other;
+                mApp.Ui(() => probe.Dispose());
+            }
         }
     }
 }
