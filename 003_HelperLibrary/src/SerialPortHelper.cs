@@ -64,9 +64,15 @@ namespace HelperLibrary
 
         private static void SortComPortList(List<string> comPortList)
         {
-            // Sorts "COMn name" entries by n, so COM10 comes after COM2; each entry needs a "COM"
-            // prefix and a space.
-            comPortList.Sort((a, b) => int.Parse(a.Substring(3, a.IndexOf(' ') - 3)).CompareTo(int.Parse(b.Substring(3, b.IndexOf(' ') - 3))));
+            // Sorts "COMn name" entries by n, so COM10 comes after COM2; a port named otherwise,
+            // such as a virtual port's CNCA0, follows them in name order.
+            comPortList.Sort((a, b) => PortNumber(a) != PortNumber(b) ? PortNumber(a).CompareTo(PortNumber(b)) : string.CompareOrdinal(a, b));
+        }
+
+        private static int PortNumber(string longPortName)
+        {
+            string portName = GetShortNameFromLongName(longPortName);
+            return portName.StartsWith("COM") && int.TryParse(portName.Substring(3), out int number) ? number : int.MaxValue;
         }
 
         private static void Log(string message)
@@ -124,13 +130,15 @@ namespace HelperLibrary
 
             if (valid)
             {
-                SerialPort.PortName = portName;
-                SerialPort.BaudRate = mBaudRate;
-                SerialPort.DataBits = mDataBits;
-                SerialPort.Parity = mParity;
-                SerialPort.StopBits = mStopBits;
                 try
                 {
+                    // The name of a port that is still open cannot change; that fails as the open
+                    // does.
+                    SerialPort.PortName = portName;
+                    SerialPort.BaudRate = mBaudRate;
+                    SerialPort.DataBits = mDataBits;
+                    SerialPort.Parity = mParity;
+                    SerialPort.StopBits = mStopBits;
                     SerialPort.Open();
                 }
                 catch (Exception)

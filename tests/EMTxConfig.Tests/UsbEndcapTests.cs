@@ -270,6 +270,18 @@ namespace EMTxConfig.Tests
                 }
             }
         }
+
+        [Fact]
+        public async Task LongPortNames_ListComPortsByNumberAndOtherPortsAfterThem()
+        {
+            using (new UsbEndcap(null))
+            {
+                File.WriteAllText(Environment.GetEnvironmentVariable("EMTX_SERIAL_DEVICES"),
+                    "COM97 USB Serial Port (COM97)\nCNCA0 Virtual serial port\nCOM5 Communications Port (COM5)\n");
+                Assert.Equal(new[] { "COM5 Communications Port (COM5)", "COM97 USB Serial Port (COM97)", "CNCA0 Virtual serial port" },
+                    await SerialPortHelper.GetLongPortNames());
+            }
+        }
     }
 
     /// <summary>

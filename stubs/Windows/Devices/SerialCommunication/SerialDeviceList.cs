@@ -3,12 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace Windows.Devices.SerialCommunication
 {
     /// <summary>
-    /// One declared serial device: its COM name, friendly name and device id.
+    /// One declared serial device: its port name, friendly name and device id.
     /// </summary>
     internal sealed class SerialDeviceEntry
     {
@@ -28,9 +27,9 @@ namespace Windows.Devices.SerialCommunication
 
     /// <summary>
     /// Reads the declared serial devices. The file is read again on every call, so edits show up
-    /// on the next enumeration. Each non-blank line is "COMn Friendly name"; lines whose first
-    /// word is not COM followed by digits are skipped. No variable, no file or an unreadable file
-    /// gives an empty list.
+    /// on the next enumeration. Each non-blank line is "COMn Friendly name", or another port name
+    /// (such as a virtual port's CNCA0) and its friendly name. No variable, no file or an
+    /// unreadable file gives an empty list.
     /// </summary>
     internal static class SerialDeviceList
     {
@@ -64,17 +63,9 @@ namespace Windows.Devices.SerialCommunication
                 var portName = space < 0 ? line : line.Substring(0, space);
                 var friendlyName = space < 0 ? "" : line.Substring(space + 1).Trim();
 
-                if (!IsComName(portName))
-                    continue;
-
                 entries.Add(new SerialDeviceEntry(portName, friendlyName));
             }
             return entries;
-        }
-
-        private static bool IsComName(string name)
-        {
-            return name.Length > 3 && name.StartsWith("COM", StringComparison.Ordinal) && name.Skip(3).All(c => c >= '0' && c <= '9');
         }
     }
 }
