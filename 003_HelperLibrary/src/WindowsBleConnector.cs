@@ -83,8 +83,8 @@ namespace HelperLibrary
 
         /// <summary>
         /// Returns true when the device is already paired or pairing completes; throws when the
-        /// device cannot be resolved or no result comes back. The device object is always disposed
-        /// on exit.
+        /// device cannot be resolved or the pairing is refused. The device object is always
+        /// disposed on exit.
         /// </summary>
         private async Task<bool> PairAsync(ulong address)
         {
@@ -117,9 +117,9 @@ namespace HelperLibrary
 
                     Log("Sending pairing request...");
                     var pairingResult = await bleDevice.DeviceInformation.Pairing.Custom.PairAsync(DevicePairingKinds.ConfirmOnly).AsTask();
-                    // Only a null result is treated as failure here; the result's Status is not
-                    // examined.
-                    if (pairingResult == null)
+                    // A result that is neither paired nor already paired is a refusal.
+                    if (pairingResult == null || (pairingResult.Status != DevicePairingResultStatus.Paired &&
+                        pairingResult.Status != DevicePairingResultStatus.AlreadyPaired))
                     {
                         Log("Failed to pair");
                         throw new Exception("Failed to pair");
@@ -256,8 +256,9 @@ namespace HelperLibrary
             byte[] data = new byte[reader.UnconsumedBufferLength];
             reader.ReadBytes(data);
 
-            // Store the received data
-            mDataReceived.AddRange(data);
+            // Store the received data; callers clear and copy the list from other threads
+            lock (mDataReceived)
+                mDataReceived.AddRange(data);
             OnDataReceived(new ByteArrayEventArgs(data));
         }
 
@@ -343,7 +344,8 @@ namespace HelperLibrary
         {
             // Clearing before sending keeps a reply from being mixed with leftovers from an
             // earlier exchange; this happens even when the call then throws.
-            mDataReceived.Clear();// Clear the received data buffer
+            lock (mDataReceived)
+                mDataReceived.Clear();// Clear the received data buffer
 
             if (data == null)
                 throw new Exception("No data provided");
@@ -393,7 +395,8 @@ namespace HelperLibrary
             var data = await GetBleReceivedDataAsync(numBytes, timeoutMs);
             if (data.Count == 0)
                 return null;
-            return data.ToArray();
+            lock (data)
+                return data.ToArray();
         }
 
         /// <summary>
@@ -434,7 +437,8 @@ namespace HelperLibrary
         {
             try
             {
-                await SendDataAsync(message.ToArray());
+                if (!await SendDataAsync(message.ToArray()))
+                    return false;
             }
             catch (Exception)
             {

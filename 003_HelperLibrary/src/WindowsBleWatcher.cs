@@ -235,6 +235,11 @@ namespace HelperLibrary
                 //If the device is already known, get the list values from the dictionary(last version of the values for this device)
                 if (!newDeviceDiscovered)
                 {
+                    // The entry may have timed out or been cleared since the check above; the
+                    // device's next advertisement then finds it anew.
+                    if (!mDiscoveredDevices.ContainsKey(address))
+                        return;
+
                     var bleAddress = mDiscoveredDevices[address].Address;
                     var deviceId = mDiscoveredDevices[address].Id;
                     var deviceName = mDiscoveredDevices[address].Name;
@@ -279,26 +284,26 @@ namespace HelperLibrary
         }
 
         /// <summary>
-        /// Devices are removed and DeviceTimeout is raised while mThreadLock is held, so a handler
-        /// marshalled through Control.Invoke runs under that lock.
+        /// Devices are removed while mThreadLock is held and DeviceTimeout is raised after it is
+        /// released, so a handler marshalled through Control.Invoke may take the lock itself.
         /// </summary>
         private void CleanupTimeouts()
         {
+            List<KeyValuePair<ulong, WindowsBleDevice>> devicesTimeout;
             lock (mThreadLock)
             {
                 //Get the datetime of the Timeout
                 var threshold = DateTime.UtcNow - TimeSpan.FromSeconds(Timeout);
 
                 //Get the devices that goes beyond the timeout
-                var devicesTimeout = mDiscoveredDevices.Where(x => x.Value.BroadcastTime < threshold);
+                devicesTimeout = mDiscoveredDevices.Where(x => x.Value.BroadcastTime < threshold).ToList();
 
-                //Remove them from the list and invoke the OnDeviceTimeout event
-                devicesTimeout.ToList().ForEach(device =>
-                {
-                    mDiscoveredDevices.Remove(device.Key);
-                    OnDeviceTimeout(new WindowsBleDeviceEventArgs(device.Value));
-                });
+                //Remove them from the list
+                devicesTimeout.ForEach(device => mDiscoveredDevices.Remove(device.Key));
             }
+
+            //Invoke the OnDeviceTimeout event for each of them
+            devicesTimeout.ForEach(device => OnDeviceTimeout(new WindowsBleDeviceEventArgs(device.Value)));
         }
 
         /// <summary>

@@ -251,6 +251,44 @@ namespace EMTxConfig.Tests
         }
 
         /// <summary>
+        /// A control that reads the watcher's list when a device times out, as a form may.
+        /// </summary>
+        private class TimeoutProbe : Control
+        {
+            public WindowsBleWatcher Watcher { get; set; }
+            public int Remaining { get; private set; } = -1;
+
+            public void ReadList(object sender, WindowsBleDeviceEventArgs e)
+            {
+                Remaining = Watcher.DiscoveredDevices.Count;
+            }
+        }
+
+        [Fact]
+        public async Task WindowsBleWatcher_TimesOutADeviceGoneQuietToAControlThatReadsTheList()
+        {
+            var watcher = new WindowsBleWatcher(BluetoothLEScanningMode.Active) { Timeout = 1 };
+            TimeoutProbe probe = mApp.Ui(() => { var control = new TimeoutProbe { Watcher = watcher }; _ = control.Handle; return control; });
+            watcher.DeviceTimeout += probe.ReadList;
+            Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, mAdapter.Port);
+            try
+            {
+                Assert.True(await watcher.StartListeningAsync());
+                Assert.True(UsbEndcap.WaitFor(() => watcher.DiscoveredDevices.Count == 1));
+                // A filter the name does not pass: the transmitter is no longer heard.
+                WindowsBleWatcher.NameFilter = new List<string> { "rn4871" };
+                Assert.True(UsbEndcap.WaitFor(() => probe.Remaining == 0));
+                watcher.StopListening();
+            }
+            finally
+            {
+                WindowsBleWatcher.NameFilter = null;
+                Environment.SetEnvironmentVariable(BleAdapterFixture.Variable, null);
+                mApp.Form.BeginInvoke(new Action(() => probe.Dispose()));
+            }
+        }
+
+        /// <summary>
         /// Listens through the adapter until it has heard the fixture's transmitter.
         /// </summary>
         private static async Task<WindowsBleDevice> HearTheAdapterTransmitterAsync()

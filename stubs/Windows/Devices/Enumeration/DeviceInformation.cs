@@ -91,7 +91,7 @@ namespace Windows.Devices.Enumeration
 
         /// <summary>
         /// Raises PairingRequested; the device becomes paired when a handler calls Accept. Completes
-        /// with a result when accepted and with null when no handler accepted.
+        /// with a Paired result when accepted and a RejectedByHandler one when no handler accepted.
         /// </summary>
         public IAsyncOperation<DevicePairingResult> PairAsync(DevicePairingKinds pairingKindsSupported)
         {
@@ -99,7 +99,8 @@ namespace Windows.Devices.Enumeration
             PairingRequested?.Invoke(this, args);
             if (args.Accepted)
                 mPairing.IsPaired = true;
-            return AsyncOperation<DevicePairingResult>.FromResult(args.Accepted ? new DevicePairingResult() : null);
+            var status = args.Accepted ? DevicePairingResultStatus.Paired : DevicePairingResultStatus.RejectedByHandler;
+            return AsyncOperation<DevicePairingResult>.FromResult(new DevicePairingResult(status));
         }
     }
 
@@ -131,12 +132,22 @@ namespace Windows.Devices.Enumeration
     }
 
     /// <summary>
-    /// Outcome of a pairing request that was accepted.
+    /// Outcome of a pairing request.
     /// </summary>
     public sealed class DevicePairingResult
     {
-        internal DevicePairingResult()
+        internal DevicePairingResult(DevicePairingResultStatus status)
         {
+            Status = status;
         }
+
+        public DevicePairingResultStatus Status { get; }
+    }
+
+    public enum DevicePairingResultStatus
+    {
+        Paired,
+        AlreadyPaired,
+        RejectedByHandler
     }
 }
