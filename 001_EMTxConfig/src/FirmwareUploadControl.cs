@@ -896,6 +896,13 @@ namespace EMTxConfig
             mApplicationData2.Clear();
             mInterruptData.Clear();
 
+            // The vector tables start from erased flash again, so no vector of an earlier image
+            // is programmed with this one.
+            foreach (ushort vectorAddress in _interruptVectors_EMTx20_EMTx30.Keys.ToList())
+                _interruptVectors_EMTx20_EMTx30[vectorAddress] = new string[] { "FF", "FF" };
+            foreach (ushort vectorAddress in _interruptVectors_EMTx50.Keys.ToList())
+                _interruptVectors_EMTx50[vectorAddress] = new string[] { "FF", "FF" };
+
             try
             {
                 // A valid image must begin with '@'. An empty file throws here, and the catch
@@ -946,9 +953,7 @@ namespace EMTxConfig
                             for (int j = 0; j < interruptTable.Length; j++)
                             {
                                 // A vector address missing from the fixed table rejects the whole
-                                // image. Vectors not named in the file keep their previous values,
-                                // including values loaded from an earlier file, because the
-                                // dictionaries are static and are never reset.
+                                // image. Vectors not named in the file stay erased (FF FF).
                                 if(_interruptVectors_EMTx50.ContainsKey(startAddress))
                                 {
                                     // Each vector takes two bytes, read with j and ++j, and the

@@ -115,6 +115,20 @@ namespace EMTxConfig.Tests
         }
 
         [Fact]
+        public void SelectImage_ASecondImageKeepsNoVectorOfTheFirst()
+        {
+            typeof(FirmwareUploadControl).GetField("TxType", _Any).SetValue(null, EMTxType.EMTx20);
+            var vectors = MainFormFixture.Field<Dictionary<ushort, string[]>>(mControl, "_interruptVectors_EMTx20_EMTx30");
+            Select(mEMTx20Image);
+            Assert.Equal(new[] { "2A", "C0" }, vectors[0xFFEA]);
+
+            // An image whose table names the reset vector only.
+            typeof(FirmwareUploadControl).GetField("_fileData", _Any).SetValue(null, "@C000\n00 01\n@FFFE\n00 C0\nq\n");
+            Assert.True(mApp.Ui(() => Parse()));
+            Assert.Equal(new[] { "FF", "FF" }, vectors[0xFFEA]);
+        }
+
+        [Fact]
         public void BuildFrame_PutsStartByteAndLengthBeforeThePayloadAndItsCrcLowByteFirst()
         {
             byte[] payload = Encoding.ASCII.GetBytes("123456789");
