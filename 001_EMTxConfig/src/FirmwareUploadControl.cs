@@ -463,8 +463,9 @@ namespace EMTxConfig
                     {
                         TxType = EMTxType.EMTx20;
 
+                        // The handler stays unsubscribed while connected, so the bootloader's
+                        // replies are read by SendFrameAsync rather than by this handler.
                         TxIsConnected = true;
-                        SubscribedToUsbEndcapAsyncDataReceived = true;
                         OnTxConnected(new EventArgs());
                         return;
                     }
@@ -475,16 +476,16 @@ namespace EMTxConfig
                 // Any byte other than '@' is dropped, and the handler listens again.
                 _serialPort.DiscardInBuffer();
                 SubscribedToUsbEndcapAsyncDataReceived = true;
+                return;
             }
 
-            // This is reached on failure paths only; the success path returns early.
-            if (TxIsConnected)
-            {
-                TxType = EMTxType.None;
+            // This is reached when the bootloader did not start; the success path and other bytes
+            // return early. The handler listens again for the next '@'.
+            TxType = EMTxType.None;
 
-                TxIsConnected = false;
-                label_Information.UpdateTextThreadSafe(this, "Connection failed.\n\nPlease try to connect to EMTx again");
-            }
+            TxIsConnected = false;
+            label_Information.UpdateTextThreadSafe(this, "Connection failed.\n\nPlease try to connect to EMTx again");
+            SubscribedToUsbEndcapAsyncDataReceived = true;
         }
         private async void FirmwareUploadControl_TxConnected(object sender, EventArgs e)
         {

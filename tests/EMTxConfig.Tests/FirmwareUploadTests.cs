@@ -85,6 +85,30 @@ namespace EMTxConfig.Tests
         }
 
         [Fact]
+        public void UsbEndcap_AnUnacknowledgedPromptFailsAndTheNextConnectsWhileOtherBytesAreDropped()
+        {
+            using (var endcap = new UsbEndcap("MB2_EMTx30"))
+            {
+                mApp.Ui(() => GlobalConfig.AppMode = AppMode.FirmwareUpdate);
+                mApp.Settle();
+                // An "@" while the transmitter runs its application, which ignores the frame.
+                endcap.Send("@");
+                Assert.Contains("Connection Lost", mApp.MessageBoxText());
+                Assert.True(UsbEndcap.WaitFor(() => Text("label_Information").StartsWith("Connection failed") && mControl.SubscribedToUsbEndcapAsyncDataReceived));
+
+                EnterBootloader(endcap.Device);
+                // While connected the bootloader's replies are the upload's to read.
+                Assert.False(mControl.SubscribedToUsbEndcapAsyncDataReceived);
+                mApp.Click(MainFormFixture.Field<Button>(mControl, "button_Cancel"));
+                Assert.True(UsbEndcap.WaitFor(() => !mControl.TxIsConnected && mControl.SubscribedToUsbEndcapAsyncDataReceived));
+
+                // A byte other than "@" is dropped with no failure.
+                endcap.Send("E");
+                Assert.False(UsbEndcap.WaitFor(() => Text("label_Information") != "Disconnecting...", 2000));
+            }
+        }
+
+        [Fact]
         public void DongleTab_UploadsAnEMTx50ImageWithBothSegmentsAndItsTable()
         {
             using (var radio = new BleRadio("MB2_EMTx50", "EMTx50-0250", 2, 0x50))

@@ -110,6 +110,14 @@ namespace EMTxConfig.Tests
                 return mLog.ToArray();
         }
 
+        /// <summary>
+        /// Writes text on the transmitter's end of the line, past the stand-in transmitter.
+        /// </summary>
+        public void Send(string text)
+        {
+            mSimPort.Write(text);
+        }
+
         public static bool WaitFor(Func<bool> condition, int timeoutMs = 10000)
         {
             for (int waited = 0; !condition(); waited += 20)
