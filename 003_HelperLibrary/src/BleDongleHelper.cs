@@ -299,7 +299,8 @@ namespace HelperLibrary
         public static async Task<byte[]> GetBytesAsync(int numBytes = 0, int timeoutMs = 0)
         {
             var data = await GetBleDongleReceivedDataAsync(numBytes, timeoutMs);
-            return string.IsNullOrEmpty(data) ? null : Encoding.ASCII.GetBytes(data);
+            // Each char holds one received byte (HandleEvent), so values above 127 come back too.
+            return string.IsNullOrEmpty(data) ? null : data.Select(c => (byte)c).ToArray();
         }
 
         /// <summary>

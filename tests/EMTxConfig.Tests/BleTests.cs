@@ -154,6 +154,10 @@ namespace EMTxConfig.Tests
                 await BleDongleHelper.WriteDataAsync(new byte[] { 0x3F });
                 Assert.Equal("\r\n@MB2_EMTx30_1", await BleDongleHelper.GetBleDongleReceivedDataAsync(15, 2000));
 
+                // As bytes, values above 127 stay as they came: the battery reply ends BC 82.
+                await BleDongleHelper.WriteDataAsync(new byte[] { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD });
+                Assert.Equal(new byte[] { 0x01, 0x04, 0x02, 0x0E, 0x38, 0xBC, 0x82 }, await BleDongleHelper.GetBytesAsync(7, 2000));
+
                 await AssertResponseRules(mHelper);
 
                 // 31 holding registers come back as 67 bytes in four attribute values.
