@@ -189,9 +189,8 @@ namespace EMTxConfig
                 return;
             }
 
-            // This takes the first six characters, so a name holding "emtx" later on but shorter
-            // than six characters would throw here.
-            var transmitterType = e.Value.ToLower().Substring(0, 6);
+            // This takes the first six characters; a shorter name is padded and so unsupported.
+            var transmitterType = e.Value.ToLower().PadRight(6).Substring(0, 6);
             switch (transmitterType)
             {
                 case "emtx20":

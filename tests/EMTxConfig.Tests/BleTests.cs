@@ -201,6 +201,7 @@ namespace EMTxConfig.Tests
         [Theory]
         [InlineData("MB2_EMTx30", "EMTx30-0230", null)]
         [InlineData("MB2_EMTx30", "EMTx60-0230", "1. Transmitter not supported")]
+        [InlineData("MB2_EMTx30", "EMTx3", "1. Transmitter not supported")]
         [InlineData("MB_EMTx30", "EMTx40-0130", "2. Transmitter not supported")]
         public void DongleTab_ConnectsATransmitterItAccepts(string kind, string name, string refusal)
         {
