@@ -132,9 +132,8 @@ namespace EMTxConfig
             }
 
             int upperLimit = GetDpsActivationUpperLimit();
-            // Only the upper bound is checked here; the lower bound of 0 relies on the key filter
-            // rejecting the minus sign.
-            if (newValue > upperLimit)
+            // Both bounds are checked, as a pasted value passes the key filter.
+            if (newValue < 0 || newValue > upperLimit)
             {
                 MessageBoxHelper.ShowError(string.Format("DPS activation level must be between 0 and {0}.", upperLimit));
                 textBox_DpsActivationLevel.Text = TxSettingHelper.GetIntValue(Setting.DPTPressure).ToString();
@@ -347,9 +346,9 @@ namespace EMTxConfig
 
                     int phystLowerCalculated = PowerTrackBarHelper.GetPhystValue(trackBar_OutputPowerSetting.Value * 10);
                     TxSettingHelper.SetIntValue(Setting.PHystUpper0, phystLowerCalculated);
-                    // A value above the ceiling is split so that PHystLower0 takes the excess and
-                    // PHystUpper0 is clamped. With a ceiling of 150 and a computed 180, the result
-                    // is lower 30 and upper 150.
+                    // A value above the ceiling moves the whole band up: PHystLower0 takes the
+                    // excess and PHystUpper0 keeps the computed value. With a ceiling of 150 and a
+                    // computed 180, the result is lower 30 and upper 180.
                     if (TxSettingHelper.GetIntValue(Setting.PHystUpper0) > maxPowerSetting)
                     {
                         TxSettingHelper.SetIntValue(Setting.PHystLower0, TxSettingHelper.GetIntValue(Setting.PHystUpper0) - maxPowerSetting);
@@ -554,9 +553,10 @@ namespace EMTxConfig
             // serial link at once.
             await HeartbeatServiceCompletion();
 
-            await GlobalConfig.SerialProtocol.SaveTxSettingsAsync();
-            
-            DisplayNotification("Settings successfully synced");
+            // Success is shown only for a save that went through; the protocols report their
+            // failures through SerialError.
+            if (await GlobalConfig.SerialProtocol.SaveTxSettingsAsync())
+                DisplayNotification("Settings successfully synced");
         }
         
         private async Task GetSettingsAsync()
@@ -599,7 +599,7 @@ namespace EMTxConfig
                 // Open the file to write to:
                 try
                 {
-                    System.IO.StreamWriter logFile = new System.IO.StreamWriter(fullName);
+                    using System.IO.StreamWriter logFile = new System.IO.StreamWriter(fullName);
                     logFile.WriteLine("Example Instruments Ltd");
                     logFile.WriteLine();
                     logFile.WriteLine("EMTx Log: " + DateTimeHelper.GetFormattedDateTime2());
