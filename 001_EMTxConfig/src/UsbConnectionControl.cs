@@ -115,6 +115,8 @@ namespace EMTxConfig
                     throw new ArgumentNullException();
 
                 label_Information.Text = "";
+                // Cleared again, as a scan started meanwhile may have added its ports.
+                comboBox_ComPortSelect.Items.Clear();
                 comboBox_ComPortSelect.Items.AddRange(portNames.ToArray());
             }
             catch
@@ -135,10 +137,9 @@ namespace EMTxConfig
                 // Go through the list to find the previous port
                 foreach (Object item in comboBox_ComPortSelect.Items)
                 {
-                    // This is a substring test. The loop does not stop at the first hit, so the
-                    // last matching entry wins. If nothing matches, index stays 0 and the first
-                    // port is selected.
-                    if (item.ToString().Contains(previousPortUsed))
+                    // The port name must match the saved one exactly, so COM1 does not pick COM10.
+                    // If nothing matches, index stays 0 and the first port is selected.
+                    if (SerialPortHelper.GetShortNameFromLongName(item.ToString()) == previousPortUsed)
                     {
                         index = comboBox_ComPortSelect.Items.IndexOf(item);
                     }
@@ -279,6 +280,8 @@ namespace EMTxConfig
             {
                 components.Dispose();
             }
+            // The event is static, so a disposed control would otherwise stay subscribed.
+            SerialPortHelperMessageProvider.PortOpened -= SerialPortHelper_PortOpened;
             base.Dispose(disposing);
         }
 

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -86,7 +85,6 @@ namespace EMTxConfig.Tests
 
                 File.WriteAllText(Path.Combine(folder, "devices"), "COM97 USB Serial Port (COM97)\n");
                 Environment.SetEnvironmentVariable(_Devices, Path.Combine(folder, "devices"));
-                DropHandlersOfClosedControls();
                 // Mono opens COM97 in the current directory.
                 string directory = Environment.CurrentDirectory;
                 Environment.CurrentDirectory = folder;
@@ -126,17 +124,6 @@ namespace EMTxConfig.Tests
                 Thread.Sleep(20);
             }
             return true;
-        }
-
-        /// <summary>
-        /// The USB tab of a main form subscribes to PortOpened for good; once that form has closed
-        /// its handler would throw from OpenPort, so handlers of disposed controls are dropped.
-        /// </summary>
-        private static void DropHandlersOfClosedControls()
-        {
-            FieldInfo field = typeof(SerialPortHelperMessageProvider).GetField("PortOpened", BindingFlags.Static | BindingFlags.NonPublic);
-            Delegate[] handlers = ((Delegate)field.GetValue(null))?.GetInvocationList() ?? new Delegate[0];
-            field.SetValue(null, Delegate.Combine(handlers.Where(h => !(h.Target is Control c && c.IsDisposed)).ToArray()));
         }
 
         /// <summary>
