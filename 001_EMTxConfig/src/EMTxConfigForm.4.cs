@@ -530,8 +530,8 @@ namespace EMTxConfig
             {
                 // The bitmap is 20 px narrower and 11 px shorter than the form. The copy starts 10
                 // px in and 1 px down from the form's screen location.
-                Bitmap bmp = new(Width - 20, Height - 11);
-                Graphics gfx = Graphics.FromImage(bmp);
+                using Bitmap bmp = new(Width - 20, Height - 11);
+                using Graphics gfx = Graphics.FromImage(bmp);
 
                 gfx.CopyFromScreen(this.Location.X + 10, this.Location.Y + 1, 0, 0, new Size(Width - 10, Height - 11), CopyPixelOperation.SourceCopy);
 
@@ -583,7 +583,7 @@ namespace EMTxConfig
 
                 // The slave address is decimal. Function code, address and quantity/value are
                 // parsed as hex, e.g. "0010" gives 16.
-                byte slaveAddress = (byte)Convert.ToInt32(textBox_ModbusTxSlaveAddresss.Text);
+                byte slaveAddress = Convert.ToByte(textBox_ModbusTxSlaveAddresss.Text);
                 byte functionCode = byte.Parse(textBox_ModbusTxFunctionCode.Text, System.Globalization.NumberStyles.HexNumber);
                 ushort address = ushort.Parse(textBox_ModbusTxAddress.Text, System.Globalization.NumberStyles.HexNumber);
                 ushort qtyValue = ushort.Parse(textBox_ModbusTxQtyValue.Text, System.Globalization.NumberStyles.HexNumber);

@@ -380,7 +380,7 @@ namespace EMTxConfig
                     }
 
                     // Look for the correct uninstall registry key.
-                    var uninstallRegistryKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
+                    using var uninstallRegistryKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
                     // This scans the per-user uninstall entries and matches the one whose
                     // DisplayName equals this assembly's name. Only the first match is given the
                     // icon.
@@ -388,7 +388,7 @@ namespace EMTxConfig
                     foreach (var registryKeyName in registryKeyNames)
                     {
                         // The entry is opened writable because DisplayIcon is written to it below.
-                        var uninstallEntry = uninstallRegistryKey.OpenSubKey(registryKeyName, true);
+                        using var uninstallEntry = uninstallRegistryKey.OpenSubKey(registryKeyName, true);
                         // Entries without a DisplayName are skipped because of the null check.
                         var displayNameEntry = uninstallEntry.GetValue("DisplayName");
                         var assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
