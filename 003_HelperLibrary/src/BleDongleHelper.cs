@@ -474,7 +474,7 @@ namespace HelperLibrary
         }
 
         /// <summary>
-        /// Drops the dongle reference before waiting, so InitialiseDongleConnection must be called
+        /// Closes and drops the dongle before waiting, so InitialiseDongleConnection must be called
         /// again after the 3 s reset time.
         /// </summary>
         public async Task ResetDongleAsync()
@@ -482,6 +482,7 @@ namespace HelperLibrary
             if (null != BLED112Dongle)
             {
                 BLED112Dongle.ble_cmd_system_reset(0);
+                await BLED112Dongle.CloseAsync();
                 BLED112Dongle = null;
                 OnDongleReset(new EventArgs());
                 // Allow sufficient time for the Dongle to reset
