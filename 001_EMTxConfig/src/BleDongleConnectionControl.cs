@@ -339,8 +339,7 @@ namespace EMTxConfig
 
             label_Information.Text = $"\nConnecting to {device}...";
 
-            // Each failure branch below resets the dongle and restarts scanning, but execution
-            // still continues to the next step afterwards.
+            // Each failure branch below resets the dongle, restarts scanning and ends the connect.
             ScanningForBleDevices = false;
             try
             {
@@ -355,6 +354,8 @@ namespace EMTxConfig
                 await mBleDongleHelper.ResetDongleAsync();
 
                 await StartScanningAsync();
+
+                return;
             }
 
             try
@@ -370,6 +371,8 @@ namespace EMTxConfig
                 await mBleDongleHelper.ResetDongleAsync();
 
                 await StartScanningAsync();
+
+                return;
             }
 
             try
@@ -385,6 +388,8 @@ namespace EMTxConfig
                 await mBleDongleHelper.ResetDongleAsync();
 
                 await StartScanningAsync();
+
+                return;
             }
 
             // Only the two listed modes produce a status message; any other mode leaves the

@@ -45,6 +45,12 @@ namespace EMTxTransmitter
         public Action<string> Log { get; set; } = message => { };
 
         /// <summary>
+        /// False while the transmitter does not answer a connect, as when it has gone out of range
+        /// since it was heard; the host's wait for it then times out.
+        /// </summary>
+        public bool AnswersConnect { get; set; } = true;
+
+        /// <summary>
         /// address is the transmitter's, least significant byte first, as BGAPI carries it.
         /// </summary>
         public DongleRadio(TransmitterDevice device, string name, byte[] address)
@@ -103,7 +109,7 @@ namespace EMTxTransmitter
                     mScanning = false;
                     Send(false, 6, 3, Result(0).Concat(new[] { _Connection }).ToArray());
                     // Another address is never answered, so the host's wait for it times out.
-                    if (payload.Take(6).SequenceEqual(mAddress))
+                    if (AnswersConnect && payload.Take(6).SequenceEqual(mAddress))
                     {
                         Log("dongle connected");
                         mConnected = true;

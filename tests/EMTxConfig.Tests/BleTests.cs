@@ -31,6 +31,7 @@ namespace EMTxConfig.Tests
         private readonly Thread mThread;
 
         public TransmitterDevice Device { get; }
+        public DongleRadio Radio { get; }
         public string Port => mPair.ProgramEnd;
 
         public BleRadio(string kind, string name, byte generation, byte series, string programName = "COM96")
@@ -39,8 +40,8 @@ namespace EMTxConfig.Tests
             mSimPort = new SerialPort(mPair.DeviceEnd, 115200, Parity.None, 8, StopBits.One);
             mSimPort.Open();
             Device = new TransmitterDevice(kind, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", kind + ".txt"));
-            var radio = new DongleRadio(Device, name, new byte[] { series, generation, 0x5A, 0x80, 0x07, 0x00 });
-            mThread = new Thread(() => radio.Run(mSimPort)) { IsBackground = true };
+            Radio = new DongleRadio(Device, name, new byte[] { series, generation, 0x5A, 0x80, 0x07, 0x00 });
+            mThread = new Thread(() => Radio.Run(mSimPort)) { IsBackground = true };
             mThread.Start();
         }
 
@@ -211,6 +212,35 @@ namespace EMTxConfig.Tests
             }
         }
 
+        /// <summary>
+        /// A transmitter that does not answer the connect: the tab resets the dongle and scans
+        /// again, unconnected, and a retry once it answers connects.
+        /// </summary>
+        [Fact]
+        public void DongleTab_ScansAgainAfterAFailedConnect()
+        {
+            using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-0230", 2, 0x30))
+            {
+                OnDongleTab(mApp, radio, control =>
+                {
+                    var information = MainFormFixture.Field<Label>(control, "label_Information");
+                    var devices = MainFormFixture.Field<ListBox>(control, "listBox_Devices");
+                    mApp.Ui(() => mTabs.SelectedIndex = 1);
+                    Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => devices.Items.Count) == 1));
+                    radio.Radio.AnswersConnect = false;
+                    mApp.Click(MainFormFixture.Field<Button>(control, "button_Connect"));
+                    Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => information.Text).StartsWith("Failed to connect")));
+                    radio.Radio.AnswersConnect = true;
+                    // The dongle's reset takes 3 s before the scan starts again and hears it.
+                    Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => control.ScanningForBleDevices && devices.Items.Count == 1), 20000));
+                    Assert.StartsWith("Bluegiga BLE dongle connected", mApp.Ui(() => information.Text));
+                    Assert.False(control.ConnectedToBleDevice);
+                    Assert.False(MainFormFixture.Field<System.Timers.Timer>(control, "mTimer").Enabled);
+                    Connect(control, 1, null, "EX300388");
+                });
+            }
+        }
+
         [Fact]
         public void WindowsBleTab_ConnectsThroughTheAdapter()
         {
@@ -319,8 +349,8 @@ namespace EMTxConfig.Tests
             mApp.Click(MainFormFixture.Field<Button>(control, "button_Connect"));
             if (refusal == null)
             {
-                Assert.True(UsbEndcap.WaitFor(() => mApp.Ui(() => mApp.Field<Label>("label_SerialNo").Text) == serialNo));
-                Assert.True(GlobalConfig.TxIsConnected);
+                // The label may still show the serial number of an earlier test's transmitter.
+                Assert.True(UsbEndcap.WaitFor(() => GlobalConfig.TxIsConnected && mApp.Ui(() => mApp.Field<Label>("label_SerialNo").Text) == serialNo));
                 mApp.Click("button_Disconnect");
                 PropertyInfo scanning = control.GetType().GetProperty("ScanningForBleDevices");
                 Assert.True(UsbEndcap.WaitFor(() => !GlobalConfig.TxIsConnected && (bool)scanning.GetValue(control)));
