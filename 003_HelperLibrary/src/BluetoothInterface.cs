@@ -197,8 +197,8 @@ namespace HelperLibrary
                     {
                         var devIndex = BleDongleHelper.FoundDeviceList.IndexOf(dev);
                         // A fresh object replaces the old entry, which resets BroadcastTime and
-                        // RSSI. NewDeviceDiscovered is never raised; both branches raise
-                        // DeviceDiscovered.
+                        // RSSI. Both branches raise DeviceDiscovered; a new device also raises
+                        // NewDeviceDiscovered.
                         BleDongleHelper.FoundDeviceList[devIndex] = device;
                         OnDeviceDiscovered(new DongleBleDeviceEventArgs(device));
                     }
@@ -206,6 +206,7 @@ namespace HelperLibrary
                     {
                         BleDongleHelper.FoundDeviceList.Add(device);
                         OnDeviceDiscovered(new DongleBleDeviceEventArgs(device));
+                        OnNewDeviceDiscovered(new DongleBleDeviceEventArgs(device));
                     }
                 }
             }

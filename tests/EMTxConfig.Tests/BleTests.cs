@@ -113,20 +113,26 @@ namespace EMTxConfig.Tests
         }
 
         [Fact]
-        public async Task Scan_ListsNamesThatPassTheFilterAndDropsDevicesGoneQuiet()
+        public async Task Scan_ListsAndAnnouncesNamesThatPassTheFilterAndDropsDevicesGoneQuiet()
         {
-            using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-Scan", 2, 0x30))
+            // An address no other test's radio has, as the found list keeps the devices of earlier
+            // scans and a device already in it is not new.
+            using (var radio = new BleRadio("MB2_EMTx30", "EMTx30-Scan", 2, 0x31))
             {
                 var timedOut = new List<string>();
+                var newDevices = new List<string>();
                 EventHandler<DongleBleDeviceEventArgs> onTimeout = (s, e) => { lock (timedOut) timedOut.Add(e.Value.Name); };
                 BleDongleHelper.DeviceTimeout += onTimeout;
                 try
                 {
                     BleDongleHelper.Timeout = 1;
                     BleDongleHelper.NameFilter = new List<string> { "emtx" };
+                    mHelper.InitialiseDongleConnection(radio.Port);
+                    BleDongleHelper.BLED112Dongle.NewDeviceDiscovered += (s, e) => { lock (newDevices) newDevices.Add(e.Value.Name); };
                     DongleBleDevice device = await ScanForAsync(radio, "EMTx30-Scan");
-                    Assert.Equal("00:07:80:5A:02:30", device.MacAddress);
+                    Assert.Equal("00:07:80:5A:02:31", device.MacAddress);
                     Assert.InRange(device.RSSI, -100, -1);
+                    Assert.True(UsbEndcap.WaitFor(() => { lock (newDevices) return newDevices.Contains("EMTx30-Scan"); }));
 
                     // A filter the name does not pass: the device is no longer heard and times out.
                     BleDongleHelper.NameFilter = new List<string> { "rn4871" };
