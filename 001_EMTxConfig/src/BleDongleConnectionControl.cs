@@ -66,9 +66,7 @@ namespace EMTxConfig
 
             if (handler != null)
             {
-                // Reads the event field again instead of the local copy; if the last subscriber
-                // detaches between the null check and this line, the field is null here.
-                if (TxDisconnected.Target is Control target)
+                if (handler.Target is Control target)
                 {
                     target.Invoke(handler, this, e);
                 }
