@@ -446,8 +446,12 @@ namespace EMTxConfig
                 }
 
                 Point location = new Point(e.Bounds.X + e.Bounds.Height + 2, e.Bounds.Y + 3);
-                // A new Font and brush are created for every item drawn.
-                e.Graphics.DrawString(items["Device"].ToString(), new Font("Segoe UI Semibold", 8, FontStyle.Regular), new SolidBrush(Color.Black), location);
+                // A new Font and brush are created for every item drawn, and disposed after it.
+                using (Font font = new Font("Segoe UI Semibold", 8, FontStyle.Regular))
+                using (SolidBrush brush = new SolidBrush(Color.Black))
+                {
+                    e.Graphics.DrawString(items["Device"].ToString(), font, brush, location);
+                }
             }
             catch {}
         }
