@@ -202,8 +202,8 @@ namespace HelperLibrary
         }
 
         /// <summary>
-        /// A null device is ignored without error. With no dongle open, the method still marks
-        /// TxIsConnected true.
+        /// A null device is ignored without error. With no dongle open, nothing is connected and
+        /// TxIsConnected reads false.
         /// </summary>
         public async Task ConnectAsync(DongleBleDevice device)
         {
@@ -249,7 +249,7 @@ namespace HelperLibrary
                     }
                 }
             }
-            TxIsConnected = true;
+            TxIsConnected = null != BLED112Dongle;
         }
 
         /// <summary>
