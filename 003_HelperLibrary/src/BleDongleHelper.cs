@@ -332,10 +332,14 @@ namespace HelperLibrary
                 });
             }
 
-            // The buffer is read and then cleared in separate steps, so data arriving in between
-            // is lost.
-            string s_BLED112DongleResponse = BLED112Dongle.ReceivedData;
-            BLED112Dongle.ReceivedData = "";                        // Clear the buffer
+            // The buffer is read and cleared under the lock the event thread appends under, so
+            // data arriving meanwhile is kept for the next read.
+            string s_BLED112DongleResponse;
+            lock (BLED112Dongle)
+            {
+                s_BLED112DongleResponse = BLED112Dongle.ReceivedData;
+                BLED112Dongle.ReceivedData = "";                    // Clear the buffer
+            }
             BLED112Dongle.DataWasReceived = false;
             return s_BLED112DongleResponse;
         }

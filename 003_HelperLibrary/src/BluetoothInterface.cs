@@ -41,8 +41,8 @@ namespace HelperLibrary
         private readonly object mThreadLock = new object();
         private bool mConnectionStatusReceived;
         /// <summary>
-        /// Appended to from the driver's event thread and cleared by BleDongleHelper without a
-        /// lock.
+        /// Appended to from the driver's event thread and read and cleared by BleDongleHelper, both
+        /// under a lock on this interface.
         /// </summary>
         public string ReceivedData = "";
         private bool mDataWasReceived;
@@ -126,7 +126,10 @@ namespace HelperLibrary
                 Debug.Print("* Raw bytes received from Dongle BLE: " +
                     BitConverter.ToString(evt.Data, 9, valueLength));
 
-                ReceivedData += data;
+                lock (this)
+                {
+                    ReceivedData += data;
+                }
                 DataWasReceived = true;
                 OnDataReceived();
             }
