@@ -261,9 +261,11 @@ namespace EMTxConfig
 
                 // Draw device type name
                 var pnt = new Point(e.Bounds.X + e.Bounds.Height + 2, e.Bounds.Y + 3);
-                using var font = new Font("Segoe UI Semibold", 8f);
-                using var brush = new SolidBrush(Color.Black);
-                e.Graphics.DrawString(row["Device"].ToString(), font, brush, pnt);
+                using (var font = new Font("Segoe UI Semibold", 8f))
+                using (var brush = new SolidBrush(Color.Black))
+                {
+                    e.Graphics.DrawString(row["Device"].ToString(), font, brush, pnt);
+                }
             }
             catch
             {

@@ -66,7 +66,11 @@ namespace HelperLibrary
         {
             // Sorts "COMn name" entries by n, so COM10 comes after COM2; a port named otherwise,
             // such as a virtual port's CNCA0, follows them in name order.
-            comPortList.Sort((a, b) => PortNumber(a) != PortNumber(b) ? PortNumber(a).CompareTo(PortNumber(b)) : string.CompareOrdinal(a, b));
+            comPortList.Sort((a, b) =>
+            {
+                int order = PortNumber(a).CompareTo(PortNumber(b));
+                return order != 0 ? order : string.CompareOrdinal(a, b);
+            });
         }
 
         private static int PortNumber(string longPortName)
