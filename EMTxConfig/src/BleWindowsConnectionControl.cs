@@ -342,7 +342,7 @@ namespace EMTxConfig
                         ThreadSafeHelper.UpdateTextThreadSafe(label_Information, this, $"\nNo Bluetooth radio found.");
                         return;
                     case false:
-                        var retry = MessageBoxHelper.Show($"Bluetooth radio is disabled.\n\nWould you like to try to enable Bluetooth radio now?", MessageBoxButtons.YesNo, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                        var retry = MessageBoxHelper.Show($"Bluetooth radio is disabled.\n\nWould you like to try to enable Bluetooth radio now?", MessageBoxButtons.YesNo, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                         if (retry == DialogResult.Yes)
                         {
                             bleEnabled = await mBleWatcher.EnableBluetooth();

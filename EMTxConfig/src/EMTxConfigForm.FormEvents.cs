@@ -522,9 +522,9 @@ namespace EMTxConfig
             // widths, " | timestamp" is appended. This puts a timestamp in the title of every
             // capture.
             if (Width == _StandardFormWidth)
-                base.Text = originalText.Remove(originalText.IndexOf('|') + 1) + " " + DateTimeHelper.GetFormattedDateTime2();
+                base.Text = originalText.Remove(originalText.IndexOf('|') + 1) + " " + DateTimeHelper.GetIcdTimestamp();
             else
-                base.Text = originalText + " | " + DateTimeHelper.GetFormattedDateTime2();
+                base.Text = originalText + " | " + DateTimeHelper.GetIcdTimestamp();
 
             try
             {
@@ -536,7 +536,7 @@ namespace EMTxConfig
                 gfx.CopyFromScreen(this.Location.X + 10, this.Location.Y + 1, 0, 0, new Size(Width - 10, Height - 11), CopyPixelOperation.SourceCopy);
 
                 // The filename starts with a timestamp, so repeated captures get separate files.
-                String save = Path.Combine(path, DateTimeHelper.GetFormattedDateTime1() + " EMTx Config Screenshot" + ".png");
+                String save = Path.Combine(path, DateTimeHelper.GetFileNameTimestamp() + " EMTx Config Screenshot" + ".png");
                 bmp.Save(save);
 
                 DisplayNotification("Screenshot saved to:\n" + path);

@@ -594,7 +594,7 @@ namespace EMTxConfig
                 String resultsLog = "";
                 // The file name is the log folder plus a timestamp. An invalid or unwritable
                 // folder ends up in the catch and shows an error.
-                string fullName = Properties.Settings.Default.LogFolder + "\\" + DateTimeHelper.GetFormattedDateTime1() + " EMTx Log.txt";
+                string fullName = Properties.Settings.Default.LogFolder + "\\" + DateTimeHelper.GetFileNameTimestamp() + " EMTx Log.txt";
 
                 // Open the file to write to:
                 try
@@ -602,7 +602,7 @@ namespace EMTxConfig
                     using System.IO.StreamWriter logFile = new System.IO.StreamWriter(fullName);
                     logFile.WriteLine("Example Instruments Ltd");
                     logFile.WriteLine();
-                    logFile.WriteLine("EMTx Log: " + DateTimeHelper.GetFormattedDateTime2());
+                    logFile.WriteLine("EMTx Log: " + DateTimeHelper.GetIcdTimestamp());
                     logFile.WriteLine();
                     logFile.WriteLine("Data:");
                     logFile.WriteLine();

@@ -16,7 +16,7 @@ namespace HelperLibrary
     /// name filter are static, so every instance shares them; each instance only owns its cleanup
     /// timer.
     /// </summary>
-    public class BleDongleHelper : IModbusHarwareIO
+    public class BleDongleHelper : IModbusHardwareIO
     {
         /// <summary>
         /// Seconds a device may stay silent before the cleanup timer drops it from FoundDeviceList.
@@ -187,7 +187,7 @@ namespace HelperLibrary
                             // Every outgoing message goes to attribute handle 0x55 of the current
                             // connection.
                             BLED112Dongle.ble_cmd_attclient_attribute_write(BLED112Dongle.ConnectionHandle,
-                                (byte)0x55, dataToTransmit);
+                                0x55, dataToTransmit);
                         });
                 }
                 catch (AggregateException aex)
@@ -466,7 +466,7 @@ namespace HelperLibrary
                 return null;
 
             // Check for exception response
-            if ((response[1] & (byte)0x80) == (byte)0x80 && response.Count == 5)
+            if ((response[1] & 0x80) == 0x80 && response.Count == 5)
             {
                 return response;
             }

@@ -165,9 +165,9 @@ namespace HelperLibrary
                 while (idx < evt.Data.Length - 1)
                 {
                     int length = evt.Data[idx++] - 1;
-                    int faultType = evt.Data[idx++];
+                    int recordType = evt.Data[idx++];
                     // Name records of type 8 and type 9 are concatenated when both are present.
-                    if (9 == faultType || 8 == faultType)     // 0x09 = Complete Local Name in EIR (Extended Inquiry Response) Type, 0x08 = incomplete response
+                    if (9 == recordType || 8 == recordType)     // 0x09 = Complete Local Name in EIR (Extended Inquiry Response) Type, 0x08 = incomplete response
                     {
                         for (int i = 0; i < length && idx < evt.Data.Length; i++)
                             deviceName += Convert.ToChar(evt.Data[idx++]) + ""; // Convert ASCII code to string

@@ -47,22 +47,22 @@ namespace HelperLibrary
             uiInvoker = null;
         }
 
-        public static DialogResult Show(string message, MessageBoxButtons buttons = MessageBoxButtons.OK, MessageBoxIcon icon = MessageBoxIcon.Asterisk, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
+        public static DialogResult Show(string message, MessageBoxButtons buttons = MessageBoxButtons.OK, MessageBoxIcon icon = MessageBoxIcon.Information, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
         {
             // The first open form is used as owner even when the dialog is marshalled through a
             // different invoker.
             var mainForm = Application.OpenForms.Cast<Form>().FirstOrDefault();
-            var handler = uiInvoker;
+            var invoker = uiInvoker;
             // Falls back to the first open form when no usable invoker was registered.
-            if (handler == null || handler.IsDisposed || !handler.IsHandleCreated)
+            if (invoker == null || invoker.IsDisposed || !invoker.IsHandleCreated)
             {
-                handler = mainForm;
+                invoker = mainForm;
             }
-            if (handler != null && !handler.IsDisposed && handler.IsHandleCreated)
+            if (invoker != null && !invoker.IsDisposed && invoker.IsHandleCreated)
             {
-                if (handler.InvokeRequired)
+                if (invoker.InvokeRequired)
                 {
-                    return (DialogResult)handler.Invoke(new Func<DialogResult>(() => ShowCore(mainForm, message, buttons, icon, defaultButton)));
+                    return (DialogResult)invoker.Invoke(new Func<DialogResult>(() => ShowCore(mainForm, message, buttons, icon, defaultButton)));
                 }
             }
 

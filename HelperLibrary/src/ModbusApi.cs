@@ -47,7 +47,7 @@ namespace HelperLibrary
         }
 
         // pass desired hardware to read/write (SerialPortHelper/BluegigaApi)
-        public static IModbusHarwareIO HardwareIO { get; set; } = null;
+        public static IModbusHardwareIO HardwareIO { get; set; } = null;
         // Function Code 01 read-coil
         // Function Code 03 read-holding-register
         // Function Code 04 read-input-register
@@ -62,7 +62,7 @@ namespace HelperLibrary
 
             for (int i = 0; i < message.Count; i++)
             {
-                Checksum = (UInt16)(Checksum ^ (UInt16)message[i]);               // Exclusive OR first byte of fream with CRC
+                Checksum = (UInt16)(Checksum ^ message[i]);                        // Exclusive OR first byte of fream with CRC
                 for (int j = 0; j < 8; j++)                                        // 8 time for each bit in each byte
                 {
                     CarryFlag = (char)(Checksum & 0x0001);                         // extract LSb

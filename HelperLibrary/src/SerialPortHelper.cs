@@ -11,7 +11,7 @@ using System.Diagnostics;
 
 namespace HelperLibrary
 {
-    public class SerialPortHelper : IModbusHarwareIO
+    public class SerialPortHelper : IModbusHardwareIO
     {
         public static Action<string> DebugLogger { get; set; }
 

@@ -11,7 +11,7 @@ using HelperLibrary.EventArg;
 
 namespace HelperLibrary
 {
-    public partial class WindowsBleConnector : IModbusHarwareIO
+    public partial class WindowsBleConnector : IModbusHardwareIO
     {
         /// <summary>
         /// GATT UUIDs are matched by exact string comparison against Guid.ToString(), which yields
@@ -60,18 +60,18 @@ namespace HelperLibrary
 			}
 		}
 
-		public event EventHandler<EventArgs> ConnectonLost;
-		protected virtual void OnConnectonLost(EventArgs e)
+		public event EventHandler<EventArgs> ConnectionLost;
+		protected virtual void OnConnectionLost(EventArgs e)
 		{
-			var handler = ConnectonLost;
+			var handler = ConnectionLost;
 			if (handler != null)
 			{
 				// Check if the event handler's target is a UI control
-				if (ConnectonLost.Target is System.Windows.Forms.Control control)
+				if (ConnectionLost.Target is System.Windows.Forms.Control control)
 				{
 					// Same thread marshaling as for DataReceived; the Target check only looks at
 					// the last subscriber of a multicast delegate.
-					control.Invoke(ConnectonLost, new object[] { this, e });
+					control.Invoke(ConnectionLost, new object[] { this, e });
 				}
 				else
 				{
@@ -169,22 +169,22 @@ namespace HelperLibrary
             Log("Attempting to get GATT Services...");
             // Uncached forces a fresh read from the device, so services that changed since an
             // earlier connection are not served from the Windows cache.
-            var wsResult = await ConnectedDevice.GetGattServicesAsync(BluetoothCacheMode.Uncached).AsTask();
-            if (wsResult.Status != GattCommunicationStatus.Success)
+            var servicesResult = await ConnectedDevice.GetGattServicesAsync(BluetoothCacheMode.Uncached).AsTask();
+            if (servicesResult.Status != GattCommunicationStatus.Success)
             {
-                Log($"Getting GATT Services failed: {wsResult.Status}");
+                Log($"Getting GATT Services failed: {servicesResult.Status}");
                 DisposeBleDevice();
                 throw new Exception("No GATT Services found");
             }
             Log($"Found GATT Services:");
 
-            foreach (var serv in wsResult.Services)
+            foreach (var serv in servicesResult.Services)
             {
                 Log($"Service UUID: [{serv.Uuid}]");
             }
 
             // Find the Transparent UART service
-            mUartService = wsResult.Services.FirstOrDefault(x => x.Uuid.ToString() == TRANSPARENT_UART_SERVICE);
+            mUartService = servicesResult.Services.FirstOrDefault(x => x.Uuid.ToString() == TRANSPARENT_UART_SERVICE);
             if (mUartService == null)
             {
                 Log($"Transparent UART Service ({TRANSPARENT_UART_SERVICE}) not found");
@@ -203,9 +203,9 @@ namespace HelperLibrary
                 throw new Exception("Transparent UART Service Characteristics not found");
             }
             Log($"Found Transparent UART Service Characteristics:");
-            foreach (var serv in uartCharResult.Characteristics)
+            foreach (var characteristic in uartCharResult.Characteristics)
             {
-                Log($"Characteristic UUID: [{serv.Uuid}] Properties: {serv.CharacteristicProperties}");
+                Log($"Characteristic UUID: [{characteristic.Uuid}] Properties: {characteristic.CharacteristicProperties}");
             }
 
             // Double check if the Transparent UART TX characteristic is available
@@ -278,7 +278,7 @@ namespace HelperLibrary
         }
 
         /// <summary>
-        /// A link that drops is torn down as DisposeBleDevice does, then ConnectonLost is raised.
+        /// A link that drops is torn down as DisposeBleDevice does, then ConnectionLost is raised.
         /// </summary>
         private void OnConnectionStatusChanged(BluetoothLEDevice sender, object args)
         {
@@ -287,7 +287,7 @@ namespace HelperLibrary
 
             Log("Connection lost");
             DisposeBleDevice();
-            OnConnectonLost(new EventArgs());
+            OnConnectionLost(new EventArgs());
         }
 
         private void OnPairingRequested(DeviceInformationCustomPairing sender, DevicePairingRequestedEventArgs args)
@@ -371,9 +371,6 @@ namespace HelperLibrary
 
         public async Task<bool> DisconnectFromDeviceAsync()
         {
-            // Stopwatch for disconnection time measurement
-            var stopwatch = new Stopwatch();
-            stopwatch.Start();
             Log("**********************************************");
             Log("Disconnecting...");
 

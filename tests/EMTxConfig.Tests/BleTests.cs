@@ -90,7 +90,7 @@ namespace EMTxConfig.Tests
         /// A BLE link's GetResponseAsync: a reply of another length than asked is dropped, one of
         /// that length kept, and a read past the table comes back as the 5-byte exception frame.
         /// </summary>
-        public static async Task AssertResponseRules(IModbusHarwareIO link)
+        public static async Task AssertResponseRules(IModbusHardwareIO link)
         {
             byte[] readVBat = { 0x01, 0x04, 0x00, 0x18, 0x00, 0x01, 0xB1, 0xCD };
             Assert.True(await link.SendMessageAsync(readVBat.ToList()));

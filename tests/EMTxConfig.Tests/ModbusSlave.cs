@@ -8,7 +8,7 @@ namespace EMTxConfig.Tests
     /// Test transport for ModbusApi: the stand-in transmitter's Modbus RTU slave answering from
     /// in-memory tables, with the requests kept, and dropped replies and bad CRCs on request.
     /// </summary>
-    public class ModbusSlave : IModbusHarwareIO
+    public class ModbusSlave : IModbusHardwareIO
     {
         private readonly EMTxTransmitter.ModbusSlave mSlave;
         private List<byte> mReply;
