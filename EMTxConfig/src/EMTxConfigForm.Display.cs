@@ -252,7 +252,7 @@ namespace EMTxConfig
             _ = SendMessage(Handle, WM_SETREDRAW, false, 0);
 
             // The output power slider and its limit labels are hidden for both BLE protocols.
-            label_Min.Visible = label_Max.Visible = trackBar_OutputPowerSetting.Visible = (GlobalConfig.ConnectedTxProtocol != ProtocolType.Legacy) && (GlobalConfig.ConnectedTxProtocol != ProtocolType.Legaycy2);
+            label_Min.Visible = label_Max.Visible = trackBar_OutputPowerSetting.Visible = (GlobalConfig.ConnectedTxProtocol != ProtocolType.Legacy) && (GlobalConfig.ConnectedTxProtocol != ProtocolType.Legacy2);
 
             foreach (Label label in mLabelList)
             {

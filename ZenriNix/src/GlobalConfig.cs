@@ -79,7 +79,7 @@ namespace ZenriNix
                     case LegacyProtocol _:
                         return ProtocolType.Legacy;
                     case Legacy2Protocol _:
-                        return ProtocolType.Legaycy2;
+                        return ProtocolType.Legacy2;
                     case ModbusProtocol _:
                         return ProtocolType.Modbus;
                     default:

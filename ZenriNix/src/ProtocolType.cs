@@ -7,7 +7,7 @@ namespace ZenriNix
     {
         None,
         Modbus,
-        Legaycy2,
+        Legacy2,
         Legacy
     }
 }

@@ -45,8 +45,8 @@ namespace ZenriNix.Helpers
 
             // Snaps the benchmark pulse to a whole number of cycles. For example, 2.6 ms at 1000
             // Hz gives 3 cycles, so the benchmark becomes 0.003.
-            int temp = (int)Math.Round(inputPulseLength * benchmarkFrequency);
-            BenchmarkPulseLength = temp / benchmarkFrequency;
+            int benchmarkCycles = (int)Math.Round(inputPulseLength * benchmarkFrequency);
+            BenchmarkPulseLength = benchmarkCycles / benchmarkFrequency;
 
             PowerFactor = powerFactor;
             PowerExponent = powerExponent;

@@ -11,7 +11,7 @@ namespace ZenriNix.Interfaces
         ProtocolType SerialProtocolType { get; }
         Dictionary<string, TxSettingModel> TxSettings { get; }
         /// <summary>
-        /// Added to the stored Frequency before converting to MHz.
+        /// Added to the stored Frequency before converting to hertz.
         /// </summary>
         int FrequencyOffset { get; }
     }

@@ -104,10 +104,10 @@ namespace ZenriNix.Protocols
                     }
 
                     temp = temp.Replace(": ", ":");
-                    string[] newline = temp.Split(':');
+                    string[] keyAndValue = temp.Split(':');
                     // Add throws on a repeated key. Only the text before the second ':' is kept as
                     // the value.
-                    valueLines.Add(newline[0], newline[1]);
+                    valueLines.Add(keyAndValue[0], keyAndValue[1]);
                 }
             }
             return valueLines;

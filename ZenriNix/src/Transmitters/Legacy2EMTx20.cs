@@ -5,7 +5,7 @@ namespace ZenriNix.Transmitters
     /// </summary>
     public class Legacy2EMTx20 : Transmitter
     {
-        public Legacy2EMTx20() : base(ProtocolType.Legaycy2)
+        public Legacy2EMTx20() : base(ProtocolType.Legacy2)
         {
             AddLegacySettings(secondRate: true);
         }

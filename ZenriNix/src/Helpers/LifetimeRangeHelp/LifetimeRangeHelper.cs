@@ -91,14 +91,14 @@ namespace ZenriNix.Helpers.LifetimeRangeHelp
             int loopCount = TxSettingHelper.Exists(Setting.PulseRate2) ? 2 : 1;
             for (int i = 0; i < loopCount; i++)
             {
-                double pulseCurrent_mA, pulseMultiplier;
+                double pulseMultiplier;
                 double pulsingPower_mW = powerLevel;
-                // The stored frequency plus the transmitter's offset is in tenths of a MHz.
-                // Example: 325 gives 32.5 MHz.
-                double frequency_MHz = (TxSettingHelper.GetIntValue(Setting.Frequency) + GlobalConfig.ConnectedTx.FrequencyOffset) / 10.0;
+                // The stored frequency plus the transmitter's offset is in tenths of a hertz.
+                // Example: 325 gives 32.5 Hz.
+                double frequency_Hz = (TxSettingHelper.GetIntValue(Setting.Frequency) + GlobalConfig.ConnectedTx.FrequencyOffset) / 10.0;
                 double onCycles = TxSettingHelper.GetIntValue(String.Format("OnCycles{0}", i + 1));
-                // Dividing cycles by MHz gives the on-time in microseconds.
-                onCycles /= frequency_MHz;
+                // Dividing cycles by hertz gives the on-time in seconds.
+                onCycles /= frequency_Hz;
                 
                 int pulseRateVal = TxSettingHelper.GetIntValue(String.Format("PulseRate{0}", i + 1));
                 int pulseLengthVal = TxSettingHelper.GetIntValue(String.Format("PulseLength{0}", i + 1));
@@ -135,18 +135,18 @@ namespace ZenriNix.Helpers.LifetimeRangeHelp
                         BatteryLife[i] = 14567 * Math.Pow(pulsingPower_mW, -1.2413) * pulseMultiplier / 24;
                         break;
                     case 0x10210000:
-                        double[] pulseMultiplierEMTx40 = new double[] { 1.0, 2.5, 5.0, 7.5 };
-                        pulseMultiplier = (pulseRate < pulseMultiplierEMTx40.Length) ? pulseMultiplierEMTx40[pulseRate] :
-                                                    pulseRate * pulseMultiplierEMTx40[pulseMultiplierEMTx40.Length - 1] / (pulseMultiplierEMTx40.Length - 1);
+                        double[] pulseMultiplierEMTx30Lithium = new double[] { 1.0, 2.5, 5.0, 7.5 };
+                        pulseMultiplier = (pulseRate < pulseMultiplierEMTx30Lithium.Length) ? pulseMultiplierEMTx30Lithium[pulseRate] :
+                                                    pulseRate * pulseMultiplierEMTx30Lithium[pulseMultiplierEMTx30Lithium.Length - 1] / (pulseMultiplierEMTx30Lithium.Length - 1);
                         pulseMultiplier = (pulseRate == 0) ? 1.0 : pulseMultiplier * dutyCycle;
                         BatteryLife[i] = 12034 * Math.Pow(pulsingPower_mW, -1.0009) * pulseMultiplier / 24;
                         break;
                     case 0x30400000:
-                        BatteryLife[i] = MB2_EMTx40.GetBatteryLifeHours(powerLevel, pulseRate, frequency_MHz, onCyclesValue);
+                        BatteryLife[i] = MB2_EMTx40.GetBatteryLifeHours(powerLevel, pulseRate, frequency_Hz, onCyclesValue);
                         BatteryLife[i] /= 24;
                         break;
                     case 0x20F00000:
-                        BatteryLife[i] = MB2_EMTx50.GetBatteryLifeHours(powerLevel, pulseRate, frequency_MHz, onCyclesValue);
+                        BatteryLife[i] = MB2_EMTx50.GetBatteryLifeHours(powerLevel, pulseRate, frequency_Hz, onCyclesValue);
                         BatteryLife[i] /= 24;
                         break;
                     // For an unrecognised configuration, listeners are notified with whatever

@@ -66,13 +66,13 @@ namespace ZenriNix.Helpers.PowerTrackbarHelp
                 /* y = mx+c. y=power. x=Physt */
                 /* c = y-mx */
 
-                double C50Physt = TxSettingHelper.GetIntValue(Setting.PHystLower1);
-                double C100Physt = TxSettingHelper.GetIntValue(Setting.PHystUpper1);
+                double phystAtMaxPower = TxSettingHelper.GetIntValue(Setting.PHystLower1);
+                double phystAtMidPower = TxSettingHelper.GetIntValue(Setting.PHystUpper1);
 
                 // A line through (PHystLower1, 100) and (PHystUpper1, 50). Equal values would
                 // divide by zero.
-                double m = (midPower - maxPower) / (C100Physt - C50Physt);
-                double c = maxPower - (m * C50Physt);
+                double m = (midPower - maxPower) / (phystAtMidPower - phystAtMaxPower);
+                double c = maxPower - (m * phystAtMaxPower);
 
                 phystValue = (outputPower - c) / m;
             }
@@ -95,11 +95,11 @@ namespace ZenriNix.Helpers.PowerTrackbarHelp
                 /* y = mx+c. y=power. x=Physt */
                 /* c = y-mx */
 
-                double C50Physt = TxSettingHelper.GetIntValue(Setting.PHystLower1);
-                double C100Physt = TxSettingHelper.GetIntValue(Setting.PHystUpper1);
+                double phystAtMaxPower = TxSettingHelper.GetIntValue(Setting.PHystLower1);
+                double phystAtMidPower = TxSettingHelper.GetIntValue(Setting.PHystUpper1);
 
-                double m = (midPower - maxPower) / (C100Physt - C50Physt);
-                double c = maxPower - (m * C50Physt);
+                double m = (midPower - maxPower) / (phystAtMidPower - phystAtMaxPower);
+                double c = maxPower - (m * phystAtMaxPower);
 
                 power = (m * phystValue) + c;
             }

@@ -67,17 +67,17 @@ namespace ZenriNix.Helpers.PulseChartHelp
 
                     int TempOnCycles = 2 * NumOfOnCycles;
                     int localCount;
-                    double ChartTimeStep = (double)ChartTime / (double)DataPoints.Length; //in seconds
+                    double ChartTimeStep = (double)ChartTime / DataPoints.Length; //in seconds
                     double maxAmplitude = amplitude / 100.0; //in Volts
-                    double amplitude_;
+                    double pulseAmplitude;
                     double ChartFrequency = Frequency / 10.0; //in Hertz
-                    double CurrentTime = 0;
+                    double PhaseTime = 0;
 
                     /* Off Time Calc */
-                    double offTimeAmplitude = OffTime / 10.0 / ChartTimeStep;
+                    double offTimePoints = OffTime / 10.0 / ChartTimeStep;
                     double Y = 0;
-                    double currentTime = 0;
-                    if (offTimeAmplitude > 0)
+                    double elapsedTime = 0;
+                    if (offTimePoints > 0)
                     {
                         // A short flat lead-in is drawn before the first pulse when there is an
                         // off time.
@@ -88,21 +88,21 @@ namespace ZenriNix.Helpers.PulseChartHelp
                             if (NumOfDataPoints < DataPoints.Length)
                                 DataPoints[NumOfDataPoints++] = Y;
 
-                            currentTime += ChartTimeStep;
+                            elapsedTime += ChartTimeStep;
                         }
                     }
 
                     /* Pulse Draw */
-                    while (currentTime < ChartTime)
+                    while (elapsedTime < ChartTime)
                     {
                         /* Pulse 1 Up */
                         TempOnCycles = 2 * NumOfOnCycles;
                         // Pulsed output ramps up from a quarter of the amplitude, and continuous
                         // output starts at full.
                         if (OffTime == 0)
-                            amplitude_ = maxAmplitude;
+                            pulseAmplitude = maxAmplitude;
                         else
-                            amplitude_ = 0.25 * maxAmplitude;
+                            pulseAmplitude = 0.25 * maxAmplitude;
 
 
                         while (TempOnCycles > 0)
@@ -115,14 +115,14 @@ namespace ZenriNix.Helpers.PulseChartHelp
                                     DataPoints[NumOfDataPoints++] = Y;
 
 
-                                Y = amplitude_ * Math.Sin(2 * Math.PI * ChartFrequency * CurrentTime);
+                                Y = pulseAmplitude * Math.Sin(2 * Math.PI * ChartFrequency * PhaseTime);
 
                                 /* Increment Current Time */
-                                CurrentTime += ChartTimeStep;
-                                currentTime += ChartTimeStep;
+                                PhaseTime += ChartTimeStep;
+                                elapsedTime += ChartTimeStep;
                             }
-                            if (amplitude_ < maxAmplitude)
-                                amplitude_ += 0.25 * maxAmplitude;
+                            if (pulseAmplitude < maxAmplitude)
+                                pulseAmplitude += 0.25 * maxAmplitude;
 
                             TempOnCycles--;
 
@@ -133,26 +133,26 @@ namespace ZenriNix.Helpers.PulseChartHelp
                                     DataPoints[NumOfDataPoints++] = Y;
 
 
-                                Y = amplitude_ * Math.Sin(2 * Math.PI * ChartFrequency * CurrentTime);
+                                Y = pulseAmplitude * Math.Sin(2 * Math.PI * ChartFrequency * PhaseTime);
 
                                 /* Increment Current Time */
-                                CurrentTime += ChartTimeStep;
-                                currentTime += ChartTimeStep;
+                                PhaseTime += ChartTimeStep;
+                                elapsedTime += ChartTimeStep;
                             }
 
-                            if (amplitude_ < maxAmplitude)
-                                amplitude_ += 0.25 * maxAmplitude;
+                            if (pulseAmplitude < maxAmplitude)
+                                pulseAmplitude += 0.25 * maxAmplitude;
 
                             TempOnCycles--;
                         }
 
-                        if (offTimeAmplitude > 0)
+                        if (offTimePoints > 0)
                         {
                             // Draws a decaying ring-down of 4 half cycles, starting at 60% and
                             // dropping by 15% each step.
                             TempOnCycles = 4;
                             localCount = 0;
-                            amplitude_ = 0.6 * maxAmplitude;
+                            pulseAmplitude = 0.6 * maxAmplitude;
 
                             while (TempOnCycles > 0)
                             {
@@ -162,15 +162,15 @@ namespace ZenriNix.Helpers.PulseChartHelp
                                         DataPoints[NumOfDataPoints++] = Y;
 
 
-                                    Y = amplitude_ * Math.Sin(2 * Math.PI * ChartFrequency * CurrentTime);
+                                    Y = pulseAmplitude * Math.Sin(2 * Math.PI * ChartFrequency * PhaseTime);
 
                                     /* Increment Current Time */
-                                    CurrentTime += ChartTimeStep;
-                                    currentTime += ChartTimeStep;
+                                    PhaseTime += ChartTimeStep;
+                                    elapsedTime += ChartTimeStep;
                                     localCount++;
                                 }
-                                if (amplitude_ > 0)
-                                    amplitude_ -= 0.15 * maxAmplitude;
+                                if (pulseAmplitude > 0)
+                                    pulseAmplitude -= 0.15 * maxAmplitude;
 
                                 TempOnCycles--;
 
@@ -180,33 +180,33 @@ namespace ZenriNix.Helpers.PulseChartHelp
                                         DataPoints[NumOfDataPoints++] = Y;
 
 
-                                    Y = amplitude_ * Math.Sin(2 * Math.PI * ChartFrequency * CurrentTime);
+                                    Y = pulseAmplitude * Math.Sin(2 * Math.PI * ChartFrequency * PhaseTime);
 
                                     /* Increment Current Time */
-                                    CurrentTime += ChartTimeStep;
-                                    currentTime += ChartTimeStep;
+                                    PhaseTime += ChartTimeStep;
+                                    elapsedTime += ChartTimeStep;
                                     localCount++;
                                 }
 
-                                if (amplitude_ > 0)
-                                    amplitude_ -= 0.15 * maxAmplitude;
+                                if (pulseAmplitude > 0)
+                                    pulseAmplitude -= 0.15 * maxAmplitude;
 
                                 TempOnCycles--;
                             }
 
                             Y = 0;
-                            // CurrentTime is reset so that the next pulse starts at phase zero
+                            // PhaseTime is reset so that the next pulse starts at phase zero
                             // after the gap.
-                            CurrentTime = 0;
+                            PhaseTime = 0;
 
                             /* Off Time */
-                            for (int k = 0; k < (offTimeAmplitude - localCount); k++)
+                            for (int k = 0; k < (offTimePoints - localCount); k++)
                             {
                                 if (NumOfDataPoints < DataPoints.Length)
                                     DataPoints[NumOfDataPoints++] = Y;
 
                                 /* Increment Current Time */
-                                currentTime += ChartTimeStep;
+                                elapsedTime += ChartTimeStep;
                             }
                         }
                     }

@@ -106,28 +106,28 @@ namespace ZenriNix.Helpers.TxConfigHelp
             // ConfigValue_H is the upper 16 bits and ConfigValue_L the lower. A high word of
             // 0x8000 or more sets the sign bit of the int, but the masks and shifts still pull out
             // the fields.
-            int config1 = (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16) +
-                           TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
+            int config = (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16) +
+                          TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
             // An all-zero word is treated as unconfigured rather than decoded as EMTx20 ATEX
             // V-whatever.
-            if (config1 == 0) return "";
+            if (config == 0) return "";
 
-            int txSeriesValue = (config1 & ConfigParam.TxSeries.GetBitMask())
+            int txSeriesValue = (config & ConfigParam.TxSeries.GetBitMask())
                                                                  >> ConfigParam.TxSeries.GetBitOffset();
 
-            int atexValue = (config1 & ConfigParam.Atex.GetBitMask())
+            int atexValue = (config & ConfigParam.Atex.GetBitMask())
                                                                  >> ConfigParam.Atex.GetBitOffset();
 
-            int cellCountValue = (config1 & ConfigParam.CellCount.GetBitMask())
+            int cellCountValue = (config & ConfigParam.CellCount.GetBitMask())
                                                                  >> ConfigParam.CellCount.GetBitOffset();
 
-            int cellChemistryValue = (config1 & ConfigParam.CellChemistry.GetBitMask())
+            int cellChemistryValue = (config & ConfigParam.CellChemistry.GetBitMask())
                                                                  >> ConfigParam.CellChemistry.GetBitOffset();
 
-            int housingMaterialValue = (config1 & ConfigParam.HousingMaterial.GetBitMask())
+            int housingMaterialValue = (config & ConfigParam.HousingMaterial.GetBitMask())
                                                                  >> ConfigParam.HousingMaterial.GetBitOffset();
 
-            int versionValue = (config1 & ConfigParam.Version.GetBitMask())
+            int versionValue = (config & ConfigParam.Version.GetBitMask())
                                                                  >> ConfigParam.Version.GetBitOffset();
 
             // Example: series 1 with atex 1 gives "EMTx30*-0C" with "*" replaced, so "EMTx30U-0C".

@@ -228,9 +228,9 @@ namespace ZenriNix.Helpers.TxSettingHelp
         public static int GetNumberOfSettingsUserHasChanged()
         {
             int changedCount = 0;
-            foreach (var Setting in GlobalConfig.ConnectedTx.TxSettings)
+            foreach (var setting in GlobalConfig.ConnectedTx.TxSettings)
             {
-                if (WasChanged(Setting.Key))
+                if (WasChanged(setting.Key))
                     changedCount++;
             }
             return changedCount;
@@ -245,10 +245,10 @@ namespace ZenriNix.Helpers.TxSettingHelp
         {
             // Frequency is in 0.1 Hz units and pulse length in 1 ms units. Their product / 100
             // gives cycles, e.g. 10000 (1000 Hz) * 3 ms = 30000, which gives 300 cycles.
-            int PulseLength = (GetIntValue(Setting.Frequency) + GlobalConfig.ConnectedTx.FrequencyOffset) * GetIntValue($"PulseLength{schemeNo}");
-            int OnCycles = PulseLength / 100;
+            int OnCyclesX100 = (GetIntValue(Setting.Frequency) + GlobalConfig.ConnectedTx.FrequencyOffset) * GetIntValue($"PulseLength{schemeNo}");
+            int OnCycles = OnCyclesX100 / 100;
             // Rounds half up to the nearest whole cycle.
-            if (PulseLength % 100 >= 50)
+            if (OnCyclesX100 % 100 >= 50)
                 OnCycles++;
 
             // A pulse under 4 cycles is rejected, and nothing is written.
