@@ -412,7 +412,7 @@ namespace EMTxConfig
             if (e.Index < 0 || mFoundDeviceTable.Rows.Count == 0)
                 return;
 
-            DataRowView items = (DataRowView)listBox_Devices.Items[e.Index];
+            DataRowView row = (DataRowView)listBox_Devices.Items[e.Index];
 
             e.DrawBackground();
 
@@ -423,7 +423,7 @@ namespace EMTxConfig
             {
                 // Strength values 0 to 4 pick matching icons; anything else falls back to the
                 // weakest icon.
-                switch ((int)items["SignalStrength"])
+                switch ((int)row["SignalStrength"])
                 {
                     case 0:
                         g.DrawImage(mImageList.Images["SignalStrength0_256x256"], imageRect);
@@ -450,7 +450,7 @@ namespace EMTxConfig
                 using (Font font = new Font("Segoe UI Semibold", 8, FontStyle.Regular))
                 using (SolidBrush brush = new SolidBrush(Color.Black))
                 {
-                    e.Graphics.DrawString(items["Device"].ToString(), font, brush, location);
+                    e.Graphics.DrawString(row["Device"].ToString(), font, brush, location);
                 }
             }
             catch {}

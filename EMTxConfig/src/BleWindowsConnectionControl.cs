@@ -40,7 +40,7 @@ namespace EMTxConfig
                     var dev = mFoundDeviceList.FirstOrDefault(x => x.Address == e.Value.Address);
                     if (dev != null)
                     {
-                        var sec = DateTime.UtcNow - TimeSpan.FromSeconds(1);
+                        var deviceActiveThreshold = DateTime.UtcNow - TimeSpan.FromSeconds(1);
                         var idx = mFoundDeviceList.IndexOf(dev);
                         // The raw RSSI is replaced by the filtered value before SignalStrength is
                         // compared, so the icon follows the smoothed reading rather than each
@@ -50,7 +50,7 @@ namespace EMTxConfig
                         // The row is redrawn only when the stored entry is more than one second
                         // old and its strength level changed; other advertisements are dropped
                         // here and the stored entry keeps its older BroadcastTime.
-                        if (dev.BroadcastTime < sec && (e.Value.SignalStrength != dev.SignalStrength))
+                        if (dev.BroadcastTime < deviceActiveThreshold && (e.Value.SignalStrength != dev.SignalStrength))
                         {
                             mFoundDeviceList[idx] = e.Value;
 
@@ -101,13 +101,13 @@ namespace EMTxConfig
             var resourceSet = EMTxConfig.Properties.Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, false);
             if (resourceSet != null)
             {
-                foreach (System.Collections.DictionaryEntry src in resourceSet)
+                foreach (System.Collections.DictionaryEntry res in resourceSet)
                 {
-                    if (src.Key.ToString().Contains("SignalStrength"))
+                    if (res.Key.ToString().Contains("SignalStrength"))
                     {
-                        if (src.Value is Bitmap bitmap)
+                        if (res.Value is Bitmap bitmap)
                         {
-                            mSignalStrengthImageList.Images.Add((string)src.Key, bitmap);
+                            mSignalStrengthImageList.Images.Add((string)res.Key, bitmap);
                         }
                     }
                 }
@@ -231,7 +231,7 @@ namespace EMTxConfig
             var row = (DataRowView)listBox_Devices.Items[e.Index];
             e.DrawBackground();
             var g = e.Graphics;
-            var ra = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Height, e.Bounds.Height);
+            var imageRect = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Height, e.Bounds.Height);
 
             try
             {
@@ -240,22 +240,22 @@ namespace EMTxConfig
                 switch ((int)row["SignalStrength"])
                 {
                     case 0:
-                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength0_256x256"], ra);
+                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength0_256x256"], imageRect);
                         break;
                     case 1:
-                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength1_256x256"], ra);
+                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength1_256x256"], imageRect);
                         break;
                     case 2:
-                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength2_256x256"], ra);
+                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength2_256x256"], imageRect);
                         break;
                     case 3:
-                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength3_256x256"], ra);
+                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength3_256x256"], imageRect);
                         break;
                     case 4:
-                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength4_256x256"], ra);
+                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength4_256x256"], imageRect);
                         break;
                     default:
-                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength0_256x256"], ra);
+                        g.DrawImage(mSignalStrengthImageList.Images["SignalStrength0_256x256"], imageRect);
                         break;
                 }
 

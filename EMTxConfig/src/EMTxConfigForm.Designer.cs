@@ -183,7 +183,7 @@ namespace EMTxConfig
             this.button_LegacyTxSend = new System.Windows.Forms.Button();
             this.groupBox_ModbusTxData = new System.Windows.Forms.GroupBox();
             this.label59 = new System.Windows.Forms.Label();
-            this.textBox_ModbusTxSlaveAddresss = new System.Windows.Forms.TextBox();
+            this.textBox_ModbusTxSlaveAddress = new System.Windows.Forms.TextBox();
             this.label58 = new System.Windows.Forms.Label();
             this.label62 = new System.Windows.Forms.Label();
             this.textBox_ModbusTxFunctionCode = new System.Windows.Forms.TextBox();
@@ -1820,7 +1820,7 @@ namespace EMTxConfig
             // groupBox_ModbusTxData
             // 
             this.groupBox_ModbusTxData.Controls.Add(this.label59);
-            this.groupBox_ModbusTxData.Controls.Add(this.textBox_ModbusTxSlaveAddresss);
+            this.groupBox_ModbusTxData.Controls.Add(this.textBox_ModbusTxSlaveAddress);
             this.groupBox_ModbusTxData.Controls.Add(this.label58);
             this.groupBox_ModbusTxData.Controls.Add(this.label62);
             this.groupBox_ModbusTxData.Controls.Add(this.textBox_ModbusTxFunctionCode);
@@ -1843,15 +1843,15 @@ namespace EMTxConfig
             this.label59.Size = new System.Drawing.Size(64, 16);
             this.label59.Text = "Slave";
             // 
-            // textBox_ModbusTxSlaveAddresss
+            // textBox_ModbusTxSlaveAddress
             // 
-            this.textBox_ModbusTxSlaveAddresss.Location = new System.Drawing.Point(6, 41);
-            this.textBox_ModbusTxSlaveAddresss.Name = "textBox_ModbusTxSlaveAddresss";
-            this.textBox_ModbusTxSlaveAddresss.Size = new System.Drawing.Size(40, 20);
-            this.textBox_ModbusTxSlaveAddresss.Text = "1";
-            this.textBox_ModbusTxSlaveAddresss.MaxLength = 3;
-            this.textBox_ModbusTxSlaveAddresss.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.TextBox_ModbusTxSlaveAddresss_KeyPress);
-            this.textBox_ModbusTxSlaveAddresss.Enter += new System.EventHandler(this.TextBox_SelectAll);
+            this.textBox_ModbusTxSlaveAddress.Location = new System.Drawing.Point(6, 41);
+            this.textBox_ModbusTxSlaveAddress.Name = "textBox_ModbusTxSlaveAddress";
+            this.textBox_ModbusTxSlaveAddress.Size = new System.Drawing.Size(40, 20);
+            this.textBox_ModbusTxSlaveAddress.Text = "1";
+            this.textBox_ModbusTxSlaveAddress.MaxLength = 3;
+            this.textBox_ModbusTxSlaveAddress.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.TextBox_ModbusTxSlaveAddress_KeyPress);
+            this.textBox_ModbusTxSlaveAddress.Enter += new System.EventHandler(this.TextBox_SelectAll);
             // 
             // label58
             // 

@@ -349,12 +349,12 @@ namespace EMTxConfig
             {
                 if (TxSettingHelper.Exists(Setting.BootloaderVersion))
                 {
-                    string bootloderText = TxSettingHelper.GetSetting(Setting.BootloaderVersion).StringValue;
+                    string bootloaderText = TxSettingHelper.GetSetting(Setting.BootloaderVersion).StringValue;
                     // The bootloader version is shown only when its text contains "emtx", ignoring
                     // case. Any other value blanks the label.
-                    if (bootloderText.ToLower().Contains("emtx"))
+                    if (bootloaderText.ToLower().Contains("emtx"))
                     {
-                        label.Text = bootloderText;
+                        label.Text = bootloaderText;
                         return;
                     }
                 }
@@ -827,13 +827,13 @@ namespace EMTxConfig
             pictureBox_ConnectionBannerLeft.BackColor = label_ConnectionBanner.BackColor = pictureBox_ConnectionBannerRight.BackColor = BrandDarkBackground;
 
             // Find the row that holds the connection interface
-            var interfaceRowTrack = tableLayoutPanel_MainView.GetRow(tabControl_CommsInterface);
+            var connectionRow = tableLayoutPanel_MainView.GetRow(tabControl_CommsInterface);
 
             // Show the connection control
             tabControl_CommsInterface.Visible = true;
-            tableLayoutPanel_MainView.RowStyles[interfaceRowTrack].SizeType = SizeType.Absolute;
+            tableLayoutPanel_MainView.RowStyles[connectionRow].SizeType = SizeType.Absolute;
             // A fixed pixel height for the connection row.
-            tableLayoutPanel_MainView.RowStyles[interfaceRowTrack].Height = 691;
+            tableLayoutPanel_MainView.RowStyles[connectionRow].Height = 691;
 
             // Hide the config control
             HideConfigPanel();

@@ -49,7 +49,7 @@ namespace EMTxConfig
         #region Public Colors
         private static readonly Color BrandDarkBackground = NorleRo.Main.GreyDark;
         private static readonly Color BrandSecondary = NorleRo.Secondary.GreyMedium;
-        private static readonly Color BrandLightBackground = NorleRo.Secondary.BackGround;
+        private static readonly Color BrandLightBackground = NorleRo.Secondary.Background;
         /// <summary>
         /// Public so that user controls, such as UsbConnectionControl, use the same positive and
         /// negative status colours.

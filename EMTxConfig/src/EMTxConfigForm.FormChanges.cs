@@ -12,9 +12,8 @@ namespace EMTxConfig
         /// </summary>
         private void HideConnectionPanel()
         {
-            // The chained assignment sets all three banner parts to one colour; the local "color"
-            // is never read.
-            var color = pictureBox_ConnectionBannerRight.BackColor = pictureBox_ConnectionBannerLeft.BackColor = label_ConnectionBanner.BackColor = BrandDarkBackground;
+            // The chained assignment sets all three banner parts to one colour.
+            pictureBox_ConnectionBannerRight.BackColor = pictureBox_ConnectionBannerLeft.BackColor = label_ConnectionBanner.BackColor = BrandDarkBackground;
             var connectionRow = tableLayoutPanel_MainView.GetRow(tabControl_CommsInterface);
             tabControl_CommsInterface.Visible = false;
             // AutoSize on a hidden control gives the row no height; leaving Absolute or Percent
@@ -28,7 +27,7 @@ namespace EMTxConfig
         /// </summary>
         private void ShowConfigPanel()
         {
-            var color = pictureBox_ConfigBannerRight.BackColor = pictureBox_ConfigBannerLeft.BackColor = label_ConfigBanner.BackColor = BrandDarkBackground;
+            pictureBox_ConfigBannerRight.BackColor = pictureBox_ConfigBannerLeft.BackColor = label_ConfigBanner.BackColor = BrandDarkBackground;
             var configBannerRow = tableLayoutPanel_MainView.GetRow(tableLayoutPanel_ConfigBanner);
             tableLayoutPanel_ConfigBanner.Visible = true;
             tableLayoutPanel_MainView.RowStyles[configBannerRow].SizeType = System.Windows.Forms.SizeType.Absolute;
@@ -51,7 +50,7 @@ namespace EMTxConfig
         /// </summary>
         private void HideConfigPanel()
         {
-            var color = pictureBox_ConfigBannerRight.BackColor = pictureBox_ConfigBannerLeft.BackColor = label_ConfigBanner.BackColor = BrandDarkBackground;
+            pictureBox_ConfigBannerRight.BackColor = pictureBox_ConfigBannerLeft.BackColor = label_ConfigBanner.BackColor = BrandDarkBackground;
             label_ConfigBanner.ForeColor = NegativeForegroundColor;
             label_ConfigBanner.Text = "Configuration";
             var configBannerRow = tableLayoutPanel_MainView.GetRow(tableLayoutPanel_ConfigBanner);
@@ -66,7 +65,7 @@ namespace EMTxConfig
         // firmware panel
         private void ShowFirmwarePanel()
         {
-            var color = pictureBox_FirmwareBannerRight.BackColor = pictureBox_FirmwareBannerLeft.BackColor = label_FirmwareBanner.BackColor = BrandDarkBackground;
+            pictureBox_FirmwareBannerRight.BackColor = pictureBox_FirmwareBannerLeft.BackColor = label_FirmwareBanner.BackColor = BrandDarkBackground;
             var firmwareBannerRow = tableLayoutPanel_MainView.GetRow(tableLayoutPanel_FirmwareBanner);
             tableLayoutPanel_FirmwareBanner.Visible = true;
             tableLayoutPanel_MainView.RowStyles[firmwareBannerRow].SizeType = System.Windows.Forms.SizeType.Absolute;
@@ -89,7 +88,7 @@ namespace EMTxConfig
         /// </summary>
         private void HideFirmwarePanel()
         {
-            var color = pictureBox_FirmwareBannerRight.BackColor = pictureBox_FirmwareBannerLeft.BackColor = label_FirmwareBanner.BackColor = BrandDarkBackground;
+            pictureBox_FirmwareBannerRight.BackColor = pictureBox_FirmwareBannerLeft.BackColor = label_FirmwareBanner.BackColor = BrandDarkBackground;
             label_FirmwareBanner.ForeColor = InfoColor;
             label_FirmwareBanner.Text = "Firmware Update";
             var firmwareBannerRow = tableLayoutPanel_MainView.GetRow(tableLayoutPanel_FirmwareBanner);

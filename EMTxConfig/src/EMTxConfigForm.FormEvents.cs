@@ -516,15 +516,15 @@ namespace EMTxConfig
 
             // Store original title text from form
             // change title length to force print to each screenshot at correct location
-            string originalText = base.Text;
+            string originalText = Text;
 
             // At standard width, the text after the first '|' is replaced by a timestamp. At other
             // widths, " | timestamp" is appended. This puts a timestamp in the title of every
             // capture.
             if (Width == _StandardFormWidth)
-                base.Text = originalText.Remove(originalText.IndexOf('|') + 1) + " " + DateTimeHelper.GetIcdTimestamp();
+                Text = originalText.Remove(originalText.IndexOf('|') + 1) + " " + DateTimeHelper.GetIcdTimestamp();
             else
-                base.Text = originalText + " | " + DateTimeHelper.GetIcdTimestamp();
+                Text = originalText + " | " + DateTimeHelper.GetIcdTimestamp();
 
             try
             {
@@ -548,7 +548,7 @@ namespace EMTxConfig
             }
 
             // The title is restored on both success and failure.
-            base.Text = originalText;
+            Text = originalText;
         }
 
         //###########################################################################
@@ -583,7 +583,7 @@ namespace EMTxConfig
 
                 // The slave address is decimal. Function code, address and quantity/value are
                 // parsed as hex, e.g. "0010" gives 16.
-                byte slaveAddress = Convert.ToByte(textBox_ModbusTxSlaveAddresss.Text);
+                byte slaveAddress = Convert.ToByte(textBox_ModbusTxSlaveAddress.Text);
                 byte functionCode = byte.Parse(textBox_ModbusTxFunctionCode.Text, System.Globalization.NumberStyles.HexNumber);
                 ushort address = ushort.Parse(textBox_ModbusTxAddress.Text, System.Globalization.NumberStyles.HexNumber);
                 ushort qtyValue = ushort.Parse(textBox_ModbusTxQtyValue.Text, System.Globalization.NumberStyles.HexNumber);
@@ -721,7 +721,7 @@ namespace EMTxConfig
 
         //###########################################################################
 
-        private void TextBox_ModbusTxSlaveAddresss_KeyPress(object sender, KeyPressEventArgs e)
+        private void TextBox_ModbusTxSlaveAddress_KeyPress(object sender, KeyPressEventArgs e)
         {
             // The slave address is decimal, so letters are rejected.
             if (!Char.IsNumber(e.KeyChar) &&    // numeral
@@ -756,9 +756,7 @@ namespace EMTxConfig
 
             // The box is left-padded with zeros to its MaxLength, e.g. MaxLength 4 turns "1A" into
             // "001A".
-            string value = txBox.Text.PadLeft(txBox.MaxLength, '0');
-
-            txBox.Text = value;
+            txBox.Text = txBox.Text.PadLeft(txBox.MaxLength, '0');
         }
 
         //###########################################################################

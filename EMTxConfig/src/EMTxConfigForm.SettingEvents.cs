@@ -341,11 +341,11 @@ namespace EMTxConfig
             {
                 if (TxSettingHelper.Exists(Setting.PHystUpper0))
                 {
-                    // Example: StaticMaxPhyst 200 and StaticPhystOffset 50 give a ceiling of 150.
+                    // Example: PHystUpper2 200 and PHystLower2 50 give a ceiling of 150.
                     int maxPowerSetting = TxSettingHelper.GetIntValue(Setting.PHystUpper2) - TxSettingHelper.GetIntValue(Setting.PHystLower2);
 
-                    int phystLowerCalculated = PowerTrackBarHelper.GetPhystValue(trackBar_OutputPowerSetting.Value * 10);
-                    TxSettingHelper.SetIntValue(Setting.PHystUpper0, phystLowerCalculated);
+                    int phystUpperCalculated = PowerTrackBarHelper.GetPhystValue(trackBar_OutputPowerSetting.Value * 10);
+                    TxSettingHelper.SetIntValue(Setting.PHystUpper0, phystUpperCalculated);
                     // A value above the ceiling moves the whole band up: PHystLower0 takes the
                     // excess and PHystUpper0 keeps the computed value. With a ceiling of 150 and a
                     // computed 180, the result is lower 30 and upper 180.
@@ -381,12 +381,12 @@ namespace EMTxConfig
             ShowSyncStatus();
 
             // Pulse brightness changes due to output power adjustment
-            double temp = (100.0 / (trackBar_OutputPowerSetting.Value * 10) + 0.1);
+            double axisYLimit = (100.0 / (trackBar_OutputPowerSetting.Value * 10) + 0.1);
 
-            chart_PulseScheme1.ChartAreas["ChartArea1"].AxisY.Maximum = temp;
-            chart_PulseScheme1.ChartAreas["ChartArea1"].AxisY.Minimum = temp * -1;
-            chart_PulseScheme2.ChartAreas["ChartArea1"].AxisY.Maximum = temp;
-            chart_PulseScheme2.ChartAreas["ChartArea1"].AxisY.Minimum = temp * -1;
+            chart_PulseScheme1.ChartAreas["ChartArea1"].AxisY.Maximum = axisYLimit;
+            chart_PulseScheme1.ChartAreas["ChartArea1"].AxisY.Minimum = axisYLimit * -1;
+            chart_PulseScheme2.ChartAreas["ChartArea1"].AxisY.Maximum = axisYLimit;
+            chart_PulseScheme2.ChartAreas["ChartArea1"].AxisY.Minimum = axisYLimit * -1;
 
             chart_PulseScheme1.Update();
             chart_PulseScheme2.Update();
@@ -413,42 +413,41 @@ namespace EMTxConfig
             switch (type)
             {
                 case CheckType.Fitted:
-                    // Bit flags, with one bit per output in a fixed order: mechanical PS = 1,
-                    // digital PS = 2, magnetic = 4, salt water = 8, BWGP = 16, dual rate = 32,
-                    // ARGF = 64. The Enabled and Latching masks below use the same layout.
+                    // Bit flags of DeviceStatus, one bit per output. The Enabled and Latching
+                    // masks below use the same layout.
                     int fittedResult = 0;
-                    if (checkBox_MechanicalPsFitted.Checked) fittedResult += 1;
-                    if (checkBox_DigitalPsFitted.Checked) fittedResult += 2;
-                    if (checkBox_MagneticFitted.Checked) fittedResult += 4;
-                    if (checkBox_SaltWaterFitted.Checked) fittedResult += 8;
-                    if (checkBox_BwgpFitted.Checked) fittedResult += 16;
-                    if (checkBox_DualRateFitted.Checked) fittedResult += 32;
-                    if (checkBox_ArgfFitted.Checked) fittedResult += 64;
-                    TxSettingHelper.SetIntValue("DeviceFitted", fittedResult);
+                    if (checkBox_MechanicalPsFitted.Checked) fittedResult += (int)DeviceStatus.MechanicalPs;
+                    if (checkBox_DigitalPsFitted.Checked) fittedResult += (int)DeviceStatus.DigitalPs;
+                    if (checkBox_MagneticFitted.Checked) fittedResult += (int)DeviceStatus.MagneticSensor;
+                    if (checkBox_SaltWaterFitted.Checked) fittedResult += (int)DeviceStatus.SaltwaterSensor;
+                    if (checkBox_BwgpFitted.Checked) fittedResult += (int)DeviceStatus.Bwgp;
+                    if (checkBox_DualRateFitted.Checked) fittedResult += (int)DeviceStatus.DualRate;
+                    if (checkBox_ArgfFitted.Checked) fittedResult += (int)DeviceStatus.Argf;
+                    TxSettingHelper.SetIntValue(Setting.DeviceFitted, fittedResult);
                     ApplyAccessLevel(true);
                     break;
                 case CheckType.Enabled:
                     int enabledResult = 0;
-                    if (checkBox_MechanicalPsEnabled.Checked) enabledResult += 1;
-                    if (checkBox_DigitalPsEnabled.Checked) enabledResult += 2;
-                    if (checkBox_MagneticEnabled.Checked) enabledResult += 4;
-                    if (checkBox_SaltWaterEnabled.Checked) enabledResult += 8;
-                    if (checkBox_BwgpEnabled.Checked) enabledResult += 16;
-                    if (checkBox_DualRateEnabled.Checked) enabledResult += 32;
-                    if (checkBox_ArgfEnabled.Checked) enabledResult += 64;
-                    TxSettingHelper.SetIntValue("DeviceEnabled", enabledResult);
+                    if (checkBox_MechanicalPsEnabled.Checked) enabledResult += (int)DeviceStatus.MechanicalPs;
+                    if (checkBox_DigitalPsEnabled.Checked) enabledResult += (int)DeviceStatus.DigitalPs;
+                    if (checkBox_MagneticEnabled.Checked) enabledResult += (int)DeviceStatus.MagneticSensor;
+                    if (checkBox_SaltWaterEnabled.Checked) enabledResult += (int)DeviceStatus.SaltwaterSensor;
+                    if (checkBox_BwgpEnabled.Checked) enabledResult += (int)DeviceStatus.Bwgp;
+                    if (checkBox_DualRateEnabled.Checked) enabledResult += (int)DeviceStatus.DualRate;
+                    if (checkBox_ArgfEnabled.Checked) enabledResult += (int)DeviceStatus.Argf;
+                    TxSettingHelper.SetIntValue(Setting.DeviceEnabled, enabledResult);
                     ApplyAccessLevel(true);
                     break;
                 case CheckType.Latching:
                     int latchingResult = 0;
-                    if (checkBox_MechanicalPsLatching.Checked) latchingResult += 1;
-                    if (checkBox_DigitalPsLatching.Checked) latchingResult += 2;
-                    if (checkBox_MagneticLatching.Checked) latchingResult += 4;
-                    if (checkBox_SaltWaterLatching.Checked) latchingResult += 8;
-                    if (checkBox_BwgpLatching.Checked) latchingResult += 16;
-                    if (checkBox_DualRateLatching.Checked) latchingResult += 32;
-                    if (checkBox_ArgfLatching.Checked) latchingResult += 64;
-                    TxSettingHelper.SetIntValue("DeviceLatching", latchingResult);
+                    if (checkBox_MechanicalPsLatching.Checked) latchingResult += (int)DeviceStatus.MechanicalPs;
+                    if (checkBox_DigitalPsLatching.Checked) latchingResult += (int)DeviceStatus.DigitalPs;
+                    if (checkBox_MagneticLatching.Checked) latchingResult += (int)DeviceStatus.MagneticSensor;
+                    if (checkBox_SaltWaterLatching.Checked) latchingResult += (int)DeviceStatus.SaltwaterSensor;
+                    if (checkBox_BwgpLatching.Checked) latchingResult += (int)DeviceStatus.Bwgp;
+                    if (checkBox_DualRateLatching.Checked) latchingResult += (int)DeviceStatus.DualRate;
+                    if (checkBox_ArgfLatching.Checked) latchingResult += (int)DeviceStatus.Argf;
+                    TxSettingHelper.SetIntValue(Setting.DeviceLatching, latchingResult);
                     break;
             }
             ShowSyncStatus();
@@ -501,11 +500,11 @@ namespace EMTxConfig
             if (!TxSettingHelper.Exists(Setting.ConfigValue_L)) return;
             if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture && TxSettingHelper.GetSetting(Setting.ConfigValue_L).AccessLevel != AccessLevel.ReadOnly)
             {
-                int temp = TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
+                int configValue = TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
                 // Rebuild the 32-bit value with Fast2 in the high half. This is the inverse of the
                 // split in Label_ConfigValue_TextChanged.
-                temp |= (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16);
-                using (ConfigValueGeneratorForm cForm = new ConfigValueGeneratorForm(temp))
+                configValue |= (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16);
+                using (ConfigValueGeneratorForm cForm = new ConfigValueGeneratorForm(configValue))
                 {
                     if (cForm.ShowDialog() == DialogResult.OK)
                     {
@@ -620,14 +619,11 @@ namespace EMTxConfig
         
         private async Task GetVBatAsync()
         {
-            string vBatResult = "";
-
             // The heartbeat is paused and the wait handle reset so nothing else uses the port
             // during the read. The handle is set again at the end on both success and failure.
             mHeartbeatTimer.Stop();
             mWaitHandle.Reset();
             string receiveString = await GlobalConfig.SerialProtocol.ReadVBatAsync();
-            vBatResult = receiveString;
 
             // The await may resume off the UI thread, so control updates are marshalled with
             // BeginInvoke. Set() below can then run before the queued UI work has completed.
@@ -644,7 +640,7 @@ namespace EMTxConfig
                             ApplyAccessLevel(true);
                             ShowTxConnectedForm();
                         }
-                        textBox_VBatResult.Text = vBatResult;
+                        textBox_VBatResult.Text = receiveString;
                         mHeartbeatTimer.Start();
                     }
                     else
@@ -665,7 +661,7 @@ namespace EMTxConfig
                         ApplyAccessLevel(true);
                         ShowTxConnectedForm();
                     }
-                    textBox_VBatResult.Text = vBatResult;
+                    textBox_VBatResult.Text = receiveString;
                     mHeartbeatTimer.Start();
                 }
                 else

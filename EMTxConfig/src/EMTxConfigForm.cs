@@ -156,7 +156,7 @@ namespace EMTxConfig
         private CheckBox checkBox_EnableHeartbeatData;
         private GroupBox groupBox_ModbusTxData;
         private Label label59;
-        private TextBox textBox_ModbusTxSlaveAddresss;
+        private TextBox textBox_ModbusTxSlaveAddress;
         private Label label58;
         private Label label55;
         private TextBox textBox_ModbusTxAddress;

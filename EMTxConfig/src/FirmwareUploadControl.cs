@@ -200,7 +200,7 @@ namespace EMTxConfig
                     button_Cancel.EnableThreadSafe(this);
                     button_SelectImage.EnableThreadSafe(this);
 
-                    if (ValidImageSelcted)
+                    if (ValidImageSelected)
                     {
                         label_Information.UpdateTextThreadSafe(this, "Click PROGRAM to upload firmware image");
                     }
@@ -221,7 +221,7 @@ namespace EMTxConfig
             get { return mTxConnected; }
         }
 
-        public bool ValidImageSelcted
+        public bool ValidImageSelected
         {
             set
             {
@@ -573,7 +573,7 @@ namespace EMTxConfig
 
                 // Parsing runs even if reading failed, in which case it uses the data from the
                 // previous file.
-                ValidImageSelcted = ParseTextFile();
+                ValidImageSelected = ParseTextFile();
             }
         }
 
@@ -1080,7 +1080,7 @@ namespace EMTxConfig
             // polynomial 0x1021 and initial value 0xFFFF, shifted MSB first with no final XOR.
             for (int i = 2; i < frame.Length - 2; i++)
             {
-                crcWord = (ushort)(crcWord ^ (UInt16)(frame[i] << 8));
+                crcWord = (ushort)(crcWord ^ (frame[i] << 8));
 
                 for (int j = 0; j < 8; j++)
                 {

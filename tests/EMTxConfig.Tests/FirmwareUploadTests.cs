@@ -132,10 +132,10 @@ namespace EMTxConfig.Tests
             string text = image == null ? "EMTx20 firmware\n@C000\n00 01\nq\n" : File.ReadAllText(Path.Combine(Path.GetDirectoryName(mEMTx50Image), image));
             typeof(FirmwareUploadControl).GetField("_fileData", _Any).SetValue(null, text);
 
-            mApp.Form.BeginInvoke(new Action(() => mControl.ValidImageSelcted = Parse()));
+            mApp.Form.BeginInvoke(new Action(() => mControl.ValidImageSelected = Parse()));
             Assert.Contains(message, mApp.MessageBoxText());
             mApp.Settle();
-            Assert.False(mControl.ValidImageSelcted);
+            Assert.False(mControl.ValidImageSelected);
         }
 
         [Fact]
@@ -207,8 +207,8 @@ namespace EMTxConfig.Tests
         {
             typeof(FirmwareUploadControl).GetField("_fileData", _Any).SetValue(null, File.ReadAllText(file));
             typeof(FirmwareUploadControl).GetField("_filePath", _Any).SetValue(null, file);
-            mApp.Ui(() => mControl.ValidImageSelcted = Parse());
-            Assert.True(mControl.ValidImageSelcted);
+            mApp.Ui(() => mControl.ValidImageSelected = Parse());
+            Assert.True(mControl.ValidImageSelected);
         }
 
         /// <summary>

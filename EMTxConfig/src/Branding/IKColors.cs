@@ -66,7 +66,7 @@ namespace EMTxConfig.Branding
             /// <summary>
             /// OBRERO Rallato brand color secondary background
             /// </summary>
-            public static readonly Color BackGround = Color.FromArgb(245, 245, 245);
+            public static readonly Color Background = Color.FromArgb(245, 245, 245);
 
             /// <summary>
             /// OBRERO Rallato brand color secondary steel dark
