@@ -45,7 +45,7 @@ namespace EMTxConfig
                 label_SerialNoLabel.Visible = true;
                 label_SerialNo.Enabled = true;
                 label_SerialNoLabel.Enabled = true;
-                // The config value pair is shown only while connected and at Installer level or
+                // The config value pair is shown only while connected and at Manufacture level or
                 // above. Nothing in this branch hides it again, so it stays as a previous call
                 // left it.
                 if(GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture)
@@ -342,7 +342,7 @@ namespace EMTxConfig
             }
             else if (settingName == "FirmwareVersion")
             {
-                // AppVersion is read without an Exists check.
+                // FirmwareVersion is read without an Exists check.
                 label.Text = TxSettingHelper.GetSetting(Setting.FirmwareVersion).StringValue;
             }
             else if (settingName == "BootloaderVersion")
@@ -710,7 +710,7 @@ namespace EMTxConfig
             label_Range.Enabled = label_BatteryLifeRate1.Enabled = label_BatteryLifeRate2.Enabled = button_Disconnect.Enabled = true;
             label_ConnectionBanner.Text = "EMTx Connected";
             label_ConnectionBanner.ForeColor = PositiveColor;
-            // The raw data and custom value groups open only for PlatformEngineering, a strict
+            // The raw data and custom value groups open only for Debug, a strict
             // equality test, so higher levels do not get them.
             groupBox_LegacyTxData.Enabled = groupBox_ModbusTxData.Enabled = groupBox_AssignCustomValue.Enabled = mCurrentAccessLevel == AccessLevel.Debug;
             comboBox_CustomNewValueProperty.Items.Clear();

@@ -197,12 +197,11 @@ namespace EMTxConfig
             }
             else if (name == "PowerMode")
             {
-                // The PowerMode combobox edits the DeviceType setting, not a setting called
-                // PowerMode, so it cannot use the generic name-based path.
+                // A PowerMode change also decides whether the output power trackbar is editable.
                 TxSettingHelper.SetIntValue(Setting.PowerMode, TxSettingHelper.GetSetting(Setting.PowerMode).RangeDictionary[cBox.Text]);
                 if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus)
                 {
-                    // Manual output power is only editable when DeviceType is 0.
+                    // Manual output power is only editable when PowerMode is 0.
                     trackBar_OutputPowerSetting.Enabled = (TxSettingHelper.GetIntValue(Setting.PowerMode) != 0) ? false : true;
                     trackBar_OutputPowerSetting.Value = PowerTrackBarHelper.GetTrackBarValue(trackBar_OutputPowerSetting.Maximum, trackBar_OutputPowerSetting.Minimum);
                     PulseChartHelper.CalculateChartValues(100);
@@ -319,7 +318,7 @@ namespace EMTxConfig
 
         private void TrackBar_CustomPowerSetting_ValueChanged(object sender, EventArgs e)
         {
-            // The percentage label is only shown for Ultrashock units with DeviceType 0; otherwise
+            // The percentage label is only shown for Modbus units with PowerMode 0; otherwise
             // it is blanked.
             if (GlobalConfig.ConnectedTxProtocol == ProtocolType.Modbus && TxSettingHelper.GetIntValue(Setting.PowerMode) == 0)
             {
@@ -471,9 +470,10 @@ namespace EMTxConfig
         private void Label_ConfigValue_TextChanged(object sender, EventArgs e)
         {
             if (!label_ConfigValue.Enabled) return;
-            // The text is 8 hex digits. Characters 4 to 7, the low 16 bits, go to Fast1ConfMarker
-            // and characters 0 to 3, the high 16 bits, go to Fast2ConfMarker. For example,
-            // "0001ABCD" gives Fast1 = 0xABCD and Fast2 = 0x0001. Shorter text throws.
+            // The text is 8 hex digits. Characters 4 to 7, the low 16 bits, go to ConfigValue_L
+            // and characters 0 to 3, the high 16 bits, go to ConfigValue_H. For example,
+            // "0001ABCD" gives ConfigValue_L = 0xABCD and ConfigValue_H = 0x0001. Shorter text
+            // throws.
             TxSettingHelper.SetIntValue(Setting.ConfigValue_L, int.Parse(label_ConfigValue.Text.Remove(0, 4), NumberStyles.HexNumber));
             TxSettingHelper.SetIntValue(Setting.ConfigValue_H, int.Parse(label_ConfigValue.Text.Remove(4), NumberStyles.HexNumber));
             label_ModelNo.Text = TxConfigValueHelper.GetModelNo();
@@ -501,7 +501,7 @@ namespace EMTxConfig
             if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture && TxSettingHelper.GetSetting(Setting.ConfigValue_L).AccessLevel != AccessLevel.ReadOnly)
             {
                 int configValue = TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
-                // Rebuild the 32-bit value with Fast2 in the high half. This is the inverse of the
+                // Rebuild the 32-bit value with ConfigValue_H in the high half. This is the inverse of the
                 // split in Label_ConfigValue_TextChanged.
                 configValue |= (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16);
                 using (ConfigValueGeneratorForm cForm = new ConfigValueGeneratorForm(configValue))

@@ -46,7 +46,7 @@ namespace HelperLibrary
             }
         }
 
-        // pass desired hardware to read/write (SerialPortHelper/BluegigaApi)
+        // pass desired hardware to read/write (SerialPortHelper/BleDongleHelper/WindowsBleConnector)
         public static IModbusHardwareIO HardwareIO { get; set; } = null;
         // Function Code 01 read-coil
         // Function Code 03 read-holding-register

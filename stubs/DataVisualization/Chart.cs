@@ -1,5 +1,5 @@
-// Stand-in for the DataVisualization Chart, which Mono lacks; it only draws each series as a
-// line scaled to its chart area's axes.
+// Stand-in for the DataVisualization Chart, which Mono has only as an empty shell; it only draws
+// each series as a line scaled to its chart area's axes.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

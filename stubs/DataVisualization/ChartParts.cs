@@ -1,5 +1,5 @@
-// Stand-in for the DataVisualization Chart, which Mono lacks: the chart areas, axes and series
-// it draws; any change to points or axis limits repaints the owning chart.
+// Stand-in for the DataVisualization Chart, which Mono has only as an empty shell: the chart
+// areas, axes and series it draws; any change to points or axis limits repaints the owning chart.
 using System.Collections.Generic;
 using System.Drawing;
 
