@@ -501,8 +501,8 @@ namespace EMTxConfig
             if (GlobalConfig.TxIsConnected && mCurrentAccessLevel >= AccessLevel.Manufacture && TxSettingHelper.GetSetting(Setting.ConfigValue_L).AccessLevel != AccessLevel.ReadOnly)
             {
                 int configValue = TxSettingHelper.GetIntValue(Setting.ConfigValue_L);
-                // Rebuild the 32-bit value with ConfigValue_H in the high half. This is the inverse of the
-                // split in Label_ConfigValue_TextChanged.
+                // Rebuild the 32-bit value with ConfigValue_H in the high half. This is the inverse
+                // of the split in Label_ConfigValue_TextChanged.
                 configValue |= (TxSettingHelper.GetIntValue(Setting.ConfigValue_H) << 16);
                 using (ConfigValueGeneratorForm cForm = new ConfigValueGeneratorForm(configValue))
                 {
